@@ -1,0 +1,8 @@
+public class ChangePasswordData
+{
+    public string userId;
+    public string oldPassword;
+    public string newPassword;
+    public string confirmPassword;
+
+}

@@ -1,0 +1,7 @@
+using System;
+[Serializable]
+public class ClaimCouponData
+{
+    public string userId;
+    public string couponCode;
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+public class Client : MonoBehaviour
+{
+    public DummyPrefab dummyPrefab;
+    public DummyPrefab temp_spawn;
+    public PrefabSpawner prefabSpawner;
+    int i;
+    public Transform parent;
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.S))
+        {//spawn
+            temp_spawn = dummyPrefab = prefabSpawner.SpawnEnemy(dummyPrefab);
+            temp_spawn.name = i.ToString();
+            temp_spawn.transform.parent = parent;
+            temp_spawn.transform.localPosition = dummyPrefab.transform.localPosition;
+            i++;
+        }
+    }
+}

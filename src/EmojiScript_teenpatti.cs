@@ -1,0 +1,103 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EmojiScript_teenpatti : MonoBehaviour
+{
+    [SerializeField]
+    Sprite normalBg;
+    [SerializeField]
+    Sprite popularBg;
+    [SerializeField]
+    Transform normalContainer;
+    [SerializeField]
+    Transform popularContainer;
+    [SerializeField]
+    GameObject emojiObj;
+    [SerializeField]
+    GameObject checkMark;
+    [SerializeField]
+    Text coinsText;
+
+    bool isForAll;
+
+    void InitScreen()
+    {
+        SetIsForAll(false);
+        var emojiSprites = InGameManager.instance.emojiSprites;
+        coinsText.text = GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
+
+        for (int i = 0; i < emojiSprites.Length; i++)
+        {
+            string str = emojiSprites[i].name;
+            var emojiElement = Instantiate(emojiObj, normalContainer);
+            emojiElement.transform.Find("Emoji").GetComponent<Image>().sprite = emojiSprites[i];
+            emojiElement.GetComponent<Image>().sprite = normalBg;
+            emojiElement.GetComponent<Button>().onClick.AddListener(()=> 
+            {
+                OnSelectEmoji(str);
+                if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                {
+                    SocketController.instance.SendChatMessage(InGameManager.instance.emojiRecieverID, "", "", str);
+                }
+                else
+                {
+                    InGameManager.instance.SendOfflineChat(InGameManager.instance.emojiRecieverID, "", "", str);
+                }
+            });
+        }
+
+        for (int i = 0; i < 6; i++)
+        {
+            string str = emojiSprites[i].name;
+            var emojiElement = Instantiate(emojiObj, popularContainer);
+            emojiElement.transform.Find("Emoji").GetComponent<Image>().sprite = emojiSprites[i];
+            emojiElement.GetComponent<Image>().sprite = popularBg;
+            emojiElement.GetComponent<Button>().onClick.AddListener(() =>
+            {
+                OnSelectEmoji(str);
+                if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                {
+                    SocketController.instance.SendChatMessage(InGameManager.instance.emojiRecieverID, "", "", str);
+                }
+                else
+                {
+                    InGameManager.instance.SendOfflineChat(InGameManager.instance.emojiRecieverID, "", "", str);
+                }
+            });
+        }
+    }
+
+    public void OnClickOnButton(string eventName)
+    {
+        if (eventName == "close")
+        {
+            InGameUiManager.instance.ToggleScreen(InGameScreens.Emoji, false);
+        }
+        else if (eventName == "forAll")
+        {
+            SetIsForAll(!isForAll);
+        }
+        else
+        {
+            Debug.LogError("Unhandled event : " + eventName);
+        }
+    }
+
+    void OnSelectEmoji(string emojiName)
+    {
+        Debug.Log("Emoji Selected :::  "+emojiName);
+        InGameUiManager.instance.ToggleScreen(InGameScreens.Emoji, false);
+    }
+
+    void SetIsForAll(bool value)
+    {
+        isForAll = value;
+        checkMark.SetActive(isForAll);
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        InitScreen();
+    }
+}

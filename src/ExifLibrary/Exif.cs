@@ -1,0 +1,20 @@
+using System.Net.Mime;
+using UnityEngine;
+
+namespace ExifLibrary
+{
+	public class ExifFile
+	{
+	    public ExifFile()
+	    {
+	    }
+	}
+
+    public  class JPEGFile
+    {
+        public JPEGFile()
+        {
+
+        }
+    }
+}

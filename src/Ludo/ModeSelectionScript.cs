@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Ludo
+{
+    public class ModeSelectionScript : MonoBehaviour
+    {
+        
+        public void OnClickOnButton(string eventName)
+        {
+            if (MainMenuController.instance.ISButtonLock())
+            {
+                Debug.Log("Button is lock");
+                return;
+            }
+            SoundManager.instance.PlaySound(Sounds.Click);
+            MainMenuController.instance.ToggleButtonLock(true);
+            switch (eventName)
+            {
+                case "back":
+                    MainMenuController.instance.ShowScreen(MainMenuScreens.MainMenu);
+                    break;
+                case "classic":
+                    GlobalGameManager.instance.GetMatchDetails().isQuickMode = false;
+                    MainMenuController.instance.ShowScreen(MainMenuScreens.ColorSelection);
+                    break;
+                case "quick":
+                    GlobalGameManager.instance.GetMatchDetails().isQuickMode = true;
+                    MainMenuController.instance.ShowScreen(MainMenuScreens.ColorSelection);
+                    break;
+
+                default: Debug.LogError("UnHandlled Event found in ModeSelectionScript = " + eventName); break;
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SettingsData
+{
+    public bool[] settings;
+}

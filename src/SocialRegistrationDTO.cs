@@ -1,0 +1,1 @@
+using System;using System.Collections.Generic;namespace Ludo {public class SocialRegistrationDTO {public SocialRegistrationDTO () {}public string userId;public string name;public string email;public string profileurl;public bool _isFB;}}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace tp
+{
+    public class InformationWindow : MonoBehaviour
+    {
+        public List<float> bet;
+        public List<float> entryFee;
+        public List<float> potlimit;
+        public List<float> chalLimit;
+        public Text bootLimitTxt;
+        public Text potLimitTxt;
+        public Text chalLimitTxt;
+
+        private void Awake()
+        {
+            set_bets(DataManager.Instance.boolresponce_);
+        }
+
+        public void set_bets(string data)
+        {
+            var res = JsonUtility.FromJson<BetCoin.responcebets>(data);
+            if (res.status)
+            {
+                bet = new List<float>();
+                entryFee = new List<float>();
+                potlimit = new List<float>();
+                chalLimit = new List<float>();
+                for (int i = 0; i < res.result.Length; i++)
+                {
+                    BetCoin.boot_data boot_ = res.result[i];
+                    bet.Add((float)boot_.bm_amount);
+                    chalLimit.Add((float)boot_.bm_maxchal);
+                    entryFee.Add((float)(boot_.bm_amount * 10));
+                    potlimit.Add((float)boot_.bm_maxpot);
+                }
+            }
+        }
+
+        private void OnEnable()
+        {
+            int index = BetCoin.Instance.betIndex;
+            bootLimitTxt.text = "₹" + bet[index].ToString();
+            potLimitTxt.text = "₹" + potlimit[index].ToString();
+            chalLimitTxt.text = "₹" + chalLimit[index].ToString();
+        }
+    }
+}

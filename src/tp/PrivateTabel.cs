@@ -1,0 +1,223 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace tp
+{
+    public class PrivateTabel : MonoBehaviour
+    {
+        public GameObject Create_Room_win, Enter_room_win;
+
+        public Text roomCode_txt,roompricetxt;
+        public InputField roomCode_Input;
+        public GameObject[] playerSprites;
+        public Text[] playerName;
+        public static PrivateTabel Instance;
+        public GameObject ErrorMsgBox;
+        public GameObject sharenow;
+        public GameObject playbtn;
+        public Button inviteButton;
+        public Text errorTxt;
+
+        string code = null;
+        private void Awake()
+        {
+            PlayerPrefs.SetString("myuid","");
+            Instance = this;
+        }
+        public void OnPrivateRoomCreate(JSONObject data)
+        {
+            HomeScreenManager.instance.loadingpanel.SetActive(false);
+            var roomCode = data.GetField("code");
+            code = roomCode.ToString().Trim(new char[] { '\"' });
+            roomCode_txt.text = code;
+            print(code);
+            PlayerPrefs.SetString("code",code);
+
+            var liveRooms = new JSONObject(data.GetField("liveRooms").ToString());
+            var users = new JSONObject(liveRooms.GetField("users").ToString());
+            string userId = users.keys[0].ToString().Trim(new char[] { '\"' });
+            PlayerPrefs.SetString("myuid", userId);
+            var uuu = users.GetField(userId).GetField("roomId").ToString().Trim(new char[] { '\"' });
+            print(uuu);
+            DataManager.Instance.roomId = uuu;
+            Debug.Log("Everything Working Fine");
+
+
+            Create_Room_win.SetActive(true);
+            sharenow.SetActive(true);
+            playbtn.SetActive(false);
+        }
+
+        public void OnInvitePress(string id)
+        {
+            JSONObject obj = new JSONObject();
+            obj.AddField("name", DataManager.Instance.userName);
+            obj.AddField("roomId", code);
+            obj.AddField("roomPrice",float.Parse(roompricetxt.text));
+            obj.AddField("facebookId", id);
+            TestSocketIO.Instance.SendData("invitePrivateTable", obj,"");
+        }
+
+        public void OnPrivateTableJoin(JSONObject dataaa)
+        {
+            HomeScreenManager.instance.loadingpanel.SetActive(false);
+            var liveRoom = new JSONObject(dataaa.GetField("users").ToString());
+            var roomCode = liveRoom.GetField("code");
+            var c = roomCode.ToString().Trim(new char[] { '\"' });
+            roomCode_txt.text = c;
+            var dotUserId = dataaa.GetField("userId");
+            var hostId = dotUserId.ToString().Trim(new char[] { '\"' });
+            var users = new JSONObject(liveRoom.GetField("users").ToString());
+            Create_Room_win.SetActive(true);
+            bool flag = false;
+            for (int i = 0; i < users.keys.Count; i++)
+            {
+                string userId = users.keys[i].ToString().Trim(new char[] { '\"' });
+                if (hostId != DataManager.Instance.userId)
+                {
+                    sharenow.SetActive(false);
+                    playbtn.SetActive(false);
+                }
+                string name = users.GetField(userId).GetField("name").ToString().Trim(new char[] { '\"' }); ;
+                var f = users.GetField(userId).GetField("avtarId").ToString().Trim(new char[] { '\"' });
+                var avtarId = Convert.ToInt32(f);
+                var rId = users.GetField(userId).GetField("roomId").ToString().Trim(new char[] { '\"' });
+                DataManager.Instance.roomId = rId;
+
+                if (userId == DataManager.Instance.userId)
+                {
+                    flag = true;
+                    playerSprites[0].GetComponent<Image>().sprite = HomeScreenManager.instance.avtarSprite[avtarId - 1];
+                    playerName[0].GetComponent<Text>().text = name;
+                }
+                else if (flag)
+                {
+                    playerSprites[i].GetComponent<Image>().sprite = HomeScreenManager.instance.avtarSprite[avtarId - 1];
+                    playerName[i].GetComponent<Text>().text = name;
+                }
+                else
+                {
+                    playerSprites[i + 1].GetComponent<Image>().sprite = HomeScreenManager.instance.avtarSprite[avtarId - 1];
+                    playerName[i + 1].GetComponent<Text>().text = name;
+                }
+                Enter_room_win.SetActive(false);
+            }
+        }
+
+        public void PrivateRoom_Buttons(int i)
+        {
+            switch (i)
+            {
+                case 1:
+                    print("hii1");
+                    if (HomeScreenManager.instance.entryFee[BetCoin.Instance.betIndex] <= DataManager.Instance.amount)
+                    {
+                        print("hii");
+                        HomeScreenManager.instance.loadingpanel.SetActive(true);
+                        JSONObject obj = new JSONObject();
+                        obj.AddField("token", "Bearer " + DataManager.Instance.token);
+                        obj.AddField("roomPrice", float.Parse(roompricetxt.text));
+                        TestSocketIO.Instance.SendData("inviteFriend", obj,"");
+                    }
+                    else
+                    {
+                        print("hii3");
+                        HomeScreenManager.instance.error_win.SetActive(false);
+                        errorTxt.text = "Not Enough Coin";
+                        ErrorMsgBox.SetActive(true);
+                    }
+                    break;
+
+                case 2:
+                    Create_Room_win.SetActive(false);
+                    JSONObject obj1 = new JSONObject();
+                    obj1.AddField("userId", DataManager.Instance.userId);
+                    obj1.AddField("roomId", DataManager.Instance.roomId);
+                    TestSocketIO.Instance.SendData("leaveRoom", obj1,"1234");
+                    break;
+
+                case 3:
+                    Enter_room_win.SetActive(true);
+                    break;
+
+                case 4:
+                    Enter_room_win.SetActive(false);
+                    break;
+
+                case 5:
+                    HomeScreenManager.instance.loadingpanel.SetActive(true);
+                    JSONObject obj2 = new JSONObject();
+                    obj2.AddField("token", DataManager.Instance.token );
+                    obj2.AddField("roomId",DataManager.Instance.roomId );
+                    TestSocketIO.Instance.SendData("playPrivateTable", obj2,"");
+                    break;
+            }
+            if (i == 6)
+            {
+
+                ShareText();
+            }
+            if (i == 7)
+            {
+                if(roomCode_Input.text!="")
+                {
+                    HomeScreenManager.instance.loadingpanel.SetActive(true);
+                    JSONObject obj1 = new JSONObject();
+                    obj1.AddField("token", "Bearer " + DataManager.Instance.token);
+                    obj1.AddField("code", roomCode_Input.text);
+                    TestSocketIO.Instance.SendData("joinFriend", obj1,"");
+                }
+                else
+                {
+                    errorTxt.text = "Please Enter Valid Room Code";
+                    ErrorMsgBox.SetActive(true);
+                }
+            }
+        }
+        public void showErr(string v)
+        {
+            HomeScreenManager.instance.loadingpanel.SetActive(false);
+            errorTxt.text = v ;
+            ErrorMsgBox.SetActive(true);
+        }
+        void ShareText()
+        {
+            StartCoroutine(ShareTextInAnroid());
+        }
+        public IEnumerator ShareTextInAnroid()
+        {
+            string subject = "I challenge you to beat my high score in Teen Patti";
+            string body = "I challenge you to beat my high score in Teen Patti. \n Room Code= " +roomCode_txt.text+ "\n\nhttp://download.example/game.apk";
+            if (!Application.isEditor)
+            {
+                //create the Intent object
+                AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+                 AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
+
+                //call setAction setting the send action up
+                intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
+
+                //set the type
+                intentObject.Call<AndroidJavaObject>("setType", "text/plain");
+
+                //add data to the intent, ie, the body and subject
+                intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
+                intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), body);
+
+
+                //get the current activity
+                AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+
+                //start the activity by sending the intent data
+                AndroidJavaObject jChooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "Share your high score");
+                currentActivity.Call("startActivity", jChooser);
+            }
+
+           yield return null;
+        }
+    }
+}
