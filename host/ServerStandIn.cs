@@ -1,0 +1,42 @@
+// Starts the game servers' stand-in (`node stubs/server`) when the ports of stubs/hosts.json do not answer.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace GamesHost
+{
+    public static class ServerStandIn
+    {
+        static Process server;
+
+        static int[] Ports()
+        {
+            string file = HostMap.FilePath;
+            if (file == null) return new int[0];
+            return JObject.Parse(File.ReadAllText(file)).Properties().Select(p => new Uri((string)p.Value).Port).Distinct().ToArray();
+        }
+
+        static bool Answers(int port)
+        {
+            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            catch (SocketException) { return false; }
+        }
+
+        public static void EnsureRunning()
+        {
+            int[] ports = Ports();
+            if (ports.Length == 0 || ports.All(Answers)) return;
+            string dir = Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
+            server = Process.Start(new ProcessStartInfo("node", "\"" + dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            server.OutputDataReceived += (s, e) => { if (Environment.GetEnvironmentVariable("GAMES_SERVER_LOG") == "1" && e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
+            server.BeginOutputReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(true); } catch (InvalidOperationException) { } };
+            for (int i = 0; i < 100 && !ports.All(Answers); i++) Thread.Sleep(100);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum GameMode
+{
+    ONLINE,
+    OFFLINE,
+    PLAY_WITH_FRIENDS
+}

@@ -1,0 +1,9 @@
+public enum GamePoints
+{
+    TotalCoins,
+    MainWallet,
+    Reserved,
+    DepositWallet,
+    Bonus,
+    WinWallet
+}

@@ -1,0 +1,6 @@
+public enum GameType
+{
+    POINT,
+    POOL,
+    BEST_OF
+}

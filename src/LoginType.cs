@@ -1,0 +1,7 @@
+public enum LoginType
+{
+    NORMAL,
+    Phone = NORMAL,
+    facebook,
+    google
+}

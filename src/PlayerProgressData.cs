@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class PlayerProgressData
+{
+    public int[] winMatches;
+    public int[] totalMatches;
+    public string profilePicture;
+}

@@ -1,0 +1,46 @@
+/// <summary>
+/// One value a server request; WebServices sends each to GameConstants.GAME_URLS at the value's
+/// number, so the order follows that list.
+/// </summary>
+public enum RequestType
+{
+    GetApiToken,
+    Registration,
+    Login,
+    OTP_Verification,
+    ResendOtp,
+    GetSettings,
+    ForgotPassword,
+    ChangePassword,
+    GetUserDataByEmail,
+    UpdateUserProfile,
+    GetRummyRooms,
+    SetPlayerprogressData,
+    GetPlayerProgressData,
+    GetWithdrawAmountLimit,
+    SendRedeemRequest,
+    GetTournaments,
+    UpdateSessionTables,
+    GetSupport,
+    AddSupport,
+    SetKycDetails,
+    GetKycDetails,
+    GetReferalHistory,
+    GetGameHistory,
+    UpdateDeviceId,
+    AddRewardCoins,
+    WithdrawAmount,
+    ClaimCoupon,
+    GetLeaderboard,
+    GetTransaction,
+    UpdateReferredAmount,
+    GetTournamentList,
+    GetTournamentListByUserId,
+    TournamentRegistration,
+    TournamentUnRegistration,
+    GetTournamentUsers,
+    GetCurrentTime,
+    GetWinnerList,
+    GetSpinWheelPrizes,
+    BonusAdd
+}

@@ -1,0 +1,7 @@
+public enum Teenpatti_Games
+{
+    NormalTeenpatti,
+    AK47,
+    Muflish,
+    Joker
+}

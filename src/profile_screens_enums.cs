@@ -1,0 +1,8 @@
+public enum profile_screens_enums
+{
+    none,
+    support,
+    withdraw,
+    transaction,
+    kyc
+}
