@@ -106,9 +106,10 @@ namespace GamesHost
                 ?? throw new ArgumentException("no " + target[0] + " at " + path);
             string[] args = parts.Skip(1).ToArray();
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == args.Length)
+                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length >= args.Length
+                    && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
                 ?? throw new ArgumentException("no public " + parts[0] + " taking " + args.Length + " arguments");
-            object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             object result = method.Invoke(component, values);
             if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
             EngineLoop.Step(0f);

@@ -25,6 +25,8 @@ using static AppData;
 [System.Serializable]
 public class Club_responce_data
 {
+    public string id;
+    public string name;
     public int user_id;
     public string username;
     public string email;

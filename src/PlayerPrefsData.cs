@@ -77,7 +77,7 @@ public class PlayerPrefsData : MonoBehaviour
         }
         else
         {
-            JsonMapper.ToObject(progressData);
+            playerProgressData = JsonMapper.ToObject<PlayerProgressData>(progressData);
         }
         return playerProgressData;
     }

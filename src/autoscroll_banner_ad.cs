@@ -27,14 +27,14 @@ public class autoscroll_banner_ad : MonoBehaviour
     private IEnumerator change_target_start()
     {
         Debug.Log("calling from change target"+GlobalGameManager.instance.all_banner);
-        yield return new WaitUntil(() => GlobalGameManager.instance.banner_imageList.Count == GlobalGameManager.instance.all_banner);
+        yield return new WaitUntil(() => GlobalGameManager.instance.all_banner > 0 && GlobalGameManager.instance.banner_imageList.Count == GlobalGameManager.instance.all_banner);
         targets = GlobalGameManager.instance.banner_imageList;
         StartCoroutine(change_target());
     }
     public IEnumerator change_target()
     {
         yield return new WaitForSeconds(3f);
-        if (currunt_index == 3)
+        if (currunt_index == targets.Count)
         {
             currunt_index = 0;
         }

@@ -22,6 +22,20 @@ namespace Games.Tests
             for (float t = 0; t < seconds; t += step) EngineLoop.Step(step);
         }
 
+        /// <summary>Runs the loop at the wall clock's pace until the condition holds (network replies).</summary>
+        protected static void RunUntil(Func<bool> condition, float timeoutSeconds = 10f)
+        {
+            EngineLoop.Run(timeoutSeconds, condition);
+            Assert.True(condition(), "timed out waiting");
+        }
+
+        /// <summary>Starts a scene as host/ does, with the server stand-in running.</summary>
+        protected static GamesHost.Session Start(string scene)
+        {
+            GamesHost.ServerStandIn.EnsureRunning();
+            return new GamesHost.Session(scene, TextWriter.Null);
+        }
+
         public virtual void Dispose()
         {
             EngineLoop.Reset();

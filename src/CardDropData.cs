@@ -1,0 +1,10 @@
+[System.Serializable]
+public class CardDropData
+{
+    public string userId;
+    public string tableId;
+    public ServerCardObject card;
+    public string cardPoint;
+    public ServerCardObject[] userCards;
+    public ResultStatus cardGroup;
+}

@@ -1,0 +1,8 @@
+public enum CardIcon
+{
+    CLUB,
+    DIAMOND,
+    HEART,
+    SPADE,
+    JOKER
+}

@@ -1,0 +1,7 @@
+public enum CardsGroupType
+{
+    NORMAL,
+    PURE_SEQUENCE,
+    IMPURE_SEQUENCE,
+    SET
+}

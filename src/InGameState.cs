@@ -1,0 +1,7 @@
+public enum InGameState
+{
+    NULL,
+    LOADING_GAME,
+    GAME_RUNNING,
+    CARD_SUBMISSION
+}

@@ -1,0 +1,7 @@
+public enum InGameUiEvents
+{
+    Leave_Room,
+    Settings,
+    Chat,
+    Drop
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class JoinPrivateTableData
+{
+    public string userId;
+    public string tableId;
+}

@@ -1,0 +1,15 @@
+[System.Serializable]
+public class KYCStatus
+{
+    public string adharNumber;
+    public string adharStatus;
+    public string panNumber;
+    public string panStatus;
+    public string bankAcNumber;
+    public string bankAcName;
+    public string bankIfsc;
+    public string bankName;
+    public string bankCity;
+    public string isBankVerified;
+    public string isKycVerified;
+}

@@ -1,0 +1,6 @@
+public enum MainMenuButtonEvent
+{
+    QUIT_GAME,
+    PRIVATE_TABLE,
+    ADD_CASH
+}

@@ -1,0 +1,6 @@
+public enum PlayerAction
+{
+    NULL,
+    PickCard,
+    PutCard
+}

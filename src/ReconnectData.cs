@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ReconnectData
+{
+    public string userId;
+    public string tableId;
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class RejoinData
+{
+    public string userId;
+    public string tableId;
+    public string points;
+}

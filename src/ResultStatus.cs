@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ResultStatus
+{
+    public string result;
+    public int[] groups;
+}

@@ -1,0 +1,19 @@
+public enum ScreenType
+{
+    LOADING,
+    MAIN_MENU,
+    REGISTRATION,
+    PAYMENT,
+    FORTUNE_WHEEL,
+    TABLE_SELECTION,
+    SETTINGS,
+    TUTORIAL,
+    TOP_MENU,
+    BOTTOM_MENU,
+    SPLASH,
+    PRIVATE_ROOM,
+    PLAYER_PROFILE,
+    MESSAGE,
+    GAMES,
+    FETCHING_DATA
+}

@@ -1,0 +1,9 @@
+public enum SocketState
+{
+    NULL,
+    Connecting,
+    ReConnecting,
+    WaitingForOpponent,
+    InitializingCards,
+    Game_Running
+}

@@ -1,0 +1,8 @@
+[System.Serializable]
+public class TournamentJoinRequest
+{
+    public string userId;
+    public string tournamentId;
+    public string currentRound;
+    public string waitingTime;
+}

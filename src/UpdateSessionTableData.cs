@@ -1,0 +1,6 @@
+[System.Serializable]
+public class UpdateSessionTableData
+{
+    public string[] lastGameTableId;
+    public string userId;
+}
