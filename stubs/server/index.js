@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: reads ../hosts.json (server origin as written in src -> local
+// Stand-in for the game's servers: reads ../hosts.json (or the file GAMES_HOSTS names) (server origin as written in src -> local
 // address), groups its keys by port and starts, per port, one HTTP server with a socket.io 4.8
 // server on 127.0.0.1. Each port is answered by the modules that SERVERS names for its hosts.
 // State is kept in memory only. Start with `node stubs/server`.
@@ -117,7 +117,7 @@ function helpers(res) {
 }
 
 function start() {
-  const hosts = JSON.parse(fs.readFileSync(path.join(__dirname, '..', 'hosts.json'), 'utf8'));
+  const hosts = JSON.parse(fs.readFileSync(process.env.GAMES_HOSTS || path.join(__dirname, '..', 'hosts.json'), 'utf8'));
   const ports = new Map(); // port -> { keys, modules }
   for (const [key, target] of Object.entries(hosts)) {
     if (typeof target !== 'string') continue;
