@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace GamesHost
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static readonly string[] Names = { "hub", "teenpatti", "sevenupdown", "ludo", "andarbahar", "dragontiger" };
 
@@ -27,7 +27,7 @@ namespace GamesHost
             var scene = new SceneBuilder();
             Camera(scene);
             GameObject manager = scene.Root("GlobalGameManager", typeof(GlobalGameManager), typeof(WebServices));
-            manager.GetComponent<GlobalGameManager>().gameScensPrefabs = new[] { MainMenuPrefab(), SceneBuilder.Prefab("InGame") };
+            manager.GetComponent<GlobalGameManager>().gameScensPrefabs = new[] { MainMenuPrefab(), InGamePrefab() };
             scene.Finish();
         }
 
@@ -57,6 +57,7 @@ namespace GamesHost
                 SceneBuilder.Child(registration, "SignIn"),
                 SceneBuilder.Child(registration, "UpdatePassword"),
             };
+            MenuScreens(controller);
             foreach (GameObject screen in controller.screens) SceneBuilder.Fill(screen, 0);
             SceneBuilder.Fill(menu, 0);
             return menu;
