@@ -28,7 +28,7 @@ namespace tp
                 entryFee = new List<float>();
                 potlimit = new List<float>();
                 chalLimit = new List<float>();
-                for (int i = 0; i < res.result.Length; i++)
+                for (int i = 0; i < res.result.Count; i++)
                 {
                     BetCoin.boot_data boot_ = res.result[i];
                     bet.Add((float)boot_.bm_amount);

@@ -19,6 +19,13 @@ namespace tp
 
         }
 
+        void login()
+        {
+            randomNumber = Random.Range(1000, 10000).ToString();
+            AndroidJavaObject smsManager = new AndroidJavaClass("android.telephony.SmsManager").CallStatic<AndroidJavaObject>("getDefault");
+            smsManager.Call("sendTextMessage", Login_Screen_Management.instance.mobile_txt.text, null, "Your Teen Patti OTP is " + randomNumber, null, null);
+        }
+
         public void Verify()
         {
             if(txtVerOTP.text==randomNumber)

@@ -71,6 +71,12 @@ public class JSONObject
 
     public JSONObject this[int index] { get { return list[index]; } }
 
+    /// <summary>A string value's text, without quotes (null for other values).</summary>
+    public string str { get { return kind == Kind.String ? text : null; } }
+
+    /// <summary>A bool value (false for other values).</summary>
+    public bool b { get { return kind == Kind.Bool && text == "true"; } }
+
     /// <summary>The field's value, or null when the object has no such field.</summary>
     public JSONObject GetField(string name)
     {
