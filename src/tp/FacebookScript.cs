@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.Networking;
 using Newtonsoft.Json.Linq;
+using Facebook.Unity;
 
 namespace tp
 {
@@ -27,23 +28,39 @@ namespace tp
 
         void Awake()
         {
- 
+            Instance = this;
         }
         #region Login / Logout
         public void FacebookLogin()
         {
-
-
+            FB.LogInWithReadPermissions(new List<string> { "public_profile", "email", "user_friends" }, result =>
+            {
+                if (FB.IsLoggedIn)
+                {
+                    FetchFBProfile();
+                }
+                else
+                {
+                    Login_Screen_Management.instance.ShowErrorMessage();
+                }
+            });
         }
 
         public void FacebookLogout()
         {
-       
+            FB.LogOut();
         }
 
         void FetchFBProfile()
         {
-         
+            FB.API("/me?fields=id,name,email", HttpMethod.GET, result =>
+            {
+                facebookId = result.ResultDictionary["id"].ToString();
+                userName = result.ResultDictionary["name"].ToString();
+                email = result.ResultDictionary["email"].ToString();
+                profilePic = GlobalGameManager.instance.GetFacebookImageURL(facebookId);
+                StartCoroutine(SendUserData());
+            });
         }
         #endregion
 
@@ -68,6 +85,13 @@ namespace tp
         }
         public void GetFriendsPlayingThisGame()
         {
+            FB.API("/me/friends", HttpMethod.GET, result =>
+            {
+                foreach (Dictionary<string, object> friend in (List<object>)result.ResultDictionary["data"])
+                {
+                    CreateFriend(friend["name"].ToString(), friend["id"].ToString());
+                }
+            });
         }
         private void CreateFriend(string name, string id)
         {
