@@ -260,14 +260,14 @@ namespace tp {
 
         }
         /// <summary>
-        /// Coroutine started from Start; it sends GlobalGameManager.USER_ID as the bearer value
-        /// and, on success, overwrites registerData and the stored profile.
+        /// Coroutine started from Start; it sends the stored token as the bearer value and, on
+        /// success, overwrites registerData and the stored profile.
         /// </summary>
         public IEnumerator GetUserData()
         {
 
             UnityWebRequest www = UnityWebRequest.Get(TestSocketIO.myIp+ "/api/auth/me");
-            www.SetRequestHeader("Authorization", "Bearer " + GlobalGameManager.USER_ID);
+            www.SetRequestHeader("Authorization", "Bearer " + token);
             yield return www.SendWebRequest();
             // UnityWebRequest sets error for connection failures and for HTTP error codes, and in
             // either case the method stops with the stored profile unchanged.

@@ -139,7 +139,7 @@ namespace tp
                 print("data==" + www.downloadHandler.text);
                 var getData = new JSONObject(www.downloadHandler.text);
                 print("succ==" + getData.GetField("success"));
-                if ((bool)getData.GetField("success"))
+                if (getData.GetField("success").b)
                 {
                     var getData2 = new JSONObject(getData.GetField("data").ToString());
                     if (getData2.Count == 0)
@@ -202,7 +202,7 @@ namespace tp
                 print("data==" + www.downloadHandler.text);
                 var getData = new JSONObject(www.downloadHandler.text);
                 print("succ==" + getData.GetField("success"));
-                if ((bool)getData.GetField("success"))
+                if (getData.GetField("success").b)
                 {
                     var getData2 = new JSONObject(getData.GetField("data").ToString());
                     if (getData2.Count == 0)

@@ -16,18 +16,18 @@ namespace tp
         {
             get
             {
-                return 1;
+                return PlayerPrefs.GetInt("IsMusic", 1);
             }
             set
             {
-                PlayerPrefs.SetInt("IsMusic", 0);
+                PlayerPrefs.SetInt("IsMusic", value);
             }
         }
         public int IsSound
         {
             get
             {
-                return 1;
+                return PlayerPrefs.GetInt("IsSound", 1);
             }
             set
             {
@@ -38,7 +38,7 @@ namespace tp
         {
             get
             {
-                return 1;
+                return PlayerPrefs.GetInt("IsVibration", 1);
             }
             set
             {

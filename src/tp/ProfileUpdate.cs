@@ -60,7 +60,7 @@ namespace tp
             lostgame.text = DataManager.Instance.loss.ToString();
             username.text = DataManager.Instance.userName.ToString();
            
-            profileImg.sprite=profileSprites[DataManager.Instance.avtarId - 1];
+            profileImg.sprite=profileSprites[Mathf.Max(DataManager.Instance.avtarId, 1) - 1];
         }
 
         public void EditPanelChange(int i)
