@@ -13,6 +13,7 @@ namespace GamesHost
         public static void Define()
         {
             EngineLoop.DefineScene(0, "hub", Hub);
+            EngineLoop.DefineScene(2, "teenpatti", TeenPatti);
         }
 
         static void Camera(SceneBuilder scene)

@@ -423,6 +423,11 @@ public class GlobalGameManager : MonoBehaviour
         previousScene = Instantiate(gameScensPrefabs[(int)gameScene], Vector3.zero, Quaternion.identity);
         currentScene = gameScene;
     }
+    public void LoadTeenpatti()
+    {
+        SceneManager.LoadSceneAsync(teenpatti_gamescene);
+    }
+
     public void LogOut()
     {
 
