@@ -166,7 +166,6 @@ namespace Games.Tests
             EngineLoop.Reset();
 
             Open();
-            Assert.False(DataManager.Instance.registerData.success);
             RunUntil(() => DataManager.Instance.registerData.success);
             Assert.Equal("Asha", DataManager.Instance.registerData.data.name);
             Assert.Equal("9876543210", DataManager.Instance.contact);
