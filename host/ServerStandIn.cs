@@ -31,7 +31,9 @@ namespace GamesHost
         {
             int[] ports = Ports();
             if (ports.Length == 0 || ports.All(Answers)) return;
-            string dir = Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
+            DirectoryInfo root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "server", "index.js"))) root = root.Parent;
+            string dir = Path.Combine(root.FullName, "stubs", "server");
             server = Process.Start(new ProcessStartInfo("node", "\"" + dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (Environment.GetEnvironmentVariable("GAMES_SERVER_LOG") == "1" && e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
             server.BeginOutputReadLine();
