@@ -618,6 +618,12 @@ public class GlobalGameManager : MonoBehaviour
        
     }
 
+    public void SetUserId(string userId)
+    {
+        USER_ID = int.Parse(userId);
+        PlayerPrefsData.SaveData(PrefsKey.UserId, USER_ID);
+    }
+
     void Start()
     { 
         

@@ -96,7 +96,7 @@ public class forgot_password_controller : MonoBehaviour
         else
         {
             MainMenuController.instance.ShowMessage(data, () => {
-                RegistrationManager.instance.HandleEvents(RegistrationButtonEvents.ClOSE_POPUP, RegistrationScreens.FORGOT_PASSWORD);
+                RegistationController.instance.HandleEvents(RegistrationButtonEvents.ClOSE_POPUP, RegistrationScreens.FORGOT_PASSWORD);
             });
 
         }

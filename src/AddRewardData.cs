@@ -1,0 +1,6 @@
+[System.Serializable]
+public class AddRewardData
+{
+    public string userId;
+    public string coins;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class OTPVerification
+{
+    public string mobile;
+    public string otp;
+}

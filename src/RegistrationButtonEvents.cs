@@ -1,0 +1,4 @@
+public enum RegistrationButtonEvents
+{
+    ClOSE_POPUP
+}

@@ -1,0 +1,4 @@
+public enum RegistrationScreens
+{
+    FORGOT_PASSWORD
+}
