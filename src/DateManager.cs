@@ -88,8 +88,10 @@ public class DateManager : MonoBehaviour
         {
             totalDates.Add(i + "");
         }
+        int selectedDate = dateField.value;
         dateField.ClearOptions();
         dateField.AddOptions(totalDates);
+        dateField.value = selectedDate;
     }
 
     public void OnValueChange()

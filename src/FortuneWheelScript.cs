@@ -288,7 +288,7 @@ public class FortuneWheelScript : MonoBehaviour
         wheel.DORotate(Vector3.forward * quaternion, duration, RotateMode.LocalAxisAdd).OnComplete(() =>
         {
             isSpinning = false;
-            remainigTime = new TimeSpan(0, 30, 0);
+            remainigTime = new TimeSpan(24, 0, 0);
             ToggleCountDown(true);
             AddRewardCoins(prize);
         });

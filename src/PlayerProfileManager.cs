@@ -632,9 +632,9 @@ public class PlayerProfileManager : MonoBehaviour
         // catches it.
         float redeemAmountInt = float.Parse(redeemInputField.text);
         Debug.LogError("redeemAmountInt = " + redeemAmountInt);
-        // Caps the request at the displayed winnings: with the label at "250", entering 300 is
+        // Caps the request at the withdrawable amount: with the label at "250", entering 300 is
         // refused and entering 100 goes on to the method choice.
-        if (redeemAmountInt > float.Parse(winningCoinText.text))
+        if (redeemAmountInt > float.Parse(withdrawableText.text))
         {
             MainMenuController.instance.ShowMessage("You do not have enough redeemable balance.", null, "OK");
         }
@@ -784,7 +784,9 @@ public class PlayerProfileManager : MonoBehaviour
     public void OnImageLoadedFromGallary(string imagePath)
     {
         Debug.LogError("0");
-        Sprite image = null;
+        Texture2D texture = new Texture2D(2, 2);
+        texture.LoadImage(System.IO.File.ReadAllBytes(imagePath));
+        Sprite image = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         Debug.LogError("1");
         switch (imageName)
         {
@@ -937,7 +939,7 @@ public class PlayerProfileManager : MonoBehaviour
                         gm.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                         gm.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                         gm.transform.Find("Header_small").GetComponent<Text>().text = "Spin Wheel";
-                        gm.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
+                        gm.transform.Find("status").GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("win");
                         if (item.created != default(DateTime))
                         {
                             gm.transform.Find("Date").GetComponent<Text>().text = item.created.ToString("MM/dd/yyyy HH:mm");
@@ -1367,7 +1369,7 @@ public class PlayerProfileManager : MonoBehaviour
                         }
                         else
                         {
-                            playerPersonalDetails.gamePoints[3] = "0";
+                            playerPersonalDetails.gamePoints[5] = "0";
                         }
 
                         if (mData["result"]["mainWallet"] != null && mData["result"]["mainWallet"].ToString().Length > 0)
