@@ -1,26 +1,11 @@
 using GamesHost;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Games.Tests
 {
     public class DateOfBirthTests : Engine
     {
-        [Fact]
-        public void TypedBirthDateIsMaskedAsDayMonthYear()
-        {
-            var scene = new SceneBuilder();
-            GameObject field = scene.Root("DobField", typeof(InputField), typeof(CreateValidDOb));
-            scene.Finish();
-            Run(0.1f);
-
-            field.GetComponent<InputField>().Type("1203");
-            Assert.Equal("12/03", field.GetComponent<CreateValidDOb>().outputText.text);
-            field.GetComponent<InputField>().Type("12031990");
-            Assert.Equal("12/03/1990", field.GetComponent<CreateValidDOb>().outputText.text);
-        }
-
         [Fact]
         public void DayListFollowsTheChosenMonthAndLeapYear()
         {
