@@ -14,6 +14,17 @@ namespace GamesHost
     {
         static Process server;
 
+        /// <summary>Each line the server stand-in started here writes to its log (an SMS it "sends", for one).</summary>
+        public static event Action<string> OutputLine;
+
+        /// <summary>stubs/server above the program, else beside the hosts file (GAMES_HOSTS may name a file elsewhere).</summary>
+        static string ServerDir()
+        {
+            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                if (Directory.Exists(Path.Combine(d.FullName, "stubs", "server"))) return Path.Combine(d.FullName, "stubs", "server");
+            return Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
+        }
+
         static int[] Ports()
         {
             string file = HostMap.FilePath;
@@ -31,9 +42,9 @@ namespace GamesHost
         {
             int[] ports = Ports();
             if (ports.Length == 0 || ports.All(Answers)) return;
-            string dir = Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
-            server = Process.Start(new ProcessStartInfo("node", "\"" + dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            server = Process.Start(new ProcessStartInfo("node", "\"" + ServerDir() + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (Environment.GetEnvironmentVariable("GAMES_SERVER_LOG") == "1" && e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
+            server.OutputDataReceived += (s, e) => { if (e.Data != null) OutputLine?.Invoke(e.Data); };
             server.BeginOutputReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(true); } catch (InvalidOperationException) { } };
             for (int i = 0; i < 100 && !ports.All(Answers); i++) Thread.Sleep(100);

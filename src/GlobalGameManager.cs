@@ -295,7 +295,7 @@ public class GlobalGameManager : MonoBehaviour
         return playerPersonalDetails;
     }
 
-    public PlayerProgressData GetPlayerPrgressData()
+    public PlayerProgressData GetPlayerProgressData()
     {
         return playerProgressData;
     }
@@ -769,9 +769,87 @@ public class GlobalGameManager : MonoBehaviour
     internal string firebasetoken = "";
 
 
+    #region Ludo
+    // Ludo's menu and board run on this manager too: the state they share across screens.
+    public static Sprite userProfileSprite;
+    public static bool isbannershow;
+    public static bool isPreviousMatchTableFound;
+    /// <summary>Set when the board goes back to Ludo's menu; the menu then runs OnSceneLoaded instead of showing MainMenu.</summary>
+    public bool IsLoadLudo;
+    public Action OnSceneLoaded;
+    public bool loginviaclick;
+    public bool joinrequiestfromsearch;
+    public bool Request_show_window;
+    public bool rejoinroompending;
+    public bool join_create_match_menu;
+    public string rejoinroomtable_id;
+    public string roomCode;
+    public double commisionFriend;
+    /// <summary>The spin wheel's cool-down in seconds, from the server's settings.</summary>
+    public int TotalSeconds;
+    public DateTime lastSpinDatatime;
+    public DateTime currentSpinDatatime;
+    public bool spintimeset;
+    public int ONLINE_PLAYERS;
+    public int PRIVATE_TABLE_ONLINE_PLAYERS;
+    public GameObject[] ingameScensPrefabs;
+    public Sprite[] tokenType1, tokenType2, tokenType3, tokenType4;
+    public List<string> playersName;
+    [SerializeField]
+    private Ludo.MatchDetails matchDetails = new Ludo.MatchDetails();
 
+    /// <summary>
+    /// Ludo's gate before play and the account screens: a player who has not signed in gets the Login
+    /// screen and one whose mobile number is not verified the OTP screen; both return false.
+    /// </summary>
+    public bool CheckUserVerification()
+    {
+        if (USER_ID <= 0)
+        {
+            Ludo.MainMenuController.instance.ShowRegistrionSubScreen(Ludo.RegistrationScreens.Login);
+            return false;
+        }
+        if (!playerPersonalDetails.isMobileVerified)
+        {
+            Ludo.MainMenuController.instance.ShowRegistrionSubScreen(Ludo.RegistrationScreens.OTP_Verification);
+            return false;
+        }
+        return true;
+    }
 
+    public Ludo.MatchDetails GetMatchDetails()
+    {
+        return matchDetails;
+    }
 
+    public void SetMatchDetails(Ludo.MatchDetails details)
+    {
+        matchDetails = details;
+    }
 
+    public bool IsGameJustOpened()
+    {
+        return isFirstTimeLoading;
+    }
 
+    public void ToggleFirstTimeLoadBool(bool isFirstTime)
+    {
+        isFirstTimeLoading = isFirstTime;
+    }
+
+    /// <summary>Keeps the server's user id in the details and in USER_ID, and stores it for the next run.</summary>
+    public void SetUserId(string userId)
+    {
+        playerPersonalDetails.userId = userId;
+        int.TryParse(userId, out USER_ID);
+        PlayerPrefsData.SaveData(PrefsKey.UserId, USER_ID);
+    }
+
+    /// <summary>Loads the scene; Ludo's menu runs onLoaded once it starts (see IsLoadLudo).</summary>
+    public void LoadScene(GameScenes gameScene, Action onLoaded)
+    {
+        OnSceneLoaded = onLoaded;
+        LoadScene(gameScene);
+    }
+    #endregion
 }

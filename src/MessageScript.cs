@@ -71,6 +71,12 @@ public class MessageScript : MonoBehaviour
         }
     }
 
+    /// <summary>Ludo's name for OnClickOnClosePopUp (the back key).</summary>
+    public void ExecuteDefaultMethod()
+    {
+        OnClickOnClosePopUp();
+    }
+
     void ClosePopUp(Action callBackMethod)
     {
         gameObject.SetActive(false);

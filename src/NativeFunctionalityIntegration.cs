@@ -18,4 +18,29 @@ public class NativeFunctionalityIntegration
             onImageLoaded(imagePath);
         }
     }
+
+    public void showToastMessage(string message)
+    {
+        Debug.Log("[native] showToastMessage: " + message);
+    }
+
+    public void ShareReferalCode(string referalCode)
+    {
+        Debug.Log("[native] ShareReferalCode: " + referalCode);
+    }
+
+    public void ShareRoomCode(string roomCode)
+    {
+        Debug.Log("[native] ShareRoomCode: " + roomCode);
+    }
+
+    public void OpenWebView(string url)
+    {
+        Debug.Log("[native] OpenWebView: " + url);
+    }
+
+    public void CloseWebView()
+    {
+        Debug.Log("[native] CloseWebView");
+    }
 }

@@ -47,4 +47,36 @@ public class PlayerPersonalDetails
     public string socialId;
     public string clubid;
     public string clubName;
+    public string userId;
+    public LoginType loginType;
+    public bool isKycApproved;
+    public int totalWin;
+    public int totalLoss;
+
+    /// <summary>Ludo's name for IsOtpVerified.</summary>
+    public bool isMobileVerified
+    {
+        get { return IsOtpVerified; }
+        set { IsOtpVerified = value; }
+    }
+
+    /// <summary>Ludo's name for userProfileImageUrl.</summary>
+    public string imageUrl
+    {
+        get { return userProfileImageUrl; }
+        set { userProfileImageUrl = value; }
+    }
+
+    /// <summary>Ludo's name for the total of the main and win wallets, gamePoints[TotalCoins].</summary>
+    public string coins
+    {
+        get { return gamePoints[(int)GamePoints.TotalCoins]; }
+        set { gamePoints[(int)GamePoints.TotalCoins] = value; }
+    }
+
+    /// <summary>Ludo's name for gamePoints[Bonus].</summary>
+    public string bonus
+    {
+        get { return gamePoints[(int)GamePoints.Bonus]; }
+    }
 }

@@ -147,6 +147,15 @@ public class Utility : MonoBehaviour
     }
 
     /// <summary>
+    /// Ludo's order id: the prefix names the kind of order ("A" a deposit, "B" a withdrawal), then
+    /// the same text as GetOrderId().
+    /// </summary>
+    public static string GetOrderId(string prefix)
+    {
+        return prefix + GetOrderId();
+    }
+
+    /// <summary>
     /// Pads short server IDs to nine characters. Outside friends mode, "1234" becomes "1" followed
     /// by four zeros and then "1234", giving "100001234". In friends mode it becomes "PVT-1234".
     /// Non-point games then add "-" and the round number, and isGetGameMode puts the heading and
@@ -182,6 +191,18 @@ public class Utility : MonoBehaviour
         {
             return GlobalGameManager.instance.GetRoomDetails().gameType == GameType.POINT ? GetHeading() + "   " + roomId : GetHeading() + "   " + roomId + "-" + SocketController.instance.GetRoundNo();
         }
+    }
+
+    /// <summary>Ludo's lost matches: the classic and quick losses (columns 2 and 3) of every game mode.</summary>
+    public static int GetTotalLoseMatches(LudoMatchCounts winMatches)
+    {
+        return SumColumns(winMatches, 2);
+    }
+
+    /// <summary>Ludo's won matches: the classic and quick wins (columns 0 and 1) of every game mode.</summary>
+    public static int GetTotalWinMatches(LudoMatchCounts winMatches)
+    {
+        return SumColumns(winMatches, 0);
     }
 
     // This function return user level
@@ -338,6 +359,25 @@ public class Utility : MonoBehaviour
         return false;
     }
 
+    /// <summary>A mobile number is at least ten digits and nothing else.</summary>
+    public static bool IsValidMobileNo(string mobileNo)
+    {
+        if (mobileNo.Length < 10)
+        {
+            return false;
+        }
+
+        foreach (char c in mobileNo)
+        {
+            if (!char.IsDigit(c))
+            {
+                return false;
+            }
+        }
+
+        return true;
+    }
+
     public static bool IsValidPanNo(string enteredText)
     {
 
@@ -372,6 +412,12 @@ public class Utility : MonoBehaviour
         return true;
     }
 
+    /// <summary>An amount with two decimals, as "12.50".</summary>
+    public static string ParseFloatIntoString(double amount)
+    {
+        return amount.ToString("0.00");
+    }
+
     public static DateTime ParseTime(string dateInString, string timeInString)
     {
         DateTime dateTime = DateTime.Parse(dateInString);
@@ -387,5 +433,15 @@ public class Utility : MonoBehaviour
 
         TimeSpan timespan = new TimeSpan(int.Parse( timeToken[0]), int.Parse(timeToken[1]), int.Parse(timeToken[2]));
         return dateTime.Add(timespan);
+    }
+
+    static int SumColumns(LudoMatchCounts winMatches, int firstColumn)
+    {
+        int total = 0;
+        for (int i = 0; i < winMatches.counts.Length; i += winMatches.columns)
+        {
+            total += winMatches.counts[i + firstColumn] + winMatches.counts[i + firstColumn + 1];
+        }
+        return total;
     }
 }

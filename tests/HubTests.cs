@@ -35,7 +35,7 @@ namespace Games.Tests
             details.userName = "Asha";
             SettingsData settings = GlobalGameManager.instance.GetSettingsData();
             settings.settings[(int)SettingsType.NotificationSettings] = false;
-            GlobalGameManager.instance.GetPlayerPrgressData().winMatches[(int)GameType.POOL] = 2;
+            GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GameType.POOL] = 2;
             first.Quit();
             EngineLoop.Reset();
 
@@ -43,7 +43,7 @@ namespace Games.Tests
             Run(0.1f);
             Assert.Equal("Asha", GlobalGameManager.instance.GetPlayerPersonalDetails().userName);
             Assert.False(GlobalGameManager.instance.GetSettingsData().settings[(int)SettingsType.NotificationSettings]);
-            Assert.Equal(2, GlobalGameManager.instance.GetPlayerPrgressData().winMatches[(int)GameType.POOL]);
+            Assert.Equal(2, GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GameType.POOL]);
             Assert.Equal("Asha", GameObject.Find("MainMenu(Clone)").GetComponent<MainMenuController>().userNameText.text);
         }
 

@@ -14,7 +14,7 @@ namespace Ludo
 
         void OnClickOnBackKey()
         {
-            if (GlobalGameManager.instance.GetSceneName() == GameScreenName.MainMenu)
+            if (GlobalGameManager.instance.GetSceneName() == GameScenes.MainMenu)
             {
                 if (MainMenuController.instance.ISButtonLock())
                 {

@@ -60,7 +60,7 @@ namespace Ludo
             }
             if (isShow)
             {
-                GetTransactionHistoryData getTransactionHistoryData = new GetTransactionHistoryData();
+                GetTransactionData getTransactionHistoryData = new GetTransactionData();
                 getTransactionHistoryData.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null
                       ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
                 MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);

@@ -339,7 +339,7 @@ namespace Ludo
             GlobalGameManager.instance.LoadScene(GameScenes.InGame);
         }
 
-        public void ToggleButtonLock(bool isLockButtons)
+        public void ToggleButtonLock(bool isLockButtons = true)
         {
             // Cancel Invoke of unlock events of buttons if it is invoking
             if (IsInvoking("UnlockButtonEvents"))
@@ -846,15 +846,15 @@ namespace Ludo
                 }
             }
 
-            if(playerProgress.winMatches == null)
+            if(playerProgress.ludoWinMatches == null)
             {
                 int gameMode = Enum.GetNames(typeof(GameMode)).Length;
-                playerProgress.winMatches = new int[gameMode, 4];
+                playerProgress.ludoWinMatches = new LudoMatchCounts(gameMode, 4);
                 for (int i = 0; i < gameMode; i++)
                 {
                     for (int j = 0; j < 4; j++)
                     {
-                        playerProgress.winMatches[i, j] = 0;
+                        playerProgress.ludoWinMatches[i, j] = 0;
                     }
                 }
             }

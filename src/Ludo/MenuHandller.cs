@@ -52,7 +52,7 @@ namespace Ludo
             }
             MainMenuController.instance.ToggleButtonLock(false);
             UpdateText();
-            if (GlobalGameManager.instance.GetSceneName() == ScreenName.LUDO_GAME)
+            if (GlobalGameManager.instance.GetSceneName() == GameScenes.MainMenu)
             {
                 UpdateProfilePic();
             }

@@ -63,7 +63,7 @@ namespace Ludo
                     MainMenuController.instance.ShowScreen(MainMenuScreens.Support);
                     break;
                 case "changePassword":
-                    if (GlobalGameManager.instance.GetPlayerPersonalDetails().loginType == PlayerPersonalDetails.LoginType.NORMAL)
+                    if (GlobalGameManager.instance.GetPlayerPersonalDetails().loginType == LoginType.NORMAL)
                     {
                         ToggleChangePassowordPopUp(true);
 

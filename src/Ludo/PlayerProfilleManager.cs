@@ -37,12 +37,12 @@ namespace Ludo
             userNameFiled.text = playerPersonalDetails.userName;
             emailidField.text = playerPersonalDetails.emailId;
             mobileNo.text = playerPersonalDetails.mobileNo;
-            winMatchesText.text = "" + Utility.GetTotalWinMatches(playerProgressDetails.winMatches);
-            loseMatches.text = "" + Utility.GetTotalLoseMatches(playerProgressDetails.winMatches);
+            winMatchesText.text = "" + Utility.GetTotalWinMatches(playerProgressDetails.ludoWinMatches);
+            loseMatches.text = "" + Utility.GetTotalLoseMatches(playerProgressDetails.ludoWinMatches);
             coinText.text = GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet;
             winAmountText.text = GlobalGameManager.instance.GetPlayerPersonalDetails().winWallet;
             referCodeText.text = GlobalGameManager.instance.GetPlayerPersonalDetails().referralCode;
-            float[] currentLevelDetails = Utility.GetUserLevel(playerProgressDetails);
+            float[] currentLevelDetails = System.Array.ConvertAll(Utility.GetUserLevel(playerProgressDetails), v => (float)v);
             levelText.text = "" + ((int)currentLevelDetails[0]);
             levelBar.DOFillAmount(currentLevelDetails[1], 1.0f);
             userProfileImage.sprite = GlobalGameManager.userProfileSprite;

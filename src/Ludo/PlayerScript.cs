@@ -317,7 +317,7 @@ namespace Ludo
             }
         }
 
-        public void OnTurnCompleted(bool isKilledAnyToken, bool isTokenPass, bool isTokenNotAvailableToMove = false)
+        public void OnTurnCompleted(bool isKilledAnyToken = false, bool isTokenPass = false, bool isTokenNotAvailableToMove = false)
         {
             InGameManager.instance.ValidateTokensOnSamePos();
             CheckIfWin();

@@ -41,6 +41,13 @@ namespace Ludo
         public Button TeamUpBotton;
         public Color SelectedTokenTextColor;
 
+        // The two-, three- and four-player rooms, each browsed on its own with its own texts.
+        private List<RoomData> roomList2 { get { return roomsList[0]; } }
+        private List<RoomData> roomList3 { get { return roomsList[1]; } }
+        private List<RoomData> roomList4 { get { return roomsList[2]; } }
+        public Text two_entryAmountText, two_winAmountText, three_entryAmountText, three_winAmountText, four_entryAmountText, four_winAmountText;
+        int current2RoomIndex, current3RoomIndex, current4RoomIndex;
+
         void Start()
         {
             MainMenuController.instance.ToggleButtonLock(false);
@@ -253,6 +260,91 @@ namespace Ludo
             UpdateRoomDetails();
         }
 
+        public void OnChangeTwoPlayerRoom(bool isClickOnNextButton)
+        {
+            matchDetails.numberOfPlayers = 2;
+            SoundManager.instance.PlaySound(Sounds.Click);
+            if (isClickOnNextButton)
+            {
+                current2RoomIndex++;
+                if (current2RoomIndex >= roomList2.Count)
+                {
+                    current2RoomIndex = 0;
+                }
+            }
+            else
+            {
+                current2RoomIndex--;
+                if (current2RoomIndex < 0)
+                {
+                    current2RoomIndex = roomList2.Count - 1;
+                }
+            }
+
+
+            currentRoomIndex = current2RoomIndex;
+            UpdateRoomDetails();
+        }
+
+        public void OnChangeThreePlayerRoom(bool isClickOnNextButton)
+        {
+            matchDetails.numberOfPlayers = 3;
+
+            SoundManager.instance.PlaySound(Sounds.Click);
+            if (isClickOnNextButton)
+            {
+                current3RoomIndex++;
+                if (current3RoomIndex >= roomList3.Count)
+                {
+                    current3RoomIndex = 0;
+                }
+            }
+            else
+            {
+                current3RoomIndex--;
+                if (current3RoomIndex < 0)
+                {
+                    current3RoomIndex = roomList3.Count - 1;
+                }
+            }
+
+            currentRoomIndex = current3RoomIndex;
+            UpdateRoomDetails();
+
+        }
+
+        public void OnChangeFourPlayerRoom(bool isClickOnNextButton)
+        {
+            matchDetails.numberOfPlayers = 4;
+
+            SoundManager.instance.PlaySound(Sounds.Click);
+            if (isClickOnNextButton)
+            {
+                current4RoomIndex++;
+                if (current4RoomIndex >= roomList4.Count)
+                {
+                    current4RoomIndex = 0;
+                }
+            }
+            else
+            {
+                current4RoomIndex--;
+                if (current4RoomIndex < 0)
+                {
+                    current4RoomIndex = roomList4.Count - 1;
+                }
+            }
+
+
+            currentRoomIndex = current4RoomIndex;
+            UpdateRoomDetails();
+        }
+
+        public void ClickOnOnlinePlay(int player)
+        {
+            matchDetails.numberOfPlayers = player;
+        }
+
         private void UpdateRoomDetails()
         {
             if (roomsList[matchDetails.numberOfPlayers - 2].Count > currentRoomIndex)
@@ -268,6 +360,25 @@ namespace Ludo
                     .ToString("0.00");
                 winAmountText.text = Utility.ParseFloatIntoString(
                     roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].winningAmount);
+            }
+
+            {
+                if (matchDetails.numberOfPlayers == 2 && roomList2.Count > currentRoomIndex)
+                {
+                    two_entryAmountText.text = roomList2[currentRoomIndex].entryAmount + "";
+                    two_winAmountText.text = Utility.ParseFloatIntoString(roomList2[currentRoomIndex].winningAmount) + "";
+                }
+                if (matchDetails.numberOfPlayers == 3 && roomList3.Count > currentRoomIndex)
+                {
+                    three_entryAmountText.text = roomList3[currentRoomIndex].entryAmount + "";
+                    three_winAmountText.text = Utility.ParseFloatIntoString(roomList3[currentRoomIndex].winningAmount) + "";
+                }
+                if (matchDetails.numberOfPlayers == 4 && roomList4.Count > currentRoomIndex)
+                {
+                    four_entryAmountText.text = roomList4[currentRoomIndex].entryAmount + "";
+                    four_winAmountText.text = Utility.ParseFloatIntoString(roomList4[currentRoomIndex].winningAmount) + "";
+                }
+
             }
 
             Debug.LogError("roooms updated");
@@ -374,6 +485,12 @@ namespace Ludo
                     MainMenuController.instance.LoadInGameScene();
                 }
                     break;
+                case ("continue"):
+
+                    transform.Find("ColorSelection").gameObject.SetActive(false);
+                    transform.Find("PlayerSelection").gameObject.SetActive(true);
+                    return;
+
                 case "joinRoom":
                 {
                     GlobalGameManager.instance.GetMatchDetails().isRoomCreator = false;
@@ -418,7 +535,7 @@ namespace Ludo
   }
             for (int i = 0; i < data["result"].Count; i++)
             {
-                if (data["result"][i]["isPrivate"].ToString().Contains("No"))
+                if (data["result"][i]["isPrivate"].ToString().Contains("No") && data["result"][i]["mode"].ToString().Contains("Quick") == matchDetails.isQuickMode)
                 {
                     RoomData roomData = new RoomData();
                     roomData.roomId = data["result"][i]["roomId"].ToString();

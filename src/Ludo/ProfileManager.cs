@@ -35,7 +35,7 @@ namespace Ludo
             ProfileImage.sprite = GlobalGameManager.userProfileSprite;
             // The result of GetUserLevel is passed to AddElementData, whose rows are built only
             // from playerGameDetails.
-            float[] level = Utility.GetUserLevel(playerProgressData);
+            float[] level = System.Array.ConvertAll(Utility.GetUserLevel(playerProgressData), v => (float)v);
             AddElementData(level);
             SpawnAALLElement();
         }

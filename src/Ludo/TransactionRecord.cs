@@ -63,7 +63,7 @@ namespace Ludo
             }
             if (isShow)
             {
-                GetTransactionHistoryData dataToPost = new GetTransactionHistoryData();
+                GetTransactionData dataToPost = new GetTransactionData();
                 dataToPost.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId ?? "";
                 MainMenuController.instance.ShowScreen(MainMenuScreens.FetchingData);
                 StartCoroutine(transaction_data());

@@ -110,7 +110,7 @@ namespace Ludo
             // send the mobile number as the login name, and other login types send the social id.
             var data = new LoginData();
             var playerData = GlobalGameManager.instance.GetPlayerPersonalDetails();
-            if (playerData.loginType == LoginDetails.manual)
+            if (playerData.loginType == LoginType.manual)
             { data.email = playerData.mobileNo; }
             else { data.email = playerData.socialId; }
             // Scaling to zero hides the mobile number field while keeping its layout slot. The
@@ -406,7 +406,7 @@ namespace Ludo
         {
             var playerData = GlobalGameManager.instance.GetPlayerPersonalDetails();
             var data = new LoginData();
-            if (playerData.loginType == LoginDetails.manual)
+            if (playerData.loginType == LoginType.manual)
             { data.email = playerData.mobileNo; }
             else { data.email = playerData.socialId; }
 
@@ -425,7 +425,7 @@ namespace Ludo
         public void checkCoupan(GameObject gm)
         {
             var coupanCode = gm.transform.Find("code").GetComponent<Text>().text;
-            var data = new CoupanData();
+            var data = new ClaimCouponData();
             data.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId ?? "";
             data.couponCode = coupanCode ?? "";
             MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);

@@ -2,7 +2,7 @@
  * Shows the end-of-match result and records it in the player's win/loss counters. Start resets the
  * socket state and runs ShowPlayersDetails before calling InGameManager.StopGame.
  * ShowPlayersDetails picks a layout by game mode and, where a list is shown, calls SpawnWinner to
- * list players by rank. It then increments one cell of winMatches and calls SetPlayerProgressData.
+ * list players by rank. It then increments one cell of ludoWinMatches and calls SetPlayerProgressData.
  * SpawnWinner looks up each player through InGameManager.GetPlayerObject.
  */
 using UnityEngine;
@@ -46,7 +46,7 @@ namespace Ludo
         }
 
         /// <summary>
-        /// winMatches is indexed [(int)gameMode, column]: column 0 counts normal wins, 1 quick-mode
+        /// ludoWinMatches is indexed [(int)gameMode, column]: column 0 counts normal wins, 1 quick-mode
         /// wins, 2 normal losses and 3 quick-mode losses. The local player counts as the winner
         /// only when winnersList is non-empty and its first entry equals their userId. For example,
         /// winnersList ["12","7"] with userId "7" records a loss.
@@ -67,11 +67,11 @@ namespace Ludo
                     //Player Win
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
                     }
 
                 }
@@ -79,11 +79,11 @@ namespace Ludo
                 {
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
                     }
                 }
             }
@@ -97,11 +97,11 @@ namespace Ludo
                     MessageToShow.text = "You won this round. Go ahead in same contest and check status.";
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
                     }
                 }
                 else
@@ -111,11 +111,11 @@ namespace Ludo
                     MessageToShow.text = "You lost this round. Better luck in next tournament.";
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
                     }
                 }
             }
@@ -129,22 +129,22 @@ namespace Ludo
                     //Player Win
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0] += 1;
                     }
                 }
                 else
                 {
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3] += 1;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2] += 1;
                     }
                 }
             }

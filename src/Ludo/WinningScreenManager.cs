@@ -42,11 +42,11 @@ namespace Ludo
                     headingText.text = "Congratulations";
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
                     }
                 }
                 else
@@ -55,11 +55,11 @@ namespace Ludo
                     headingText.text = "Better Luck";
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
                     }
                 }
 
@@ -98,15 +98,15 @@ namespace Ludo
                     
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
-                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
-                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
+                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
+                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
-                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
-                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
+                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
+                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
                     }
                 }
                 else
@@ -116,15 +116,15 @@ namespace Ludo
                     tournamentModeScreen.transform.Find("Message").GetComponent<Text>().text = "You lost this round. Better luck in next tournament.";
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
-                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
-                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
+                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
+                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
-                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
-                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
+                        tournamentModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
+                        tournamentModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = ""+GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
                     }
                 }
             }
@@ -141,15 +141,15 @@ namespace Ludo
                     onlineModeScreen.transform.Find("Profile/Coins").GetComponent<Text>().text = "+" + GlobalGameManager.instance.GetMatchDetails().winnigAmount;
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
-                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
-                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1]++;
+                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
+                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
-                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
-                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0]++;
+                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
+                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
                     }
                 }
                 else
@@ -160,15 +160,15 @@ namespace Ludo
                     onlineModeScreen.transform.Find("Profile/Crwon").gameObject.SetActive(false);
                     if (GlobalGameManager.instance.GetMatchDetails().isQuickMode)
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
-                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
-                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3]++;
+                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 1];
+                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 3];
                     }
                     else
                     {
-                        GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
-                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
-                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().winMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
+                        GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2]++;
+                        onlineModeScreen.transform.Find("Wins/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 0];
+                        onlineModeScreen.transform.Find("Lose/Text").GetComponent<Text>().text = "" + GlobalGameManager.instance.GetPlayerProgressData().ludoWinMatches[(int)GlobalGameManager.instance.GetMatchDetails().gameMode, 2];
                     }
                 }
 

@@ -1,0 +1,10 @@
+namespace Ludo
+{
+    /// <summary>Body of GetMyReferRecord.</summary>
+    [System.Serializable]
+    public class GetRefferHistoryData
+    {
+        public string userId;
+        public string type;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ludo
+{
+    public enum KYCScreens
+    {
+        BankDetails
+    }
+}

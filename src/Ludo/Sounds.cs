@@ -1,0 +1,13 @@
+namespace Ludo
+{
+    public enum Sounds
+    {
+        Click,
+        Dice,
+        Turn,
+        TokenMove,
+        TokenKill,
+        TokenPass,
+        TokenSafeArea
+    }
+}
