@@ -20,7 +20,7 @@ const { Server } = require('socket.io');
 const SERVERS = {
   'node.cardgame.example': ['common', 'cardgame'],            // common API (clubs, banners, password) + CheckPreviousGameStatus socket
   '203.0.113.10:3005': ['common'],                            // GameConstants.COMMON_API_URL
-  'node.gameserver.example': ['common'],                      // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw, transferamount
+  'node.gameserver.example': ['common', 'ludo'],              // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw; Ludo FortuneWheelScript transferamount
   'api.gameserver.example': ['common'],                       // avatar_controller updateimage
   'payment.gameserver.example': ['common'],                   // GameConstants.PAYMENT_BASE_URL (Kyc, withdraw)
   'rummy.gameserver.example': ['cardgame'],                   // GameConstants.Rummy_socket_url
@@ -40,6 +40,7 @@ const SERVERS = {
   'node.api.example': ['ludo'],                               // Ludo RegistrationManager sendotp/resendOtp
   'payment.cardgameserver.example': ['ludo'],                 // Ludo.GameConstant.PAYMENT_BASE_URL
   '203.0.113.20': ['ludo'],                                   // Ludo withdraw PhpApis
+  'graph.facebook.com': ['ludo'],                             // Facebook profile pictures (Ludo MainMenuController)
 };
 
 const log = (...parts) => console.log(parts.join(' '));
