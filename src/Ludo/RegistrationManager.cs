@@ -134,7 +134,7 @@ namespace Ludo
         }
         public void OnClickOnBackButtonForRegistrationScreens()
         {
-            OnClickOnButton("back", getActiveScreen());
+            OnClick_Back(getActiveScreen());
         }
 
         public void OnClickOnButton(string eventType, RegistrationScreens screenName)
@@ -162,7 +162,7 @@ namespace Ludo
                 case "uar": OnCLickOnua(); break;
                 case "ual": OnCLickOnual(); break;
                 case "pl": OnCLickOnpl(); break;
-                case "p": OnCLickOnps(); break;
+                case "pr": OnCLickOnps(); break;
                 case "register": ShowScreen(RegistrationScreens.Registration); break;
                 case "change_mail": ShowScreen(RegistrationScreens.ChangeMobile); break;
                 case "resend": MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen); ReSendOtp(playerPersonalDetails.mobileNo); break;
@@ -181,7 +181,7 @@ namespace Ludo
             LoginType loginType = LoginType.facebook;
             if (!isLogin)
             {
-                playerPersonalDetails.mobileNo = UnityEngine.Random.Range(00000000,9999999999).ToString();
+                playerPersonalDetails.mobileNo = ((long)UnityEngine.Random.Range(00000000,9999999999)).ToString();
                 if (string.IsNullOrEmpty(playerPersonalDetails.mobileNo))
                 {
                     SetMobileNumberCallBackMethod((mobileNo) => {
@@ -198,6 +198,7 @@ namespace Ludo
                 registerViaEmailId.mobile = playerPersonalDetails.mobileNo;
                 registerViaEmailId.registrationType = loginType + "";
                 registerViaEmailId.socialId = playerPersonalDetails.socialId;
+                registerViaEmailId.referalCode = referalData;
                 registerViaEmailId.deviceId = "DEMOID";
                 registerViaEmailId.deviceName = SystemInfo.deviceName.Replace("'", " ");
                 registerViaEmailId.deviceOs = SystemInfo.operatingSystem;
@@ -455,11 +456,13 @@ namespace Ludo
                             if (data["message"].ToString()== "OTP is sent on your mobile number, Please verify OTP")
                             {
                                 playerPersonalDetails.isMobileVerified = false;
+                                ShowScreen(RegistrationScreens.OTP_Verification);
                             }
                             else if (isShowErrorMessage)
                             {
                                 MainMenuController.instance.ShowMessage(data["message"].ToString(), null);
                             }
+                            GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
                         }
                         else
                         {
@@ -920,7 +923,7 @@ namespace Ludo
                             }
                             playerPersonalDetails.userName = registrationData.name;
                             playerPersonalDetails.mobileNo = registrationData.mobile;
-                            playerPersonalDetails.referralCode = g.transform.Find("Bg/Mobile").GetComponent<InputField>().text;
+                            playerPersonalDetails.referralCode = g.transform.Find("Bg/Refferal").GetComponent<InputField>().text;
                             playerPersonalDetails.loginType = LoginType.phone;
                             MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
                             WebServices.instance.SendRequest(RequestType.Registration, JsonMapper.ToJson(registrationData), true, true, OnServerResponseFound);
@@ -951,6 +954,7 @@ namespace Ludo
                             }
                             Debug.Log("res");
                             playerPersonalDetails.mobileNo = loginData.email;
+                            playerPersonalDetails.password = loginData.password;
                             playerPersonalDetails.loginType = LoginType.phone;
                             MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
                             GlobalGameManager.instance.loginviaclick = true;
