@@ -13,6 +13,7 @@ namespace GamesHost
         public static void Define()
         {
             EngineLoop.DefineScene(0, "hub", Hub);
+            EngineLoop.DefineScene(3, "ludo", LudoScene);
         }
 
         static void Camera(SceneBuilder scene)
