@@ -14,6 +14,7 @@ namespace GamesHost
         {
             EngineLoop.DefineScene(0, "hub", Hub);
             EngineLoop.DefineScene(2, "teenpatti", TeenPatti);
+            EngineLoop.DefineScene(3, "ludo", LudoScene);
         }
 
         static void Camera(SceneBuilder scene)
