@@ -23,7 +23,7 @@ namespace Games.Tests
         }
 
         /// <summary>Runs the loop at the wall clock's pace until the condition holds (network replies).</summary>
-        protected static void RunUntil(Func<bool> condition, float timeoutSeconds = 10f)
+        protected static void RunUntil(Func<bool> condition, float timeoutSeconds = 30f)
         {
             EngineLoop.Run(timeoutSeconds, condition);
             Assert.True(condition(), "timed out waiting");
