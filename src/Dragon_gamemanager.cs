@@ -67,7 +67,7 @@ public class Dragon_gamemanager : MonoBehaviour
     {
         if (data.Count > 10)
         {
-            data = data.GetRange(data.Count - 11, 10);
+            data = data.GetRange(data.Count - 10, 10);
         }
 
         foreach(Transform _t in history_context)
@@ -173,9 +173,6 @@ public class Dragon_gamemanager : MonoBehaviour
     {
         Dragon_socket_controller.instance.LeaveTable();
         Destroy(GlobalGameManager.instance.gameObject);
-        Destroy(SocketIO_tp.SocketIOComponent.instance.gameObject);
-        Destroy(TestSocketIO.Instance.gameObject);
-        Destroy(DataManager.Instance.gameObject);
         Dragon_socket_controller.instance.socketManager.Socket.Disconnect();
         Destroy(Dragon_socket_controller.instance.gameObject);
         SceneManager.LoadScene(0);
@@ -196,6 +193,8 @@ public class Dragon_gamemanager : MonoBehaviour
         if(userid==GlobalGameManager.USER_ID)
         {
             winning_amount = betamount;
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) + betamount).ToString();
+            referesh_usercoins();
         }
     }
 
@@ -351,7 +350,7 @@ public class Dragon_gamemanager : MonoBehaviour
             
             foreach (Transform _t in _place)
             {
-                if (_t.name.Contains("7updowncoin"))
+                if (_t.name.Contains("andrbaharcoin"))
                 {
                     if (Random.Range(0, 3) == 1)
                     {
@@ -367,38 +366,19 @@ public class Dragon_gamemanager : MonoBehaviour
                     }
                 }
             }
-            foreach (Transform _t in _place)
-            {
-                if (_t.name.Contains("7updowncoin"))
-                {
-                    if (Random.Range(0, 3) == 1)
-                    {
-                        var num = Random.Range(0, 5);
-                        _t.transform.SetParent(players_opppent_profile[num].transform);
-                        _t.transform.DOMove(players_opppent_profile[num].transform.position, 1);
-                        Destroy(_t.gameObject, 1f);
-                    }
-                    else
-                    {
-                        _t.transform.SetParent(users[1]);
-                        _t.transform.DOMove(users[1].transform.position, 1);
-                        Destroy(_t.gameObject, 1f);
-                    }
-                    
-                }
-            }
         }
 
         var _gm2 = Instantiate(Card_prefab, Tiger_side_card_transform);
-        var _gm = Instantiate(Card_prefab, Dragon_side_card_transform);
+        var _gm1 = Instantiate(Card_prefab, Dragon_side_card_transform);
         _gm2.transform.DOMove(vs_Tiger_transform.position, 1);
-        _gm.transform.DOMove(vs_dragon_transform.position, 1);
+        _gm1.transform.DOMove(vs_dragon_transform.position, 1);
         SoundManager.instance.PlayCardMoveSound();
         StartCoroutine(start_betting_stop_betting_destroy(startbetting));
     }
 
     public void referesh_usercoins()
     {
+        coins_user.text = GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
     }
 
     public void click_place_bet(int type)
@@ -412,11 +392,13 @@ public class Dragon_gamemanager : MonoBehaviour
         if (PlaceBet_time_txt.gameObject.active)
         {
             var _newcoin = Instantiate(Coin_prefab, users[0]);
+            _newcoin.name = "andrbaharcoin@" + selected_bet_amount + "_b";
             _newcoin.GetComponent<Image>().sprite = getcoinsprite(selected_bet_amount);
             _newcoin.transform.parent = type_bets_transform[type - 1];
             var randomplace = Random.Range(0, 20);
             _newcoin.transform.DOMove(type_bets_transform[type - 1].GetChild(randomplace).position, 1);
             GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet) - selected_bet_amount).ToString();
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) - selected_bet_amount).ToString();
             referesh_usercoins();
             Dragon_socket_controller.instance.Place_bet(selected_bet_amount.ToString(), type.ToString());
         }
@@ -433,6 +415,7 @@ public class Dragon_gamemanager : MonoBehaviour
                 if (players_opppent_profile.Exists(x => int.Parse(x.userid) == userid))
                 {
                     var _newcoin = Instantiate(Coin_prefab, players_opppent_profile.Find(x => int.Parse(x.userid) == userid).gameObject.transform);
+                    _newcoin.name = "andrbaharcoin@" + betamount + "_b";
                     _newcoin.GetComponent<Image>().sprite = getcoinsprite(betamount);
                     _newcoin.transform.parent = type_bets_transform[type - 1];
                     var randomplace = Random.Range(3, 43);
@@ -442,6 +425,7 @@ public class Dragon_gamemanager : MonoBehaviour
                 else
                 {
                     var _newcoin = Instantiate(Coin_prefab, users[1]);
+                    _newcoin.name = "andrbaharcoin@" + betamount + "_b";
                     _newcoin.GetComponent<Image>().sprite = getcoinsprite(betamount);
                     _newcoin.transform.parent = type_bets_transform[type - 1];
                     var randomplace = Random.Range(3, 43);
@@ -545,8 +529,8 @@ public class Dragon_gamemanager : MonoBehaviour
     internal void set_card_value(List<float> list)
     {
        
-        StartCoroutine(set_Win_card(System.Convert.ToInt32(list[0]), Dragon_side_card_transform));
-        StartCoroutine(set_Win_card(System.Convert.ToInt32(list[1]), Tiger_side_card_transform));
+        StartCoroutine(set_Win_card(System.Convert.ToInt32(list[0]) - 1, Dragon_side_card_transform));
+        StartCoroutine(set_Win_card(System.Convert.ToInt32(list[1]) - 1, Tiger_side_card_transform));
     }
 
     public IEnumerator set_Win_card(int cardsindex, Transform obj)

@@ -187,7 +187,7 @@ public class Dragon_socket_controller : MonoBehaviour
                     break;
 
                 case SocketEvetns_andrbhr.DISCONNECT:
-                    
+                    StartReconnectProcedure();
                     break;
 
                 case SocketEvetns_andrbhr.RECONNECT_ATTEMPT:
@@ -284,7 +284,7 @@ public class Dragon_socket_controller : MonoBehaviour
             jsonDataToBeSend = Json.Decode(requestAsString),
             requestDataStructure = requestAsString
         };
-        socketRequest.Add(request);
+        socketManager.Socket.Emit(request.emitEvent, request.jsonDataToBeSend);
     }
 
     void MatchCountDown(Socket socket, Packet packet, params object[] args)
@@ -686,7 +686,7 @@ public class Dragon_socket_controller : MonoBehaviour
             eventType = SocketEvetns_andrbhr.PLAY_GAME,
             data = argsAsString
         };
-
+        socketResponse.Add(newResponseObj);
         if (GetSocketState() == SocketState.ReConnecting)
         {
             SetSocketState(SocketState.Game_Running);
@@ -695,6 +695,7 @@ public class Dragon_socket_controller : MonoBehaviour
         JsonData u = JsonMapper.ToObject(newResponseObj.data);
 
                         SetTableId(u[0][0]["tableId"].ToString(), 0);
+        j = 0;
         for (int i = 0; i < u[0].Count; i++)
         {
             if (j < 6)
@@ -714,9 +715,9 @@ public class Dragon_socket_controller : MonoBehaviour
                     PlayerPersonalDetails s = GlobalGameManager.instance.GetPlayerPersonalDetails();
                     s.mainWallet = u[0][i]["mainWallet"].ToString();
                     s.winWallet = u[0][i]["winWallet"].ToString();
+                    float.TryParse(s.winWallet, out float winWalletAmount);
 
-
-                    s.gamePoints[0] = (float.Parse(s.mainWallet) + float.Parse(s.winWallet)).ToString();
+                    s.gamePoints[0] = (float.Parse(s.mainWallet) + winWalletAmount).ToString();
                     GlobalGameManager.instance.SetPlayerPersonalDetails(s);
 
                     Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(s.gamePoints[0]));
@@ -728,9 +729,9 @@ public class Dragon_socket_controller : MonoBehaviour
                 PlayerPersonalDetails s = GlobalGameManager.instance.GetPlayerPersonalDetails();
                 s.mainWallet = u[0][i]["mainWallet"].ToString();
                 s.winWallet = u[0][i]["winWallet"].ToString();
+                float.TryParse(s.winWallet, out float winWalletAmount);
 
-
-                s.gamePoints[0] = (float.Parse(s.mainWallet) + float.Parse(s.winWallet)).ToString();
+                s.gamePoints[0] = (float.Parse(s.mainWallet) + winWalletAmount).ToString();
                 GlobalGameManager.instance.SetPlayerPersonalDetails(s);
 
                 Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(s.gamePoints[0]));
@@ -763,7 +764,7 @@ public class Dragon_socket_controller : MonoBehaviour
                 ReconnectionDelayMax = System.TimeSpan.FromSeconds(4)
             };
 
-        socketManager = new SocketManager(new Uri("https://game-server.example/socket.io/"), socketOptions);
+        socketManager = new SocketManager(new Uri(GameConstants.dragon_vs_tiger_socket_url + "/socket.io/"), socketOptions);
 
         socketManager.Socket.On(SocketIOEventTypes.Connect, OnServerConnect);
         socketManager.Socket.On(SocketIOEventTypes.Disconnect, OnServerDisconnect);

@@ -111,7 +111,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         };
 
 
-        socketManager = new SocketManager(new Uri("https://game-server.example/socket.io/"), options);
+        socketManager = new SocketManager(new Uri(GameConstants.andarbahar_socket_url + "/socket.io/"), options);
         socketManager.Socket.On(SocketIOEventTypes.Connect, OnServerConnect);
         socketManager.Socket.On(SocketIOEventTypes.Disconnect, OnServerDisconnect);
         socketManager.Socket.On(SocketIOEventTypes.Error, OnError);
@@ -412,6 +412,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
             eventType = SocketEvetns_andrbhr.PLAY_GAME,
             data = serverResponse,
         };
+        socketResponse.Add(_response);
         #region code
         if (GetSocketState() == SocketState.ReConnecting)
         {
@@ -420,6 +421,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         }
         JsonData data = JsonMapper.ToObject(_response.data);
         SetTableId(data[0][0]["tableId"].ToString(), 0);
+        j = 0;
         for (int i = 0; i < data[0].Count; i++)
         {
             if (j < 6)
@@ -517,6 +519,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
             eventType = SocketEvetns_andrbhr.place_bet_timer,
             data = serverResponse
         };
+        socketResponse.Add(_response);
     }
 
     private void PlayerCountDown(Socket socket, Packet packet, params object[] args)
@@ -1372,7 +1375,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
             jsonDataToBeSend = convertedObject,
             requestDataStructure = jsonDataToBeSend
         };
-        socketRequest.Add(_socketRequest);
+        socketManager.Socket.Emit(_socketRequest.emitEvent, _socketRequest.jsonDataToBeSend);
     }
     #endregion
 

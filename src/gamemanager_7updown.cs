@@ -145,6 +145,7 @@ public class gamemanager_7updown : MonoBehaviour
     public void exit()
     {
         socket_controller_7updown.instance.LeaveTable();
+        socket_controller_7updown.instance.socketManager.Socket.Disconnect();
         SceneManager.LoadScene(0);
     }
 
@@ -187,25 +188,6 @@ public class gamemanager_7updown : MonoBehaviour
                     }
                 }
             }
-            foreach (Transform amt in t)
-            {
-                if (amt.name.Contains("7updowncoin"))
-                {
-                    if (UnityEngine.Random.Range(0, 3) == 1)
-                    {
-                        int s = UnityEngine.Random.Range(0, 5);
-                        amt.SetParent (players_opppent_profile[s].transform);
-                        amt.DOMove(players_opppent_profile[s].transform.position, 1f);
-                        Destroy(amt.gameObject, 1f);
-                    }
-                    else
-                    {
-                        amt.SetParent(users[1]);
-                        amt.DOMove(users[1].position, 1f);
-                        Destroy(amt.gameObject, 1f);
-                    }
-                }
-            }
 
         }
         
@@ -214,10 +196,11 @@ public class gamemanager_7updown : MonoBehaviour
     }
 
     public void referesh_usercoins() {
+        coins_user.text = GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
     }
     public void click_place_bet(int type)
     {
-        if( System.Convert.ToInt32( selected_bet_amount) > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet))
+        if( System.Convert.ToInt32( selected_bet_amount) > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
         {
             message_pnl.SetActive(true);
             message_txt.text = "insufficient balance.";
@@ -227,6 +210,7 @@ public class gamemanager_7updown : MonoBehaviour
         if (PlaceBet_time_txt.gameObject.active)
         {
             GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet) - selected_bet_amount).ToString();
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) - selected_bet_amount).ToString();
             referesh_usercoins();
             socket_controller_7updown.instance.Place_bet(selected_bet_amount.ToString(), type.ToString());
         }
@@ -239,6 +223,7 @@ public class gamemanager_7updown : MonoBehaviour
             if (userid == GlobalGameManager.USER_ID)
             {
                 GameObject g = Instantiate(Coin_prefab, users[0]);
+                g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
                 int h = UnityEngine.Random.Range(3, 43);
@@ -247,6 +232,7 @@ public class gamemanager_7updown : MonoBehaviour
             }else if(players_opppent_profile.Exists(k => int.Parse(k.userid) == userid))
             {
               GameObject g = Instantiate(Coin_prefab, players_opppent_profile.Find(k => int.Parse( k.userid) == userid).gameObject.transform);
+                g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
                 int h = UnityEngine.Random.Range(3, 43);
@@ -255,11 +241,21 @@ public class gamemanager_7updown : MonoBehaviour
             else
             {
                 GameObject g = Instantiate(Coin_prefab, users[1]);
+                g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
                 int h = UnityEngine.Random.Range(3, 43);
                 DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type - 1].GetChild(h).position, 1f, false);
             }
+        }
+    }
+
+    public void onWinner_Update(int userid, int betamount)
+    {
+        if (userid == GlobalGameManager.USER_ID)
+        {
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) + betamount).ToString();
+            referesh_usercoins();
         }
     }
 

@@ -270,9 +270,6 @@ public class gamemanager_andebhr : MonoBehaviour
     {
         Socket_Controller_andar_bahar.instance.LeaveTable();
         Destroy(GlobalGameManager.instance.gameObject);
-        Destroy(SocketIO_tp.SocketIOComponent.instance.gameObject);
-        Destroy(tp.TestSocketIO.Instance.gameObject);
-        Destroy(tp.DataManager.Instance.gameObject);
         Destroy(Socket_Controller_andar_bahar.instance.gameObject);
         Socket_Controller_andar_bahar.instance.socketManager.Socket.Disconnect();
         SceneManager.LoadScene(0);
@@ -443,33 +440,12 @@ public class gamemanager_andebhr : MonoBehaviour
                   
                 }
             }
-            // The second pass also reparents each chip to the seat it flies to.
-            foreach (Transform ele in item)
-            {
-                if (ele.name.Contains("andrbaharcoin"))
-                {
-                    if (UnityEngine.Random.Range(0, 3) == 1)
-                    {
-                        int _index = UnityEngine.Random.Range(0, 5);
-                        ele.SetParent(players_opppent_profile[_index].transform);
-                        ele.DOMove(players_opppent_profile[_index].transform.position, 1f);
-
-                        Destroy(ele.gameObject, 1.2f);
-                    }
-                    else
-                    {
-                        ele.SetParent(users[1]);
-                        ele.DOMove(users[1].transform.position, 1f);
-                        Destroy(ele.gameObject, 1.2f);
-                    }
-                   
-                }
-            }
         }
         StartCoroutine(start_betting_stop_betting_destroy(startbetting));
     }
     public void referesh_usercoins()
     {
+        coins_user.text = GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
     }
 
     /// <summary>
@@ -502,8 +478,10 @@ public class gamemanager_andebhr : MonoBehaviour
             int index = UnityEngine.Random.Range(0, 20);
             g.transform.DOMove(type_bets_transform[type - 1].GetChild(index).position, 1f);
 
-            // Deducts the bet from mainWallet locally before the server is told about it.
+            // Deducts the bet from mainWallet and the shown balance locally before the server is told about it.
             GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().mainWallet) - (selected_bet_amount)).ToString();
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) - selected_bet_amount).ToString();
+            referesh_usercoins();
             Socket_Controller_andar_bahar.instance.Place_bet(selected_bet_amount.ToString(), type.ToString());
         }
     }
@@ -542,7 +520,8 @@ public class gamemanager_andebhr : MonoBehaviour
     
    public int winning_amount;
     /// <summary>
-    /// Only the local user's win is stored, and ResetData later turns it into returning chips.
+    /// Only the local user's win is stored and added to the shown balance, and ResetData later turns it
+    /// into returning chips.
     /// </summary>
     public void onWinner_Update(int userid, int betamount)
     {
@@ -551,6 +530,8 @@ public class gamemanager_andebhr : MonoBehaviour
         {
             winning_amount = betamount;
             Debug.LogError("winning amount = " + winning_amount);
+            GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0] = (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) + betamount).ToString();
+            referesh_usercoins();
         }
     }
    

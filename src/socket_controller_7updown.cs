@@ -44,7 +44,7 @@ public class socket_controller_7updown : MonoBehaviour
     private const float RESPONSE_READ_DELAY = 0.2f;
     private const float REQUEST_SEND_DELAY = 0.2f;
 
-    private SocketManager socketManager;
+    public SocketManager socketManager;
     [SerializeField]
     private SocketState socketState;
 
@@ -133,7 +133,7 @@ public class socket_controller_7updown : MonoBehaviour
                 case SocketEvetns_andrbhr.CONNECT:
                     switch (socketState)
                     {
-                        case SocketState.NULL:
+                        case SocketState.Connecting:
                             {
                                 SetSocketState(SocketState.WaitingForOpponent);
                                 SendGameJoinRequest();
@@ -174,7 +174,7 @@ public class socket_controller_7updown : MonoBehaviour
                             {
                                 if (j < 6)
                                 {
-                                    Dragon_gamemanager.instance.players_opppent_profile[j].set_player_data(data[0][i]["userName"].ToString(), data[0][i]["userId"].ToString());
+                                    gamemanager_7updown.instance.players_opppent_profile[j].set_player_data(data[0][i]["userName"].ToString(), data[0][i]["userId"].ToString());
                                     j++;
                                 }
                                 else
@@ -190,7 +190,7 @@ public class socket_controller_7updown : MonoBehaviour
                         {
                             for (int i = j; i < 6; i++)
                             {
-                                Dragon_gamemanager.instance.players_opppent_profile[i].gameObject.SetActive(false);
+                                gamemanager_7updown.instance.players_opppent_profile[i].gameObject.SetActive(false);
                             }
                         }
 
@@ -209,12 +209,12 @@ public class socket_controller_7updown : MonoBehaviour
 
                         if (time > 0)
                         {
-                            Dragon_gamemanager.instance.update_place_bet_timmer(time, true);
+                            gamemanager_7updown.instance.update_place_bet_timmer(time, true);
 
                         }
                         else
                         {
-                            Dragon_gamemanager.instance.update_place_bet_timmer(time, false);
+                            gamemanager_7updown.instance.update_place_bet_timmer(time, false);
                         }
 
                         lastServerResponse = response.data;
@@ -259,7 +259,7 @@ public class socket_controller_7updown : MonoBehaviour
             requestDataStructure = requestData
         };
 
-        socketRequest.Add(socketrequest);
+        socketManager.Socket.Emit(socketrequest.emitEvent, new object[] { socketrequest.jsonDataToBeSend });
     }
 
 
@@ -272,12 +272,12 @@ public class socket_controller_7updown : MonoBehaviour
 
         if (time>0)
         {
-            Dragon_gamemanager.instance.update_place_bet_timmer(time,true);
+            gamemanager_7updown.instance.update_place_bet_timmer(time,true);
 
         }
         else
         {
-            Dragon_gamemanager.instance.update_place_bet_timmer(time, false);
+            gamemanager_7updown.instance.update_place_bet_timmer(time, false);
         }
 
         SocketResponse response = new SocketResponse
@@ -285,6 +285,7 @@ public class socket_controller_7updown : MonoBehaviour
             eventType = SocketEvetns_andrbhr.place_bet_timer,
             data = data
         };
+        socketResponse.Add(response);
     }
 
     private void OnError(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -404,7 +405,7 @@ public class socket_controller_7updown : MonoBehaviour
         int bet_amount = Convert.ToInt32(data_[0]["betAmt"].ToString());
         int type = Convert.ToInt32(data_[0]["type"].ToString());
 
-        Dragon_gamemanager.instance.onplacebet(userId, bet_amount, type);
+        gamemanager_7updown.instance.onplacebet(userId, bet_amount, type);
     }
 
     private void onandar_card_recive(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -462,6 +463,7 @@ public class socket_controller_7updown : MonoBehaviour
         Debug.LogError("onupdateWinning = " + data + "  Time = " + System.DateTime.Now);
 
         JsonData data2_ = JsonMapper.ToObject(data);
+        gamemanager_7updown.instance.onWinner_Update(Convert.ToInt32(data2_[0]["userId"].ToString()), Convert.ToInt32(data2_[0]["winAmt"].ToString()));
      
        
     }
@@ -476,14 +478,14 @@ public class socket_controller_7updown : MonoBehaviour
 
         List<card_data_ab> list_player_info_1 = JsonConvert.DeserializeObject<List<card_data_ab>>(data);
 
-        Dragon_gamemanager.instance.settrumpcard((Convert.ToInt32(list_player_info_1[0].cardIndexNo.Split(new char[] { '.' })[0])) - 1, Convert.ToInt32(list_player_info_1[0].cardNo.Split(new char[] { '.' })[0]));
+        gamemanager_7updown.instance.settrumpcard((Convert.ToInt32(list_player_info_1[0].cardIndexNo.Split(new char[] { '.' })[0])) - 1, Convert.ToInt32(list_player_info_1[0].cardNo.Split(new char[] { '.' })[0]));
     }
     private void onResetData(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
     {
         string data = JsonMapper.ToJson(args);
 
         Debug.Log("oNResetData = " + data + "  Time = " + System.DateTime.Now);
-        Dragon_gamemanager.instance.ResetData();
+        gamemanager_7updown.instance.ResetData();
     }
 
     private void onDiceData(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -495,7 +497,7 @@ public class socket_controller_7updown : MonoBehaviour
         List<float[]> list_player_info_1 = JsonConvert.DeserializeObject<List<float[]>>(data);
 
         float[] array = list_player_info_1[0];
-        Dragon_gamemanager.instance.oNDICE_RESULT(array);
+        gamemanager_7updown.instance.oNDICE_RESULT(array);
     }
     private void onlastWinnings(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
     {
@@ -507,6 +509,7 @@ public class socket_controller_7updown : MonoBehaviour
 
         List<List<last_history>> list_player_info_1 = JsonConvert.DeserializeObject<List<List<last_history>>>(data);
         Debug.Log("data count = " + (list_player_info_1[0].Count));
+        gamemanager_7updown.instance.set_history(list_player_info_1[0]);
     }
 
     private void onlastTrumpCards(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -693,6 +696,7 @@ public class socket_controller_7updown : MonoBehaviour
             eventType = SocketEvetns_andrbhr.PLAY_GAME,
             data = data
         };
+        socketResponse.Add(response);
 
 
         if (GetSocketState() == SocketState.ReConnecting)
@@ -706,6 +710,7 @@ public class socket_controller_7updown : MonoBehaviour
 
 
         SetTableId(data2[0][0]["tableId"].ToString(), 0);
+        j = 0;
 
         for (int i = 0; i < data2[0].Count; i++)
         {
@@ -717,7 +722,7 @@ public class socket_controller_7updown : MonoBehaviour
                 {
                     if (j < 6)
                     {
-                        Dragon_gamemanager.instance.players_opppent_profile[j].set_player_data(data2[0][i]["profilePic"].ToString(), data2[0][i]["userName"].ToString(), data2[0][i]["userId"].ToString());
+                        gamemanager_7updown.instance.players_opppent_profile[j].set_player_data(data2[0][i]["profilePic"].ToString(), data2[0][i]["userName"].ToString(), data2[0][i]["userId"].ToString());
                         j++;
                     }
                 }
@@ -727,9 +732,11 @@ public class socket_controller_7updown : MonoBehaviour
 
                     playerPersonalDetails.mainWallet = data2[0][i]["mainWallet"].ToString();
                     playerPersonalDetails.winWallet = data2[0][i]["winWallet"].ToString();
+                    float.TryParse(playerPersonalDetails.winWallet, out float winWalletAmount);
+                    playerPersonalDetails.gamePoints[0] = (float.Parse(playerPersonalDetails.mainWallet) + winWalletAmount).ToString();
                     GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
 
-                    Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse((data2[0][i]["mainWallet"].ToString())) + float.Parse((data2[0][i]["winWallet"].ToString())));
+                    gamemanager_7updown.instance.onupdate_wallet_amount(float.Parse(playerPersonalDetails.gamePoints[0]));
 
                 }
             }
@@ -742,9 +749,11 @@ public class socket_controller_7updown : MonoBehaviour
 
                 playerPersonalDetails.mainWallet = data2[0][i]["mainWallet"].ToString();
                 playerPersonalDetails.winWallet = data2[0][i]["winWallet"].ToString();
+                float.TryParse(playerPersonalDetails.winWallet, out float winWalletAmount);
+                playerPersonalDetails.gamePoints[0] = (float.Parse(playerPersonalDetails.mainWallet) + winWalletAmount).ToString();
                 GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
 
-                Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse((data2[0][i]["mainWallet"].ToString())) + float.Parse((data2[0][i]["winWallet"].ToString())));
+                gamemanager_7updown.instance.onupdate_wallet_amount(float.Parse(playerPersonalDetails.gamePoints[0]));
             }
         }
 
@@ -752,7 +761,7 @@ public class socket_controller_7updown : MonoBehaviour
         {
             for (int i = j; i < 6; i++)
             {
-                Dragon_gamemanager.instance.players_opppent_profile[i].gameObject.SetActive(false);
+                gamemanager_7updown.instance.players_opppent_profile[i].gameObject.SetActive(false);
             }
         }
     }
@@ -776,7 +785,7 @@ public class socket_controller_7updown : MonoBehaviour
 
 
 
-        socketManager = new SocketManager(new System.Uri("https://game-server.example/socket.io/"), options);
+        socketManager = new SocketManager(new System.Uri(GameConstants._7updown_socket_url + "/socket.io/"), options);
 
         socketManager.Socket.On(SocketIOEventTypes.Connect, OnServerConnect);
         socketManager.Socket.On(SocketIOEventTypes.Disconnect, OnServerDisconnect);
