@@ -13,6 +13,7 @@ namespace GamesHost
         public static void Define()
         {
             EngineLoop.DefineScene(0, "hub", Hub);
+            DefineBettingScenes();
         }
 
         static void Camera(SceneBuilder scene)
@@ -50,6 +51,7 @@ namespace GamesHost
             GameObject main = controller.screens[(int)ScreenType.MAIN_MENU];
             GameObject banner = SceneBuilder.Child(main, "Banner", typeof(autoscroll_banner_ad), typeof(AnimatableObject));
             SceneBuilder.Fill(banner, 0);
+            SevenUpDownEntry(main);
             controller.screens[(int)ScreenType.MESSAGE].AddComponent<MessageScript>();
             GameObject registration = controller.screens[(int)ScreenType.REGISTRATION];
             registration.AddComponent<RegistationController>().windows = new[]

@@ -79,7 +79,7 @@ namespace GamesHost
         bool Click(string path)
         {
             GameObject go = Require(path);
-            var handler = go.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>().FirstOrDefault();
+            var handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
             if (handler == null) throw new ArgumentException("nothing to click at " + path);
             if (handler is Selectable s && !s.IsInteractable()) throw new ArgumentException(path + " is not interactable");
             handler.OnPointerClick(new PointerEventData { pointerPress = go });

@@ -1,6 +1,7 @@
 // Stand-in for BestHTTP's Socket.IO socket (BestHTTP.SocketIO.Socket, Packet, Error, the event and error enums,
-// BestHTTP.SocketIO.Events.SocketIOCallback): handlers run on the frame loop's thread with the event's
-// arguments decoded as BestHTTP.JSON.Json.Decode gives them; emitted arguments go out as their Json.Encode text.
+// BestHTTP.SocketIO.Events.SocketIOCallback): handlers run on the frame loop's thread, in the order the events came,
+// with the event's arguments decoded as BestHTTP.JSON.Json.Decode gives them; emitted arguments go out as their
+// Json.Encode text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,11 +75,9 @@ namespace BestHTTP.SocketIO
             };
             client.OnReconnected += (s, n) => Raise("reconnect");
             client.OnReconnectFailed += (s, e) => Raise("reconnect_failed");
-            client.OnAny((name, response) =>
-            {
-                Raise(name, (Json.Decode(response.ToString()) as List<object> ?? new List<object>()).ToArray());
-            });
         }
+
+        static readonly string[] Own = { "connect", "disconnect", "error", "reconnect", "reconnecting", "reconnect_attempt", "reconnect_failed" };
 
         public string Id { get { return client.Id; } }
         public bool IsOpen { get { return open; } }
@@ -87,7 +86,18 @@ namespace BestHTTP.SocketIO
 
         public void On(string eventName, SocketIOCallback callback)
         {
-            if (!handlers.TryGetValue(eventName, out var list)) handlers[eventName] = list = new List<SocketIOCallback>();
+            if (!handlers.TryGetValue(eventName, out var list))
+            {
+                handlers[eventName] = list = new List<SocketIOCallback>();
+                // An async handler: SocketIOClient runs it as the packet is read (plain handlers go to the thread
+                // pool, out of order), so the events reach the loop in the order the server sent them.
+                if (!Own.Contains(eventName))
+                    client.On(eventName, response =>
+                    {
+                        Raise(eventName, (Json.Decode(response.ToString()) as List<object> ?? new List<object>()).ToArray());
+                        return Task.CompletedTask;
+                    });
+            }
             list.Add(callback);
         }
 
@@ -106,7 +116,11 @@ namespace BestHTTP.SocketIO
             }
         }
 
-        public void Disconnect() { manager.Close(); }
+        /// <summary>Closes the connection once the events emitted before are sent, as BestHTTP's packet queue does.</summary>
+        public void Disconnect()
+        {
+            lock (gate) sending = sending.ContinueWith(t => manager.Close());
+        }
 
         void Send(string eventName, object[] data)
         {

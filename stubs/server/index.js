@@ -24,7 +24,7 @@ const SERVERS = {
   'api.gameserver.example': ['common'],                       // avatar_controller updateimage
   'payment.gameserver.example': ['common'],                   // GameConstants.PAYMENT_BASE_URL (Kyc, withdraw)
   'rummy.gameserver.example': ['cardgame'],                   // GameConstants.Rummy_socket_url
-  'game-server.example': ['andarbahar', 'dragontiger', 'updown7', 'ludo'], // one socket.io server shared by the betting games and Ludo's CheckPreviousGameStatus
+  'game-server.example': ['ludo'],                           // Ludo's CheckPreviousGameStatus socket
   'andarbahar.gameserver.example': ['andarbahar'],            // GameConstants.andarbahar_socket_url
   'dvst.gameserver.example': ['dragontiger'],                 // GameConstants.dragon_vs_tiger_socket_url
   '7updown.gameserver.example': ['updown7'],                  // GameConstants._7updown_socket_url
