@@ -5,7 +5,7 @@
 // game's own result events, one updateWinning a bettor, resetData, then the last results.
 // joinRoom seats a user (a user sits once: a second join moves the seat to the new socket), userReconnect
 // seats him again at his table, leftFromTable frees the seat and tells the table (leaveUser); a dropped
-// socket keeps its seat until the round ends.
+// socket keeps its seat until the next round starts.
 'use strict';
 
 const COUNTDOWN = 8;     // seconds of betting
@@ -35,7 +35,7 @@ function server(game) {
   let count = 0;
 
   function table(io) {
-    const t = { id: game.prefix + '-' + (++count), io, players: [], bets: [], open: false, running: false, history: [] };
+    const t = { id: game.prefix + '-' + (++count), io, players: [], bets: [], open: false, round: 0, history: [] };
     for (let i = 0; i < 12; i++) t.history.push(game.deal());
     tables.push(t);
     return t;
@@ -49,24 +49,26 @@ function server(game) {
       mainWallet: wallet(p.userId).mainWallet, winWallet: wallet(p.userId).winWallet })));
   }
 
+  // Rounds follow each other while someone is connected; a player joining an abandoned table starts afresh.
   async function run(t) {
-    t.running = true;
-    while (connected(t)) {
+    const round = ++t.round, live = () => t.round === round && connected(t);
+    while (live()) {
       t.players = t.players.filter((p) => p.socket);
       t.bets = [];
       sendPlayers(t);
-      for (let n = COUNTDOWN; n >= 0 && connected(t); n--) {
+      for (let n = COUNTDOWN; n >= 0 && live(); n--) {
         t.open = n > 0;
         emit(t, 'waitingCountdown', n);
         if (n > 0) await sleep(1000);
       }
-      if (!connected(t)) break;
       const result = game.deal();
       for (const [event, data] of result.steps) {
+        if (!live()) return;
         emit(t, event, data);
         await sleep(game.step);
       }
       await sleep(1000);
+      if (!live()) return;
       for (const userId of new Set(t.bets.map((b) => b.userId))) {
         const winAmt = t.bets.filter((b) => b.userId === userId && b.type === result.type).reduce((sum, b) => sum + b.amount * game.odds[b.type], 0);
         wallet(userId).winWallet += winAmt;
@@ -77,23 +79,23 @@ function server(game) {
       for (const [event, data] of game.last(t.history)) emit(t, event, data);
       await sleep(PAUSE);
     }
-    t.players = t.players.filter((p) => p.socket);
-    t.running = false;
   }
 
   function join(socket, io, userId, tableId) {
-    let t = tables.find((x) => x.players.some((p) => p.userId === userId));
+    let t = tables.find((x) => x.players.some((p) => p.userId === userId)), idle;
     if (t) {
+      idle = !connected(t);
       const p = t.players.find((x) => x.userId === userId);
       if (p.socket && p.socket !== socket) p.socket.disconnect(true);
       p.socket = socket;
     } else {
       t = tables.find((x) => x.id === tableId && x.players.length < SEATS) || tables.find((x) => x.players.length < SEATS) || table(io);
+      idle = !connected(t);
       t.players.push({ userId, socket });
     }
     socket.join(t.id);
     sendPlayers(t);
-    if (!t.running) run(t);
+    if (idle) run(t);
   }
 
   function leave(socket) {
