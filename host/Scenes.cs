@@ -15,6 +15,7 @@ namespace GamesHost
             EngineLoop.DefineScene(0, "hub", Hub);
             EngineLoop.DefineScene(2, "teenpatti", TeenPatti);
             EngineLoop.DefineScene(3, "ludo", LudoScene);
+            DefineBettingScenes();
         }
 
         static void Camera(SceneBuilder scene)
@@ -52,6 +53,7 @@ namespace GamesHost
             GameObject main = controller.screens[(int)ScreenType.MAIN_MENU];
             GameObject banner = SceneBuilder.Child(main, "Banner", typeof(autoscroll_banner_ad), typeof(AnimatableObject));
             SceneBuilder.Fill(banner, 0);
+            SevenUpDownEntry(main);
             controller.screens[(int)ScreenType.MESSAGE].AddComponent<MessageScript>();
             GameObject registration = controller.screens[(int)ScreenType.REGISTRATION];
             registration.AddComponent<RegistationController>().windows = new[]
