@@ -28,6 +28,8 @@ namespace GamesHost
             Camera(scene);
             GameObject manager = scene.Root("GlobalGameManager", typeof(GlobalGameManager), typeof(WebServices));
             manager.GetComponent<GlobalGameManager>().gameScensPrefabs = new[] { MainMenuPrefab(), InGamePrefab() };
+            scene.Root("SoundManager", typeof(SoundManager));
+            scene.Root("DeviceButtonHandller", typeof(DeviceButtonHandller));
             scene.Finish();
         }
 
@@ -58,6 +60,7 @@ namespace GamesHost
                 SceneBuilder.Child(registration, "UpdatePassword"),
             };
             MenuScreens(controller);
+            TableSelectionScreen(controller);
             foreach (GameObject screen in controller.screens) SceneBuilder.Fill(screen, 0);
             SceneBuilder.Fill(menu, 0);
             return menu;

@@ -27,11 +27,20 @@ namespace GamesHost
             catch (SocketException) { return false; }
         }
 
+        /// <summary>stubs/server in the first folder upward that has one (GAMES_HOSTS may name a hosts file elsewhere).</summary>
+        static string ServerFolder()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                    if (File.Exists(Path.Combine(d.FullName, "stubs", "server", "index.js"))) return Path.Combine(d.FullName, "stubs", "server");
+            return Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
+        }
+
         public static void EnsureRunning()
         {
             int[] ports = Ports();
             if (ports.Length == 0 || ports.All(Answers)) return;
-            string dir = Path.Combine(Path.GetDirectoryName(HostMap.FilePath), "server");
+            string dir = ServerFolder();
             server = Process.Start(new ProcessStartInfo("node", "\"" + dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (Environment.GetEnvironmentVariable("GAMES_SERVER_LOG") == "1" && e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
             server.BeginOutputReadLine();

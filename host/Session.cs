@@ -40,6 +40,8 @@ namespace GamesHost
                     case "click": return Click(words[1]);
                     case "type": return Type(words[1], words.Length > 2 ? words[2] : "");
                     case "call": return Call(words[1], words.Length > 2 ? words[2] : "");
+                    case "tap": return Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
+                    case "key": return Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return true;
                     case "show": Show(words.Length > 1 ? words[1] : null); return true;
                     case "quit": Quit(); return true;
@@ -79,10 +81,31 @@ namespace GamesHost
         bool Click(string path)
         {
             GameObject go = Require(path);
-            var handler = go.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>().FirstOrDefault();
+            var handler = go.GetComponents<Component>().OfType<IPointerClickHandler>().FirstOrDefault();
             if (handler == null) throw new ArgumentException("nothing to click at " + path);
             if (handler is Selectable s && !s.IsInteractable()) throw new ArgumentException(path + " is not interactable");
             handler.OnPointerClick(new PointerEventData { pointerPress = go });
+            EngineLoop.Step(0f);
+            return true;
+        }
+
+        /// <summary>A touch on the n-th active object at the path (a card, a pile): pressed for one frame, then lifted.</summary>
+        bool Tap(string path, int n)
+        {
+            GameObject go = Require(path);
+            GameObject target = go.transform.parent == null ? go : go.transform.parent.Cast<Transform>()
+                .Where(t => t.name == go.name && t.gameObject.activeInHierarchy).ElementAt(n).gameObject;
+            Input.mousePosition = UnityEngine.Camera.main.WorldToScreenPoint(target.transform.position);
+            Input.PressKey(KeyCode.Mouse0);
+            EngineLoop.Step(0f);
+            EngineLoop.Step(0f);
+            return true;
+        }
+
+        /// <summary>A device key (Escape for back, Tab, Return) held down for one frame.</summary>
+        bool Key(KeyCode key)
+        {
+            Input.PressKey(key);
             EngineLoop.Step(0f);
             return true;
         }

@@ -36,6 +36,8 @@ public class CheckPreviousGameStatus : MonoBehaviour
             else
             {
                 MainMenuController.instance.ToggleRuningGame(true,parsedData.gameType.ToString());
+                GlobalGameManager.instance.SetRoomData(parsedData);
+                GlobalGameManager.instance.TogglePreviousMatchStatus(true);
             }
         }
         socketManager.Close();

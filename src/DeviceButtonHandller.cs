@@ -4,7 +4,7 @@ public class DeviceButtonHandller : MonoBehaviour
 {
     public void OnClickOnBackButton()
     {
-        if (GlobalGameManager.instance.GetSceneName() != SceneName.MainMenu)     //ingame scene
+        if (GlobalGameManager.instance.GetSceneName() != GameScenes.MainMenu)     //ingame scene
         {
             if (InGameUiManager.instance.IsButtonLock())
             {

@@ -3,5 +3,9 @@ public enum InGameUiEvents
     Leave_Room,
     Settings,
     Chat,
-    Drop
+    Drop,
+    Sort,
+    Group,
+    Discard,
+    Finish
 }

@@ -68,7 +68,52 @@ public class InGameUiManager : MonoBehaviour
                     }, () => { });
                 }
                 break;
+            case InGameUiEvents.Sort:
+                GroupCards(false);
+                break;
+            case InGameUiEvents.Group:
+                GroupCards(true);
+                break;
+            case InGameUiEvents.Discard:
+            case InGameUiEvents.Finish:
+                Player myPlayer = InGameManager.instance.GetMyPlayerObject();
+                Card selectedCard = myPlayer.GetCards().Find(x => x.IsSelected());
+                if (selectedCard != null && myPlayer.GetPlayerAction() == PlayerAction.PutCard)
+                {
+                    InGameManager.instance.OnPlayerActionCompleted(PlayerAction.PutCard, uiEvent == InGameUiEvents.Discard ? CardType.DiscardedCard : CardType.FinishCard, selectedCard);
+                }
+                break;
         }
+    }
+
+    void GroupCards(bool isSelectedOnly)
+    {
+        Player myPlayer = InGameManager.instance.GetMyPlayerObject();
+        if (isSelectedOnly)
+        {
+            int groupId = 0;
+            foreach (Card card in myPlayer.GetCards())
+            {
+                groupId = Mathf.Max(groupId, card.GetGroupId() + 1);
+            }
+            foreach (Card card in myPlayer.GetCards().FindAll(x => x.IsSelected()))
+            {
+                myPlayer.RemoveCard(card);
+                card.SetGroupId(groupId);
+                myPlayer.InsertCard(card, myPlayer.GetCards().Count);
+            }
+        }
+        else
+        {
+            myPlayer.SetCards(myPlayer.GetCards());
+        }
+        foreach (Card card in myPlayer.GetCards())
+        {
+            card.UnSelectCard(false, false);
+        }
+        myPlayer.ResetCardLayer();
+        myPlayer.SetCardGroupPos(true);
+        DestroyOldScreen(UIScreenLayers.LAYER_3, false);
     }
 
     public void GoToMainMenu(bool isLeaveTable)

@@ -162,6 +162,11 @@ public class MainMenuController : MonoBehaviour
         runningGameText.text = gameName;
     }
 
+    public void OnClickOnRunningGame()
+    {
+        GlobalGameManager.instance.LoadScene(GameScenes.InGame);
+    }
+
     public void UpdateAllText()
     {
         PlayerPersonalDetails playerDetails = GlobalGameManager.instance.GetPlayerPersonalDetails();

@@ -395,7 +395,15 @@ public class SocketController : MonoBehaviour
                 {
                     case SocketState.Connecting:
                         SetSocketState(SocketState.WaitingForOpponent);
-                        SendGameJoinRequest();
+                        if (GlobalGameManager.instance.IsPreviousTableAvailable())
+                        {
+                            tableId = PlayerPrefsData.GetString(PrefsKey.TableId);
+                            RequestForMatchStatus();
+                        }
+                        else
+                        {
+                            SendGameJoinRequest();
+                        }
                         break;
                     case SocketState.ReConnecting:
                         RequestForMatchStatus();
