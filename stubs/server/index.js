@@ -20,7 +20,7 @@ const { Server } = require('socket.io');
 const SERVERS = {
   'node.cardgame.example': ['common', 'cardgame'],            // common API (clubs, banners, password) + CheckPreviousGameStatus socket
   '203.0.113.10:3005': ['common'],                            // GameConstants.COMMON_API_URL
-  'node.gameserver.example': ['common'],                      // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw, transferamount
+  'node.gameserver.example': ['common', 'rummyrooms'],        // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw, transferamount; getrummyrooms
   'api.gameserver.example': ['common'],                       // avatar_controller updateimage
   'payment.gameserver.example': ['common'],                   // GameConstants.PAYMENT_BASE_URL (Kyc, withdraw)
   'rummy.gameserver.example': ['cardgame'],                   // GameConstants.Rummy_socket_url
