@@ -1,0 +1,147 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Games.Tests
+{
+    /// <summary>The card game's table (jobs R1-R14), opened from the hub's menu as a player does.</summary>
+    public class RummyTests : Engine
+    {
+        const string Table = "InGame(Clone)";
+        GamesHost.Session session;
+
+        static InGameManager Game { get { return InGameManager.instance; } }
+        static Player Me { get { return Game.GetMyPlayerObject(); } }
+
+        void Do(string command) { Assert.True(session.Execute(command), command); }
+
+        static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+        static string Text(string path) { return GamesHost.Session.Find(path).GetComponent<Text>().text; }
+
+        /// <summary>A touch on a card or a pile.</summary>
+        void Tap(GameObject go)
+        {
+            int n = go.transform.parent.Cast<Transform>().Where(t => t.name == go.name && t.gameObject.activeInHierarchy).ToList().IndexOf(go.transform);
+            Do("tap " + PathOf(go.transform) + " " + n);
+        }
+
+        /// <summary>Runs the game (the client and the server stand-in alike) until the condition holds.</summary>
+        static void Play(Func<bool> condition, float seconds = 60f)
+        {
+            var watch = Stopwatch.StartNew();
+            double last = 0;
+            while (!condition() && watch.Elapsed.TotalSeconds < seconds)
+            {
+                Thread.Sleep(10);
+                double now = watch.Elapsed.TotalSeconds;
+                EngineLoop.Step((float)(now - last));
+                last = now;
+            }
+            Assert.True(condition(), "timed out waiting");
+        }
+
+        /// <summary>Starts the hub, opens TABLE_SELECTION from the main menu and picks the room.</summary>
+        void OpenTable(string roomId)
+        {
+            session = Start("hub");
+            Run(0.5f);
+            Do("call MainMenu(Clone) MainMenuController.ToggleScreen TABLE_SELECTION");
+            string room = "MainMenu(Clone)/Layer1/TABLE_SELECTION/container/" + roomId;
+            RunUntil(() => GamesHost.Session.Find(room) != null);
+            Do("click " + room);
+        }
+
+        static bool MyTurnToDraw()
+        {
+            return Game != null && Me != null && Game.tableCards[0].activeInHierarchy && Me.GetPlayerAction() == PlayerAction.PickCard;
+        }
+
+        [Fact]
+        public void R14_OfflineTableDealsAgainstTheComputerAndTurnsGoRound()
+        {
+            OpenTable("rummy-offline-2");
+            Play(MyTurnToDraw);
+            Run(1.5f);
+            Assert.Equal(13, Me.GetCards().Count);
+            int discarded = Game.GetComponent<DiscardedCardHistoryManager>().GetDiscardedCardHistoryData().playerDiscardedCardHistory.Sum(p => p.cards.Count);
+
+            Tap(Game.tableCards[(int)CardType.Stack]);
+            Play(() => Me.GetPlayerAction() == PlayerAction.PutCard && Me.GetCards().Count == 14);
+            Card drawn = Me.GetCards().Last();
+            Tap(drawn.gameObject);
+            Assert.NotNull(GamesHost.Session.Find(Table + "/Layer3/DiscardPopUp"));
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Discard");
+            Play(() => Game.GetCurrentTurn() != GlobalGameManager.USER_ID);
+            Assert.Equal(13, Me.GetCards().Count);
+            Assert.Equal(drawn.GetCardData().cardsSprite, Game.tableCards[(int)CardType.DiscardedCard].GetComponent<SpriteRenderer>().sprite);
+
+            Play(MyTurnToDraw);
+            Assert.Equal(discarded + 2, Game.GetComponent<DiscardedCardHistoryManager>().GetDiscardedCardHistoryData().playerDiscardedCardHistory.Sum(p => p.cards.Count));
+        }
+    
+        static Card[] Meld(Func<Card, Card, bool> together)
+        {
+            var cards = Me.GetCards().Where(c => c.GetCardData().cardNumber != CardNumber.JOKER).ToList();
+            return cards.Select(a => cards.Where(b => together(a, b)).Distinct().Take(3).ToArray()).First(m => m.Length == 3);
+        }
+
+        [Fact]
+        public void R5_CardsAreSortedGroupedAndTheGroupsLabelled()
+        {
+            UnityEngine.Random.InitState(4); // this player's hand then holds a pure sequence and a set
+            OpenTable("rummy-offline-2");
+            Play(() => Game != null && Me != null && Game.tableCards[0].activeInHierarchy);
+            Run(1.5f);
+
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Sort");
+            Run(1f);
+            Assert.Equal(Me.GetCards().Select(c => c.GetCardData().cardIcon).Distinct().Count(), Me.GetAllCardsGroup().Count);
+
+            Card[] sequence = Meld((a, b) => b.GetCardData().cardIcon == a.GetCardData().cardIcon
+                && b.GetCardData().cardNumber - a.GetCardData().cardNumber >= 0 && b.GetCardData().cardNumber - a.GetCardData().cardNumber <= 2);
+            Card[] set = Meld((a, b) => b.GetCardData().cardNumber == a.GetCardData().cardNumber && !CardsManager.IsJokerCard(a.GetCardData()));
+            foreach (Card[] meld in new[] { sequence, set })
+            {
+                foreach (Card card in meld) Tap(card.gameObject);
+                Assert.NotNull(GamesHost.Session.Find(Table + "/Layer3/GroupPopUp"));
+                Do("call " + Table + " InGameUiManager.HandleUiEvents Group");
+                Run(1f);
+                Assert.Equal(meld.OrderBy(c => c.GetCardData().cardNumber), Me.GetAllCardsGroup().Last().OrderBy(c => c.GetCardData().cardNumber));
+            }
+            string[] labels = Game.allCardsParent.GetComponentsInChildren<CardStrip>().Select(strip => strip.text.text).ToArray();
+            Assert.Equal(Me.GetAllCardsGroup().Count, labels.Length);
+            Assert.Contains("Pure Life", labels);
+            Assert.Contains("2nd Life Needed", labels);
+        }
+
+        [Fact]
+        public void R12_SettingsAndTheDeviceBackKey()
+        {
+            OpenTable("rummy-offline-2");
+            Play(() => Game != null && Me != null);
+            Run(1f);
+
+            Do("key Escape");
+            Assert.Equal("Do you want to leave this table?", Text(Table + "/Layer4/LeavePopUp/messageText"));
+            Run(1f);
+            Do("key Escape");
+            Run(0.1f);
+            Assert.Null(GamesHost.Session.Find(Table + "/Layer4/LeavePopUp"));
+
+            Run(1f);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Settings");
+            string sound = Table + "/Layer1/Settings/Black_BG/BackgroundSoundSettings/ToggleButton";
+            Assert.True(SoundManager.instance.bgMusic.isPlaying);
+            Do("click " + sound);
+            Assert.False(SoundManager.instance.bgMusic.isPlaying);
+            Assert.False(GlobalGameManager.instance.GetSettingsData().settings[(int)SettingsType.BackgroundSoundSettings]);
+            Assert.Contains("\"settings\":[false,true]", PlayerPrefs.GetString("Settings"));
+            Assert.Equal("offSprite", GamesHost.Session.Find(sound).GetComponent<Image>().sprite.name);
+        }
+    }
+}
