@@ -395,15 +395,7 @@ public class SocketController : MonoBehaviour
                 {
                     case SocketState.Connecting:
                         SetSocketState(SocketState.WaitingForOpponent);
-                        if (GlobalGameManager.instance.IsPreviousTableAvailable())
-                        {
-                            tableId = PlayerPrefsData.GetString(PrefsKey.TableId);
-                            RequestForMatchStatus();
-                        }
-                        else
-                        {
-                            SendGameJoinRequest();
-                        }
+                        SendGameJoinRequest();
                         break;
                     case SocketState.ReConnecting:
                         RequestForMatchStatus();
