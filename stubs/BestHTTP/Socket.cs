@@ -1,6 +1,6 @@
 // Stand-in for BestHTTP's Socket.IO socket (BestHTTP.SocketIO.Socket, Packet, Error, the event and error enums,
 // BestHTTP.SocketIO.Events.SocketIOCallback): handlers run on the frame loop's thread with the event's
-// arguments decoded as BestHTTP.JSON.Json.Decode gives them; emitted arguments go out as their Json.Encode text.
+// arguments decoded as BestHTTP.JSON.Json.Decode gives them, in the order they came; emitted arguments go out as their Json.Encode text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +8,8 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using BestHTTP.JSON;
 using BestHTTP.SocketIO.Events;
+using SocketIOClient.Transport;
+using SocketIOClient.Transport.WebSockets;
 using UnityEngine;
 
 namespace BestHTTP.SocketIO.Events
@@ -74,10 +76,21 @@ namespace BestHTTP.SocketIO
             };
             client.OnReconnected += (s, n) => Raise("reconnect");
             client.OnReconnectFailed += (s, e) => Raise("reconnect_failed");
-            client.OnAny((name, response) =>
+            // Events are read from the websocket's text frames, in the order they came: SocketIOClient 3.1.2 hands each
+            // event to its OnAny handlers through Task.Run, which can swap events that come close together.
+            Func<IClientWebSocket> provider = client.ClientWebSocketProvider;
+            client.ClientWebSocketProvider = () => new OrderedWebSocket(provider(), OnFrame);
+        }
+
+        // A socket.io event of the root namespace: "42" (engine.io message, socket.io event), then the JSON array.
+        void OnFrame(string frame)
+        {
+            int start = frame.IndexOf('[');
+            if (!frame.StartsWith("42") || start < 0) return;
+            if (Json.Decode(frame.Substring(start)) is List<object> list && list.Count > 0 && list[0] is string name)
             {
-                Raise(name, (Json.Decode(response.ToString()) as List<object> ?? new List<object>()).ToArray());
-            });
+                Raise(name, list.Skip(1).ToArray());
+            }
         }
 
         public string Id { get { return client.Id; } }
@@ -133,6 +146,43 @@ namespace BestHTTP.SocketIO
                     }
                 }
             });
+        }
+    }
+
+    /// <summary>SocketIOClient's websocket, passed through; each whole text frame is also handed to onText, in order.</summary>
+    class OrderedWebSocket : IClientWebSocket, IDisposable
+    {
+        readonly IClientWebSocket inner;
+        readonly Action<string> onText;
+        readonly List<byte> text = new List<byte>();
+
+        public OrderedWebSocket(IClientWebSocket inner, Action<string> onText)
+        {
+            this.inner = inner;
+            this.onText = onText;
+        }
+
+        public WebSocketState State { get { return inner.State; } }
+        public Task ConnectAsync(Uri uri, System.Threading.CancellationToken token) { return inner.ConnectAsync(uri, token); }
+        public Task DisconnectAsync(System.Threading.CancellationToken token) { return inner.DisconnectAsync(token); }
+        public Task SendAsync(byte[] bytes, TransportMessageType type, bool endOfMessage, System.Threading.CancellationToken token) { return inner.SendAsync(bytes, type, endOfMessage, token); }
+        public void AddHeader(string key, string value) { inner.AddHeader(key, value); }
+        public void SetProxy(System.Net.IWebProxy proxy) { inner.SetProxy(proxy); }
+        public void Dispose() { (inner as IDisposable)?.Dispose(); }
+
+        public async Task<WebSocketReceiveResult> ReceiveAsync(int bufferSize, System.Threading.CancellationToken token)
+        {
+            WebSocketReceiveResult result = await inner.ReceiveAsync(bufferSize, token).ConfigureAwait(false);
+            if (result.MessageType == TransportMessageType.Text)
+            {
+                text.AddRange(result.Buffer.Take(result.Count));
+                if (result.EndOfMessage)
+                {
+                    onText(System.Text.Encoding.UTF8.GetString(text.ToArray()));
+                    text.Clear();
+                }
+            }
+            return result;
         }
     }
 }

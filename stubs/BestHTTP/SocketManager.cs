@@ -43,6 +43,8 @@ namespace BestHTTP.SocketIO
                 ConnectionTimeout = options.Timeout,
                 Reconnection = options.Reconnection,
                 ReconnectionDelayMax = (int)options.ReconnectionDelayMax.TotalMilliseconds,
+                // A websocket from the start: with polling and its upgrade, events near the upgrade can arrive out of order.
+                Transport = SocketIOClient.Transport.TransportProtocol.WebSocket,
             };
             client = new SocketIOClient.SocketIO(target.GetLeftPart(UriPartial.Authority), io);
             Socket = new Socket(client, this);
