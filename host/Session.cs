@@ -92,9 +92,9 @@ namespace GamesHost
         /// <summary>A touch on the n-th active object at the path (a card, a pile): pressed for one frame, then lifted.</summary>
         bool Tap(string path, int n)
         {
-            GameObject go = Require(path);
-            GameObject target = go.transform.parent == null ? go : go.transform.parent.Cast<Transform>()
-                .Where(t => t.name == go.name && t.gameObject.activeInHierarchy).ElementAt(n).gameObject;
+            int slash = path.LastIndexOf('/');
+            GameObject target = slash < 0 ? Require(path) : Require(path.Substring(0, slash)).transform.Cast<Transform>()
+                .Where(t => t.name == path.Substring(slash + 1) && t.gameObject.activeInHierarchy).ElementAt(n).gameObject;
             Input.mousePosition = UnityEngine.Camera.main.WorldToScreenPoint(target.transform.position);
             Input.PressKey(KeyCode.Mouse0);
             EngineLoop.Step(0f);

@@ -12,16 +12,32 @@ namespace Games.Tests
     public class RummyTests : Engine
     {
         const string Table = "InGame(Clone)";
+        static readonly System.Random Ids = new System.Random();
         GamesHost.Session session;
+        readonly System.IO.StringWriter output = new System.IO.StringWriter();
+
+        /// <summary>The server stand-in's pace (GAMES_SERVER_SPEED); the tests run the client's time at the same pace.</summary>
+        static float Pace { get { return float.Parse(Environment.GetEnvironmentVariable("GAMES_SERVER_SPEED"), System.Globalization.CultureInfo.InvariantCulture); } }
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void SetPace()
+        {
+            if (Environment.GetEnvironmentVariable("GAMES_SERVER_SPEED") == null) Environment.SetEnvironmentVariable("GAMES_SERVER_SPEED", "4");
+        }
 
         static InGameManager Game { get { return InGameManager.instance; } }
         static Player Me { get { return Game.GetMyPlayerObject(); } }
 
-        void Do(string command) { Assert.True(session.Execute(command), command); }
+        void Do(string command) { Assert.True(session.Execute(command), output.ToString()); }
 
         static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-        static string Text(string path) { return GamesHost.Session.Find(path).GetComponent<Text>().text; }
+        string Text(string path)
+        {
+            GameObject go = GamesHost.Session.Find(path);
+            Assert.True(go != null, path + " not shown:\n" + string.Join("\n", session.Lines(null)));
+            return go.GetComponent<Text>().text;
+        }
 
         /// <summary>A touch on a card or a pile.</summary>
         void Tap(GameObject go)
@@ -39,16 +55,19 @@ namespace Games.Tests
             {
                 Thread.Sleep(10);
                 double now = watch.Elapsed.TotalSeconds;
-                EngineLoop.Step((float)(now - last));
+                EngineLoop.Step((float)(now - last) * Pace);
                 last = now;
             }
             Assert.True(condition(), "timed out waiting");
         }
 
-        /// <summary>Starts the hub, opens TABLE_SELECTION from the main menu and picks the room.</summary>
+        /// <summary>Starts the hub as a signed-in player of its own (the server keeps a player's seat between runs),
+        /// opens TABLE_SELECTION from the main menu and picks the room.</summary>
         void OpenTable(string roomId)
         {
-            session = Start("hub");
+            if (!PlayerPrefs.HasKey("UserId")) PlayerPrefs.SetInt("UserId", Ids.Next(1, 800000));
+            GamesHost.ServerStandIn.EnsureRunning();
+            session = new GamesHost.Session("hub", output);
             Run(0.5f);
             Do("call MainMenu(Clone) MainMenuController.ToggleScreen TABLE_SELECTION");
             string room = "MainMenu(Clone)/Layer1/TABLE_SELECTION/container/" + roomId;
@@ -142,6 +161,68 @@ namespace Games.Tests
             Assert.False(GlobalGameManager.instance.GetSettingsData().settings[(int)SettingsType.BackgroundSoundSettings]);
             Assert.Contains("\"settings\":[false,true]", PlayerPrefs.GetString("Settings"));
             Assert.Equal("offSprite", GamesHost.Session.Find(sound).GetComponent<Image>().sprite.name);
+        }
+    
+        const string Seats = Table + "/boardParent/Table2(Clone)/";
+
+        static bool Dealt() { return Game != null && Me != null && Game.tableCards[0].activeInHierarchy; }
+
+        [Fact]
+        public void R1_TableWaitsForAnOpponentAndTakesTheSeatsTheServerGives()
+        {
+            OpenTable("rummy-point-2");
+            Play(() => Game != null && Game.GetComponent<InGameUiManager>().tableMessageText.text.StartsWith("Waiting For Opponent: "));
+            Assert.Equal("Guest" + GlobalGameManager.USER_ID, Text(Seats + "Seat0/Name"));
+            Assert.Null(GamesHost.Session.Find(Seats + "Seat1"));
+            Assert.Equal(SocketController.instance.GetTableId(), PlayerPrefs.GetString("TableId"));
+
+            Play(() => GamesHost.Session.Find(Seats + "Seat1") != null);
+            Assert.NotEqual("", Text(Seats + "Seat1/Name"));
+        }
+
+        [Fact]
+        public void R2_TheCutForSeatNamesThePlayerWhoStarts()
+        {
+            OpenTable("rummy-point-2");
+            Play(() => Game != null && Game.GetComponent<InGameUiManager>().tableNotificationText.gameObject.activeSelf);
+            string cut = Game.GetComponent<InGameUiManager>().tableNotificationText.text;
+            Play(Dealt);
+            PlayerData starter = Game.GetPlayerObject(Game.GetCurrentTurn()).GetPlayerData();
+            Assert.Equal(starter.userName + starter.userId + " has won Cut for seat, and will start the hand", cut);
+        }
+
+        [Fact]
+        public void R3_ThirteenCardsAreDealtWithTheWildJoker()
+        {
+            OpenTable("rummy-point-2");
+            Play(Dealt);
+            Assert.Equal(13, Me.GetCards().Count);
+            Assert.All(Me.GetCards(), c => Assert.Equal(c.GetCardData().cardsSprite, c.GetComponent<SpriteRenderer>().sprite));
+            Assert.Equal(13, Game.allCardsParent.GetComponentsInChildren<Card>().Length);
+            Assert.Equal(CardsManager.GetWildJokerCard().cardsSprite, Game.tableCards[3].GetComponent<SpriteRenderer>().sprite);
+            Assert.Equal("Points   " + SocketController.instance.GetTableId(), Text(Table + "/tableIdText"));
+        }
+
+        [Fact]
+        public void R4_ATurnDrawsFromTheDiscardPileDiscardsAndPassesTheTurn()
+        {
+            OpenTable("rummy-point-2");
+            Play(MyTurnToDraw);
+            Run(1.5f);
+            Sprite open = Game.tableCards[(int)CardType.DiscardedCard].GetComponent<SpriteRenderer>().sprite;
+
+            Tap(Game.tableCards[(int)CardType.DiscardedCard]);
+            Play(() => Me.GetCards().Count == 14);
+            Card drawn = Me.GetCards().Last();
+            Assert.Equal(open.name, drawn.GetCardData().cardsSprite.name);
+            Card discard = Me.GetCards().First(c => c != drawn);
+            Tap(discard.gameObject);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Discard");
+            Play(() => Game.GetCurrentTurn() != GlobalGameManager.USER_ID);
+            Assert.Equal(13, Me.GetCards().Count);
+            Assert.Equal(discard.GetCardData().cardsSprite.name, Game.tableCards[(int)CardType.DiscardedCard].GetComponent<SpriteRenderer>().sprite.name);
+            Play(() => Text(Seats + "Seat1/Number") != "");
+            Assert.Equal("", Text(Seats + "Seat0/Number"));
         }
     }
 }
