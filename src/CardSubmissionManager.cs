@@ -30,6 +30,10 @@ public class CardSubmissionManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (InGameManager.instance == null)
+        {
+            return;
+        }
         InGameManager.instance.ToggleTableCards(true);
     }
 
@@ -120,7 +124,7 @@ public class CardSubmissionManager : MonoBehaviour
         }
         if (isShow)
         {
-            timerCountDown = 30;
+            timerCountDown = GameConstants.CARD_SBMIT_TIMER_LIMIT + GameConstants.CARD_SUBMIT_BUFFER_TIME;
             InvokeRepeating("UpdateCountDown", 0.1f, 1f);
         }
     }

@@ -7,6 +7,12 @@ public class ChatManager : MonoBehaviour
     public static List<ChatData> chatHistoryData = new List<ChatData>();
     static int pendingMessageCount=0;
 
+    private void OnDestroy()
+    {
+        chatHistoryData.Clear();
+        pendingMessageCount = 0;
+    }
+
     public static List<ChatData> GetChatHistory()
     {
         return chatHistoryData;
@@ -22,7 +28,7 @@ public class ChatManager : MonoBehaviour
             title = ServerResponse[0]["title"].ToString()
         };
 
-        if (ServerResponse[0]["emojiIndex"].ToString() != "")
+        if (ServerResponse[0].ContainsKey("emojiIndex") && ServerResponse[0]["emojiIndex"] != null && ServerResponse[0]["emojiIndex"].ToString() != "")
         {
             SendEmoji(ServerResponse[0]["from"].ToString(), ServerResponse[0]["to"].ToString(), ServerResponse[0]["emojiIndex"].ToString(),false);
         }

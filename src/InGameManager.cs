@@ -65,7 +65,7 @@ public class InGameManager : MonoBehaviour
     {
         SendCardData submitedData = new SendCardData {cardGroup = new ResultStatus {result = ""}, point = 80};
         List<ServerCardObject> submitedCards = new List<ServerCardObject>();
-        Sprite[] spriteArray = new Sprite[13];
+        Sprite[] spriteArray = new Sprite[GetMyPlayerObject().GetCards().Count];
         int index = 0;
         List<List<Card>> cards = GetMyPlayerObject().GetAllCardsGroup();
 
@@ -73,12 +73,12 @@ public class InGameManager : MonoBehaviour
 
         for (var i = 0; i < cards.Count; i++)
         {
-            cardsGroupCounts[i] = cards[i].Count;
             if (cards[i] == null)
             {
                 Debug.LogError("Null Reference Exeption cannot submit card one of group is null index = " + i);
                 return submitedData;
             }
+            cardsGroupCounts[i] = cards[i].Count;
             for (int j = 0; j < cards[i].Count; j++)
             {
                 submitedCards.Add(cards[i][j].GetCardData().serverCardObject);
@@ -352,7 +352,7 @@ public class InGameManager : MonoBehaviour
         }
 
         Debug.LogError("Player Turn Id Not Found from index = " + index);
-        return index;
+        return -1;
     }
     public Player GetPlayerObject(int id)
     {
@@ -396,6 +396,10 @@ public class InGameManager : MonoBehaviour
 
     int GetPreviousPlayerId(int index)
     {
+        if (!onlinePlayersTurnOrder.Contains(index))
+        {
+            return -1;
+        }
         for (int i = 0; i < onlinePlayersTurnOrder.Count; i++)
         {
             if (index == onlinePlayersTurnOrder[i])
@@ -966,7 +970,7 @@ public class InGameManager : MonoBehaviour
         JsonData data = JsonMapper.ToObject(serverResponse);
         if (socketState == SocketState.WaitingForOpponent)
         {
-            if (data[0].Count <= 0)
+            if (data.Count <= 0 || data[0].Count <= 0)
             {
                 WaitAndLeaveTable("Opponent waiting time out", 2f);
                 return;
@@ -1264,7 +1268,7 @@ public class InGameManager : MonoBehaviour
                     }
                 };
 
-                if (data.ToString().Contains("privateName"))
+                if (data.ToJson().Contains("privateName"))
                 {
                     if (data[0][i]["privateName"].ToString() != "" &&
                         GlobalGameManager.instance.GetGameMode() == GameMode.PLAY_WITH_FRIENDS)
@@ -1273,7 +1277,7 @@ public class InGameManager : MonoBehaviour
                     }
                    
                 }
-                if (data.ToString().Contains("privateAvatarIndex"))
+                if (data.ToJson().Contains("privateAvatarIndex"))
                 {
                    
                     if (data[0][i]["privateAvatarIndex"].ToString() != "" &&
@@ -1332,7 +1336,7 @@ public class InGameManager : MonoBehaviour
 
                 if (cardData.cardData.Count < 13)
                 {
-                    for (int j = cardData.cardData.Count - 1; j < 13; j++)
+                    for (int j = cardData.cardData.Count; j < 13; j++)
                     {
                         cardData.cardData.Add(null);
                     }
@@ -2426,7 +2430,6 @@ public class InGameManager : MonoBehaviour
             else
             {
                 Card card = CardsManager.SpawnCard(cardsPrefab, playerObject.GetCardSpawnTransform(), cardToShow, allCardsParent, 100, isDiscardedCardHighRankJoker);
-                card.transform.localScale = Vector3.zero;
                 if (card == null)
                 {
                     Debug.LogError(
@@ -2434,6 +2437,7 @@ public class InGameManager : MonoBehaviour
                 }
                 else
                 {
+                    card.transform.localScale = Vector3.zero;
                     card.Move(GetTableCards(cardPickedFrom).transform.position, 0.3f);
                     card.Scale(GetTableCards(cardPickedFrom).transform.localScale.x, 0.3f);
                     Destroy(card.gameObject, 0.4f);

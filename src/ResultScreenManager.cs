@@ -15,6 +15,11 @@ public class ResultScreenManager : MonoBehaviour
         SharedInstance = this;
     }
 
+    public void OnClickOnRematch()
+    {
+        InGameManager.instance.isClickedOnRematched = true;
+    }
+
     public void ShowTime(string timeToShow, bool isGameOver, int remainingTime)
     {
         headingText.text = isGameOver ? "Game Over" : "Result";
