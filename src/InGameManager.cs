@@ -703,6 +703,12 @@ public class InGameManager : MonoBehaviour
         OpenCardHistoryUIManager.instance.OnServerResponseFound(serverResponse);
     }
 
+    public void OnClickOnPlayer(int playerIndex)
+    {
+        emojiRecieverID = matchData.players[playerIndex].GetPlayerData().userId;
+        InGameUiManager.instance.ToggleScreen(InGameScreens.Emoji);
+    }
+
     public void OnDrop()
     {
         ToggleUserBlock(true);

@@ -75,6 +75,12 @@ namespace Games.Tests
             Do("click " + room);
         }
 
+        /// <summary>The server has started this player's turn: its count-down has begun (a drop before that is not taken).</summary>
+        bool MyTurnCounting()
+        {
+            return MyTurnToDraw() && int.TryParse(Text(Seats + "Seat0/Number"), out int left) && left < GameConstants.TURN_TIMER;
+        }
+
         static bool MyTurnToDraw()
         {
             return Game != null && Me != null && Game.tableCards[0].activeInHierarchy && Me.GetPlayerAction() == PlayerAction.PickCard;
@@ -223,6 +229,75 @@ namespace Games.Tests
             Assert.Equal(discard.GetCardData().cardsSprite.name, Game.tableCards[(int)CardType.DiscardedCard].GetComponent<SpriteRenderer>().sprite.name);
             Play(() => Text(Seats + "Seat1/Number") != "");
             Assert.Equal("", Text(Seats + "Seat0/Number"));
+        }
+    
+        const string Popup = Table + "/Layer4/MessageScreen/";
+
+        /// <summary>The result row of this player, once the round's results are in.</summary>
+        string MyResult(string column)
+        {
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen/container/ResultRow(Clone)") != null);
+            Transform row = GamesHost.Session.Find(Table + "/Layer2/ResultScreen/container").transform.Cast<Transform>()
+                .First(r => r.Find("Name").GetComponent<Text>().text == "Guest");
+            return row.Find(column).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void R6_AShowWithAnInvalidHandCostsEightyPoints()
+        {
+            OpenTable("rummy-point-2");
+            Play(MyTurnToDraw);
+            Run(1.5f);
+            Tap(Game.tableCards[(int)CardType.Stack]);
+            Play(() => Me.GetCards().Count == 14);
+            Tap(Me.GetCards().Last().gameObject);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Finish");
+            Assert.Equal("Are you sure you wanted to show cards?", Text(Popup + "messageText"));
+            Do("click " + Popup + "yesButton");
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/SendCard") != null);
+            Assert.Equal(13, Me.GetCards().Count);
+
+            Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards");
+            Assert.Equal(80, Game.GetSubmitedCardsPoint());
+            Assert.True(Game.userBlockPopUp.activeSelf);
+            Assert.Equal("Wrong Show", MyResult("Result"));
+            Assert.Equal("80", MyResult("Points"));
+        }
+
+        [Fact]
+        public void R7_ADropBeforeDrawingFoldsTheHandAndCostsTwentyThenTheGameEnds()
+        {
+            OpenTable("rummy-point-2");
+            Play(MyTurnCounting);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
+            Assert.Equal("Are you sure you want to drop?", Text(Popup + "messageText"));
+            Do("click " + Popup + "yesButton");
+            Assert.False(Game.GetComponent<InGameUiManager>().dropButton.activeSelf);
+            Assert.All(Me.GetCards(), c => Assert.Equal(CardsManager.GetCardBackSideSprite(), c.GetComponent<SpriteRenderer>().sprite));
+
+            Assert.Equal("Drop", MyResult("Result"));
+            Assert.Equal("20", MyResult("Points"));
+            Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Game Ends in "));
+            Play(() => GamesHost.Session.Find("MainMenu(Clone)/Layer1/MAIN_MENU") != null && GamesHost.Session.Find(Table) == null);
+        }
+
+        [Fact]
+        public void R8_PoolResultsScoreboardAndTheNextRound()
+        {
+            OpenTable("rummy-pool101-2");
+            Play(MyTurnCounting);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
+            Do("click " + Popup + "yesButton");
+            Assert.Equal("20", MyResult("Total"));
+            Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Next match will start in "));
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen/scoreContainer/ScoreRow(Clone)") != null);
+            Transform score = GamesHost.Session.Find(Table + "/Layer2/ResultScreen/scoreContainer").transform.Cast<Transform>()
+                .First(r => r.Find("Name").GetComponent<Text>().text == "Guest");
+            Assert.Equal("20", score.Find("Rounds").GetComponent<Text>().text);
+
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen") == null && Dealt() && SocketController.instance.GetRoundNo() == 2);
+            Assert.Equal(13, Me.GetCards().Count);
+            Assert.Equal("Pool-101   " + SocketController.instance.GetTableId() + "-2", Text(Table + "/tableIdText"));
         }
     }
 }
