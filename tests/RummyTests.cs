@@ -299,5 +299,101 @@ namespace Games.Tests
             Assert.Equal(13, Me.GetCards().Count);
             Assert.Equal("Pool-101   " + SocketController.instance.GetTableId() + "-2", Text(Table + "/tableIdText"));
         }
+    
+        static GameObject Find(string path) { return GamesHost.Session.Find(path); }
+
+        [Fact]
+        public void R10_ChatAndEmojisAtTheTable()
+        {
+            OpenTable("rummy-point-2");
+            Play(Dealt);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Chat");
+            Do("type " + Table + "/Layer1/Chat/inputField hello table");
+            Do("call " + Table + "/Layer1/Chat ChatUiManager.OnClickOnSend");
+            Assert.Null(Find(Table + "/Layer1/Chat"));
+            Run(1f);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Chat");
+            Assert.Equal("Guest : hello table", Text(Table + "/Layer1/Chat/container/ChatMessage(Clone)/Me/Text"));
+
+            Do("call " + Table + " InGameManager.OnClickOnPlayer 1");
+            Do("click " + Table + "/Layer1/Emoji/normalContainer/emojiObj(Clone)");
+            Assert.Null(Find(Table + "/Layer1/Emoji"));
+            Play(() => Find(Seats + "Seat1/Emoji") != null);
+            Assert.Equal(Game.emojiSprites[0].name, Find(Seats + "Seat1/Emoji").GetComponent<Image>().sprite.name);
+        }
+
+        [Fact]
+        public void R11_TheDiscardedCardHistoryListsThePlayersDiscards()
+        {
+            OpenTable("rummy-point-2");
+            Play(MyTurnToDraw);
+            Run(1.5f);
+            Tap(Game.tableCards[(int)CardType.Stack]);
+            Play(() => Me.GetCards().Count == 14);
+            Card discard = Me.GetCards().Last();
+            Tap(discard.gameObject);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Discard");
+            Play(() => Game.GetCurrentTurn() != GlobalGameManager.USER_ID);
+
+            Do("call " + Table + " InGameUiManager.ToggleScreen OpenCardHistory");
+            Play(() => Find(Table + "/Layer1/OpenCardHistory/container/PlayerHistory(Clone)") != null);
+            Transform mine = Find(Table + "/Layer1/OpenCardHistory/container").transform.Cast<Transform>()
+                .First(r => r.Find("Name").GetComponent<Text>().text == "Guest");
+            Assert.Equal(new[] { discard.GetCardData().cardsSprite.name }, mine.Find("Cards").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+        }
+
+        [Fact]
+        public void R13_ATableLeftRunningIsResumedFromTheMainMenu()
+        {
+            OpenTable("rummy-point-2");
+            Play(Dealt);
+            int[] hand = Me.GetCards().Select(c => c.GetCardData().cardId).OrderBy(id => id).ToArray();
+            session.Quit();
+            EngineLoop.Reset();
+
+            session = new GamesHost.Session("hub", output);
+            Play(() => Find("MainMenu(Clone)/runningGameButton") != null);
+            Assert.Equal("POINT", Text("MainMenu(Clone)/runningGameText"));
+            Do("call MainMenu(Clone) MainMenuController.OnClickOnRunningGame");
+            Play(Dealt);
+            Assert.Equal(hand, Me.GetCards().Select(c => c.GetCardData().cardId).OrderBy(id => id).Take(13));
+        }
+
+        [Fact]
+        public void R13_AnotherSessionOfTheSameAccountLogsThisOneOut()
+        {
+            OpenTable("rummy-point-2");
+            Play(Dealt);
+            var other = new BestHTTP.SocketIO.SocketManager(new Uri(GameConstants.Rummy_socket_url + "/socket.io/"));
+            other.Socket.Emit("joinRoom", new System.Collections.Generic.Dictionary<string, object>
+            {
+                { "userId", "" + GlobalGameManager.USER_ID }, { "userName", "Guest" }, { "roomId", "rummy-point-2" }, { "players", "2" },
+                { "value", "1" }, { "gameType", "Point" }, { "gameOrpoint", 80 },
+            });
+            Play(() => Find(Popup + "messageText") != null);
+            other.Close();
+            Assert.Equal("Another session is running with same account", Text(Popup + "messageText"));
+            Do("click " + Popup + "okButton");
+            Assert.True(Application.quitRequested);
+        }
+
+        [Fact]
+        public void R13_TheTableReconnectsAfterTheConnectionDrops()
+        {
+            OpenTable("rummy-point-2");
+            Play(() => Dealt() && SocketController.instance.GetSocketState() == SocketState.Game_Running);
+            try
+            {
+                Application.internetReachability = NetworkReachability.NotReachable;
+                Play(() => Find(Table + "/Layer5/SocketMessage") != null);
+                Assert.Equal("ReConnecting", Text(Table + "/Layer5/SocketMessage/Text"));
+            }
+            finally
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+            Play(() => Find(Table + "/Layer5/SocketMessage") == null && SocketController.instance.GetSocketState() == SocketState.Game_Running);
+            Assert.True(Me.GetCards().Count >= 13);
+        }
     }
 }
