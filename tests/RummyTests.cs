@@ -302,6 +302,43 @@ namespace Games.Tests
     
         static GameObject Find(string path) { return GamesHost.Session.Find(path); }
 
+        /// <summary>Another device joining the two-player Points room as the given user; it never plays (the server plays its turns).</summary>
+        static BestHTTP.SocketIO.SocketManager OtherDevice(int userId)
+        {
+            var other = new BestHTTP.SocketIO.SocketManager(new Uri(GameConstants.Rummy_socket_url + "/socket.io/"));
+            other.Socket.Emit("joinRoom", new System.Collections.Generic.Dictionary<string, object>
+            {
+                { "userId", "" + userId }, { "userName", "Other" }, { "roomId", "rummy-point-2" }, { "players", "2" },
+                { "value", "1" }, { "gameType", "Point" }, { "gameOrpoint", 80 },
+            });
+            return other;
+        }
+
+        [Fact]
+        public void R8_ARematchAfterGameOverStaysAtTheTable()
+        {
+            OpenTable("rummy-point-2");
+            Play(() => Game != null && SocketController.instance.GetTableId() != "");
+            BestHTTP.SocketIO.SocketManager other = OtherDevice(GlobalGameManager.USER_ID + 1);
+            try
+            {
+                Play(MyTurnCounting, 90);
+                Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
+                Do("click " + Popup + "yesButton");
+                Assert.Equal("Drop", MyResult("Result"));
+                Do("call " + Table + "/Layer2/ResultScreen ResultScreenManager.OnClickOnRematch");
+                Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Game Ends in "));
+                Play(() => Find(Table + "/Layer2/ResultScreen") == null && Dealt());
+                Assert.Null(Find("MainMenu(Clone)"));
+                Assert.Equal(new[] { "Guest" + GlobalGameManager.USER_ID, "Other" + (GlobalGameManager.USER_ID + 1) },
+                    new[] { Text(Seats + "Seat0/Name"), Text(Seats + "Seat1/Name") });
+            }
+            finally
+            {
+                other.Close();
+            }
+        }
+
         [Fact]
         public void R10_ChatAndEmojisAtTheTable()
         {
@@ -364,12 +401,7 @@ namespace Games.Tests
         {
             OpenTable("rummy-point-2");
             Play(Dealt);
-            var other = new BestHTTP.SocketIO.SocketManager(new Uri(GameConstants.Rummy_socket_url + "/socket.io/"));
-            other.Socket.Emit("joinRoom", new System.Collections.Generic.Dictionary<string, object>
-            {
-                { "userId", "" + GlobalGameManager.USER_ID }, { "userName", "Guest" }, { "roomId", "rummy-point-2" }, { "players", "2" },
-                { "value", "1" }, { "gameType", "Point" }, { "gameOrpoint", 80 },
-            });
+            BestHTTP.SocketIO.SocketManager other = OtherDevice(GlobalGameManager.USER_ID);
             Play(() => Find(Popup + "messageText") != null);
             other.Close();
             Assert.Equal("Another session is running with same account", Text(Popup + "messageText"));
