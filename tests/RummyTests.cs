@@ -108,7 +108,7 @@ namespace Games.Tests
             Play(MyTurnToDraw);
             Assert.Equal(discarded + 2, Game.GetComponent<DiscardedCardHistoryManager>().GetDiscardedCardHistoryData().playerDiscardedCardHistory.Sum(p => p.cards.Count));
         }
-    
+
         static Card[] Meld(Func<Card, Card, bool> together)
         {
             var cards = Me.GetCards().Where(c => c.GetCardData().cardNumber != CardNumber.JOKER).ToList();
@@ -168,7 +168,7 @@ namespace Games.Tests
             Assert.Contains("\"settings\":[false,true]", PlayerPrefs.GetString("Settings"));
             Assert.Equal("offSprite", GamesHost.Session.Find(sound).GetComponent<Image>().sprite.name);
         }
-    
+
         const string Seats = Table + "/boardParent/Table2(Clone)/";
 
         static bool Dealt() { return Game != null && Me != null && Game.tableCards[0].activeInHierarchy; }
@@ -230,7 +230,7 @@ namespace Games.Tests
             Play(() => Text(Seats + "Seat1/Number") != "");
             Assert.Equal("", Text(Seats + "Seat0/Number"));
         }
-    
+
         const string Popup = Table + "/Layer4/MessageScreen/";
 
         /// <summary>The result row of this player, once the round's results are in.</summary>
@@ -299,7 +299,7 @@ namespace Games.Tests
             Assert.Equal(13, Me.GetCards().Count);
             Assert.Equal("Pool-101   " + SocketController.instance.GetTableId() + "-2", Text(Table + "/tableIdText"));
         }
-    
+
         static GameObject Find(string path) { return GamesHost.Session.Find(path); }
 
         /// <summary>Another device joining the two-player Points room as the given user; it never plays (the server plays its turns).</summary>
