@@ -4,7 +4,7 @@ public class DeviceButtonHandller : MonoBehaviour
 {
     public void OnClickOnBackButton()
     {
-        if (GlobalGameManager.instance.GetSceneName() != SceneName.MainMenu)     //ingame scene
+        if (GlobalGameManager.instance.GetSceneName() != GameScenes.MainMenu)     //ingame scene
         {
             if (InGameUiManager.instance.IsButtonLock())
             {
@@ -104,17 +104,17 @@ public class DeviceButtonHandller : MonoBehaviour
 
     public void OnClickOnEnter()
     {
-        if (RegistrationManager.instance != null)
+        if (RegistationController.instance != null)
         {
-            RegistrationManager.instance.OnClickOnEnter();
+            RegistationController.instance.OnClickOnEnter();
         }
     }
 
     public void OnClickOnTabButton()
     {
-        if (RegistrationManager.instance != null)
+        if (RegistationController.instance != null)
         {
-            RegistrationManager.instance.OnClickOnTab();
+            RegistationController.instance.OnClickOnTab();
         }
     }
 

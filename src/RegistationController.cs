@@ -1,5 +1,7 @@
+using System;
 using LitJson;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -151,6 +153,30 @@ public class RegistationController : MonoBehaviour
                 forgot_password_controller.instance.mobile_no = forgotPasswordMobileInputField.text;
                 forgot_password_controller.instance.open_enterotp_screen();
                 break;
+        }
+    }
+
+    public void OnClickOnTab()
+    {
+        InputField[] inputFields = GetComponentsInChildren<InputField>();
+        if (inputFields.Length <= 0)
+        {
+            return;
+        }
+        int index = Array.FindIndex(inputFields, x => x.gameObject == EventSystem.current.currentSelectedGameObject);
+        InputField nextField = inputFields[(index + 1) % inputFields.Length];
+        EventSystem.current.SetSelectedGameObject(nextField.gameObject);
+        nextField.ActivateInputField();
+    }
+
+    public void OnClickOnEnter()
+    {
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        if (selected != null && selected.GetComponent<InputField>() != null)
+        {
+            InputField inputField = selected.GetComponent<InputField>();
+            inputField.DeactivateInputField();
+            inputField.onEndEdit.Invoke(inputField.text);
         }
     }
 }
