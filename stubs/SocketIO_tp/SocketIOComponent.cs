@@ -1,6 +1,6 @@
 // Stand-in for the Teen Patti socket component (SocketIO_tp.SocketIOComponent, SocketIOEvent): connects through
 // SocketIOClient to its url (rewritten by stubs/hosts.json) on Start, runs the handlers on the frame loop's
-// thread with the event's first argument as a JSONObject, and sends JSONObjects as JSON.
+// thread, in the order they came, with the event's first argument as a JSONObject, and sends JSONObjects as JSON.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,11 +85,7 @@ namespace SocketIO_tp
                 Raise("disconnect", null);
             };
             io.OnError += (s, message) => Raise("error", JSONObject.StringValue(message));
-            io.OnAny((name, response) =>
-            {
-                var args = new JSONObject(response.ToString());
-                Raise(name, args.Count > 0 ? args[0] : null);
-            });
+            foreach (string ev in handlers.Keys) Listen(io, ev);
             Task.Run(async () =>
             {
                 try
@@ -122,8 +118,27 @@ namespace SocketIO_tp
 
         public void On(string ev, Action<SocketIOEvent> callback)
         {
-            if (!handlers.TryGetValue(ev, out var list)) handlers[ev] = list = new List<Action<SocketIOEvent>>();
+            if (!handlers.TryGetValue(ev, out var list))
+            {
+                handlers[ev] = list = new List<Action<SocketIOEvent>>();
+                if (client != null) Listen(client, ev);
+            }
             list.Add(callback);
+        }
+
+        static readonly string[] Own = { "open", "connect", "close", "disconnect", "error" };
+
+        /// <summary>An async handler: SocketIOClient runs it as the packet is read (plain handlers go to the thread
+        /// pool, out of order), so the events reach the loop in the order the server sent them.</summary>
+        void Listen(SocketIOClient.SocketIO io, string ev)
+        {
+            if (Own.Contains(ev)) return;
+            io.On(ev, response =>
+            {
+                var args = new JSONObject(response.ToString());
+                Raise(ev, args.Count > 0 ? args[0] : null);
+                return Task.CompletedTask;
+            });
         }
 
         public void Emit(string ev) { Emit(ev, null); }
