@@ -286,7 +286,7 @@ namespace tp
         {
             get
             {
-                return 0;
+                return PlayerPrefs.GetInt("betIndex");
             }
 
             set

@@ -108,7 +108,7 @@ namespace tp
                 listItem.transform.Find("OnlineStatus").Find("Green").GetComponentInChildren<Image>().color = new Color(0.5f, 0.5f, 0.5f, 1);
             }
             listItem.transform.Find("ProfileName").GetComponentInChildren<Text>().text = name;
-            listItem.transform.Find("Invite").GetComponentInChildren<Button>().onClick.AddListener(() => _privateTable.OnInvitePress(id));
+            listItem.transform.Find("Invite").GetComponentInChildren<Button>().onClick.AddListener(() => PrivateTabel.Instance.OnInvitePress(id));
             listItem.transform.Find("Invite").Find("Id").GetComponentInChildren<Text>().text = id;
         }
         #endregion

@@ -194,6 +194,8 @@ namespace tp
                 jsonObject.AddField("amount", 1);
                 jsonObject.AddField("tableChange", 1);
                 TestSocketIO.Instance.SendData("tip", jsonObject,"");
+                DataManager.Instance.amount -= 1;
+                GameManage.Instance.AllUsers[0].GetComponent<PlayerDataList>().AmountTxt.text = DataManager.Instance.amount.ToString();
                 TableImage.GetComponent<Image>().sprite = Tables[(PlayerPrefs.GetInt("table", 0))];
                 BGImg.GetComponent<Image>().sprite = Background[PlayerPrefs.GetInt("table", 0)];
             }

@@ -72,6 +72,7 @@ namespace tp
             var hostId = dotUserId.ToString().Trim(new char[] { '\"' });
             var users = new JSONObject(liveRoom.GetField("users").ToString());
             Create_Room_win.SetActive(true);
+            playbtn.SetActive(hostId == DataManager.Instance.userId);
             bool flag = false;
             for (int i = 0; i < users.keys.Count; i++)
             {

@@ -37,6 +37,14 @@ namespace tp
             socket.On("SetActiveUsers", e => FacebookScript.Instance.SetActiveUsers(e.data.str));
             socket.On("SetBlind", e => GameManager.Instance.SetBlind());
             socket.On("SetChal", e => GameManager.Instance.SetChal());
+            socket.On("OnRoundStart", e => GameManage.Instance.OnRoundStart(e.data));
+            socket.On("OnSeen", e => GameManage.Instance.OnSeen(e.data));
+            socket.On("OnTurn", e => GameManage.Instance.OnTurn(e.data));
+            socket.On("OnMove", e => GameManage.Instance.OnMove(e.data));
+            socket.On("OnSideShowRequest", e => GameManage.Instance.OnSideShowRequest(e.data));
+            socket.On("OnSideShowResult", e => GameManage.Instance.OnSideShowResult(e.data));
+            socket.On("OnWinner", e => GameManage.Instance.OnWinner(e.data));
+            socket.On("OnChat", e => GameManage.Instance.OnChat(e.data));
         }
 
         public void SendData(string eventName, JSONObject data, string extra)
