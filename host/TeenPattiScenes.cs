@@ -76,6 +76,7 @@ namespace GamesHost
             foreach (string text in new[] { "Boot_v", "MIn_entry_v", "play_now_btn/Text" }) Put<Text>(betCoin.Header_bet, text);
             SceneBuilder.Child(betCoin.Header_bet, "play_now_btn", typeof(Image), typeof(Button));
             Hide(boots, "loading");
+            PrivateTable(boots);
 
             GameObject profile = SceneBuilder.Child(home, "Profile", typeof(ProfileUpdate));
             profile.GetComponent<ProfileUpdate>().profileSprites = avatars;
@@ -107,9 +108,7 @@ namespace GamesHost
             Put<Button>(facebook.Friend, "Invite");
             Put<Text>(facebook.Friend, "Invite/Id");
 
-            GameObject table = scene.Root("Table", typeof(GameManage));
-            table.GetComponent<GameManage>().seats = Enumerable.Range(0, 5)
-                .Select(i => SceneBuilder.Child(table, "Seat" + i, typeof(PlayerDataList))).ToArray();
+            Table(scene);
             scene.Finish();
         }
     }
