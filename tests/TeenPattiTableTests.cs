@@ -385,7 +385,7 @@ namespace Games.Tests
                 File.WriteAllText(Path.Combine(data, "playerprefs.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
                 {
                     ["UserId"] = userId,
-                    ["Settings"] = "{\"settings\":[true]}",
+                    ["Settings"] = "{\"settings\":[true,true,true,true,true,true,true,true,true,true]}",
                     ["PersonalDetails"] = "{\"userName\":\"Ravi\",\"gamePoints\":[\"5000\"],\"mainWallet\":\"5000\",\"clubid\":\"1\"}",
                 }));
                 var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" teenpatti")
