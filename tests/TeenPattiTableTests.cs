@@ -430,7 +430,7 @@ namespace Games.Tests
                         next = watch.Elapsed.TotalSeconds + 0.3;
                     }
                     lock (lines) return lines.Any(l => l.StartsWith(path) && l.Contains(text));
-                }, 15);
+                });
             }
 
             public void Dispose()
