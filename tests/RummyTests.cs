@@ -62,13 +62,22 @@ namespace Games.Tests
         }
 
         /// <summary>Starts the hub as a signed-in player of its own (the server keeps a player's seat between runs),
-        /// opens TABLE_SELECTION from the main menu and picks the room.</summary>
-        void OpenTable(string roomId)
+        /// or signs in the given account from the menu, opens TABLE_SELECTION from the main menu and picks the room.</summary>
+        void OpenTable(string roomId, string mobile = null, string password = null)
         {
             if (!PlayerPrefs.HasKey("UserId")) PlayerPrefs.SetInt("UserId", Ids.Next(1, 800000));
             GamesHost.ServerStandIn.EnsureRunning();
             session = new GamesHost.Session("hub", output);
             Run(0.5f);
+            if (mobile != null)
+            {
+                const string registration = "MainMenu(Clone)/Layer1/REGISTRATION";
+                Do("call MainMenu(Clone) MainMenuController.ToggleScreen REGISTRATION true false 0");
+                Do("type " + registration + "/SignIn/Mobile " + mobile);
+                Do("type " + registration + "/SignIn/Password " + password);
+                Do("call " + registration + " RegistationController.OnClickOnSignIn");
+                RunUntil(() => GlobalGameManager.instance.GetPlayerPersonalDetails().mobileNo == mobile);
+            }
             Do("call MainMenu(Clone) MainMenuController.ToggleScreen TABLE_SELECTION");
             string room = "MainMenu(Clone)/Layer1/TABLE_SELECTION/container/" + roomId;
             RunUntil(() => GamesHost.Session.Find(room) != null);
@@ -337,6 +346,16 @@ namespace Games.Tests
             {
                 other.Close();
             }
+        }
+
+        [Fact]
+        public void R9_TheTableRefreshesTheSignedInPlayersCoins()
+        {
+            OpenTable("rummy-point-2", "9876500001", "secret1");
+            Play(() => Game != null && Text(Table + "/coinsText") != "");
+            Assert.Equal("750", Text(Table + "/coinsText"));
+            Play(() => Dealt() && Text(Table + "/coinsText") != "750");
+            Assert.Equal("750.00", Text(Table + "/coinsText"));
         }
 
         [Fact]
