@@ -15,6 +15,10 @@ namespace Ludo
 
         void Start()
         {
+            foreach (GameObject gm in animations)
+            {
+                StartCoroutine(WaitAndAnimateScreen(gm));
+            }
         }
         IEnumerator WaitAndAnimateScreen(GameObject gm)
         {

@@ -64,9 +64,12 @@ namespace Ludo
 
         public void leave_to_rummy()
         {
-            Destroy(TestSocketIO.Instance.gameObject);
-            Destroy(DataManager.Instance.gameObject);
-            Destroy(SocketIOComponent.instance.gameObject);
+            if (TestSocketIO.Instance != null)
+                Destroy(TestSocketIO.Instance.gameObject);
+            if (DataManager.Instance != null)
+                Destroy(DataManager.Instance.gameObject);
+            if (SocketIOComponent.instance != null)
+                Destroy(SocketIOComponent.instance.gameObject);
             Destroy(global::GlobalGameManager.instance.gameObject);
 
             SceneManager.LoadSceneAsync(0);

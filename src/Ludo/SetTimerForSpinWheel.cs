@@ -40,7 +40,7 @@ namespace Ludo
                 FortuneWheelScript.instance.ToggleSpinAvailable(true);
                 return;
             }
-            timerText.text = "Next spin in " + TimeSpan.FromSeconds(remainingSeconds).ToString(@"hh\:mm\:ss");
+            timerText.text = "Next spin in " + (remainingSeconds / 3600).ToString("00") + TimeSpan.FromSeconds(remainingSeconds).ToString(@"\:mm\:ss");
             remainingSeconds--;
             Invoke(nameof(UpdateTime), 1f);
         }

@@ -91,6 +91,7 @@ namespace Ludo
                 }
                 else
                 {
+                    MainMenuController.instance.DestroyScreen(MainMenuScreens.FetchingData);
                     MainMenuController.instance.ShowMessage("No record found", () =>
                     {
                         MainMenuController.instance.ShowScreen(MainMenuScreens.PayoutManagement);
