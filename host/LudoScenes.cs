@@ -19,6 +19,7 @@ namespace GamesHost
             GameObject manager = scene.Root("GlobalGameManager", typeof(GlobalGameManager), typeof(WebServices), typeof(Ludo.WebServices),
                 typeof(Ludo.SoundManager), typeof(Ludo.FacebookHandller), typeof(Ludo.BackButtonHandller));
             manager.GetComponent<GlobalGameManager>().gameScensPrefabs = new[] { LudoMainMenuPrefab(), SceneBuilder.Prefab("InGame") };
+            manager.GetComponent<GlobalGameManager>().ingameScensPrefabs = Array.ConvertAll(new int[4], i => manager.GetComponent<GlobalGameManager>().gameScensPrefabs[1]);
             manager.GetComponent<Ludo.SoundManager>().sounds = Array.ConvertAll(Enum.GetNames(typeof(Ludo.Sounds)), name => Resources.Load<AudioClip>(name));
             scene.Finish();
         }
@@ -42,6 +43,7 @@ namespace GamesHost
             controller.screens[(int)Ludo.MainMenuScreens.MainMenu].AddComponent<Ludo.MenuHandller>();
             controller.screens[(int)Ludo.MainMenuScreens.Message].AddComponent<MessageScript>();
             LudoRegistration(controller.screens[(int)Ludo.MainMenuScreens.Registration]);
+            LudoMenuScreens(controller);
             foreach (GameObject screen in controller.screens) SceneBuilder.Fill(screen, 0);
             SceneBuilder.Fill(menu, 0);
             return menu;
