@@ -119,9 +119,9 @@ namespace GamesHost
         static object Convert(string arg, System.Type type)
         {
             if (type.IsEnum) return Enum.Parse(type, arg, true);
-            if (type == typeof(GameObject)) return Find(arg);
-            if (typeof(Component).IsAssignableFrom(type)) return Find(arg).GetComponent(type);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(arg)?.GetComponent(type);
             if (type == typeof(bool)) return bool.Parse(arg);
+            if (type == typeof(GameObject)) return Find(arg);
             return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
 
