@@ -119,6 +119,7 @@ namespace GamesHost
         static object Convert(string arg, System.Type type)
         {
             if (type.IsEnum) return Enum.Parse(type, arg, true);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(arg)?.GetComponent(type);
             if (type == typeof(bool)) return bool.Parse(arg);
             return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
