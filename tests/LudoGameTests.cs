@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -20,7 +21,11 @@ namespace Games.Tests
         const string Game = "InGame(Clone)", Screens = Game + "/Canvas/Layer1/", Message = Game + "/Canvas/Layer3/Message(Clone)";
         static readonly HttpClient http = new HttpClient();
         static readonly System.Random random = new System.Random();
+        const string FriendsScreen = Screens + "PlayWithFriends(Clone)", Friends = FriendsScreen + "/";
         readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
+        readonly System.IO.StringWriter engineLog = new System.IO.StringWriter();
+        readonly System.IO.TextWriter console = Console.Out;
+        readonly List<Rival> rivals = new List<Rival>();
         GamesHost.Session session;
         string userId;
 
@@ -28,11 +33,14 @@ namespace Games.Tests
         {
             GamesHost.ServerStandIn.EnsureRunning();
             GamesHost.ServerStandIn.OutputLine += serverLog.Enqueue;
+            Console.SetOut(System.IO.TextWriter.Synchronized(engineLog));
         }
 
         public override void Dispose()
         {
             GamesHost.ServerStandIn.OutputLine -= serverLog.Enqueue;
+            Console.SetOut(console);
+            rivals.ForEach(r => r.Close());
             base.Dispose();
         }
 
@@ -95,6 +103,119 @@ namespace Games.Tests
             return select;
         }
 
+        /// <summary>A verified account made on another phone; its userId.</summary>
+        static string Account(string name)
+        {
+            return (string)Post("signUp", new { name, mobile = "9" + random.Next(100000000, 999999999), referalCode = "", deviceId = "" })["result"]["userId"];
+        }
+
+        static Dictionary<string, object> Data(params object[] pairs)
+        {
+            var data = new Dictionary<string, object>();
+            for (int i = 0; i < pairs.Length; i += 2) data[(string)pairs[i]] = pairs[i + 1];
+            return data;
+        }
+
+        /// <summary>Another player's app at the same table: a socket of the test's own, its events kept in order.</summary>
+        class Rival
+        {
+            public readonly string UserId;
+            public readonly List<KeyValuePair<string, object>> Got = new List<KeyValuePair<string, object>>();
+            readonly BestHTTP.SocketIO.SocketManager manager;
+
+            public Rival(string userId, string server = "https://ludo-server.example")
+            {
+                UserId = userId;
+                manager = new BestHTTP.SocketIO.SocketManager(new Uri(server + "/socket.io/"));
+                foreach (string name in new[] { "playerObject", "diceResult", "moveTokenResult", "sendMessage", "getPrivateRoomDetails", "getPendingMatches", "receiveJoinRequest", "approveJoinRequest", "userReconnectMsg", "onlinePlayerCount" })
+                    manager.Socket.On(name, (socket, packet, args) => Got.Add(new KeyValuePair<string, object>(name, args.Length > 0 ? args[0] : null)));
+            }
+
+            public string SocketId { get { return manager.Socket.Id; } }
+            public void Emit(string name, params object[] pairs) { manager.Socket.Emit(name, Data(pairs)); }
+            public Dictionary<string, object> Last(string name) { return Got.Where(e => e.Key == name).Select(e => e.Value as Dictionary<string, object>).LastOrDefault(); }
+            public List<object> Players { get { return Got.Where(e => e.Key == "playerObject").Select(e => (List<object>)e.Value).LastOrDefault(); } }
+            public string TableId { get { return (string)((Dictionary<string, object>)Players[0])["tableId"]; } }
+            public bool HasTurn { get { return Players != null && Players.Cast<Dictionary<string, object>>().Any(p => (string)p["userId"] == UserId && (bool)p["isturn"]); } }
+            public void Close() { manager.Close(); }
+
+            /// <summary>Rolls the given numbers, moving the given token after each, while it keeps the turn.</summary>
+            public void Play(int token, params int[] dice)
+            {
+                foreach (int number in dice)
+                {
+                    int seen = Got.Count(e => e.Key == "playerObject");
+                    RunUntil(() => HasTurn);
+                    Emit("diceRoll", "userId", UserId, "tableId", TableId, "diceNumber", number, "isTest", "Yes", "playerType", "Real");
+                    Emit("moveToken", "userId", UserId, "tableId", TableId, "tokenIndex", token, "status", "active", "playerType", "Real");
+                    RunUntil(() => Got.Count(e => e.Key == "playerObject") > seen);
+                }
+            }
+        }
+
+        /// <summary>From the home screen into an online match's search: two players, the first room of the mode.</summary>
+        void SearchOnline(bool quick = false)
+        {
+            string select = Choose(quick ? "quick_play" : "online", "ColorSelection");
+            RunUntil(() => TextAt(select + "/entryAmountText") != "");
+            Do("call " + select + " PlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Screens + "SearchingScreen(Clone)") && TextAt(Screens + "SearchingScreen(Clone)/messageField") == "Waiting For Opponent");
+        }
+
+        /// <summary>A rival joins the table the player searches; the board opens.</summary>
+        Rival Opponent(string name)
+        {
+            Rival rival = NewRival(Account(name));
+            rival.Emit("joinRoom", "userId", rival.UserId, "roomId", Match().roomId, "players", "2", "gameMode", Match().isQuickMode ? "Quick" : "Classic", "value", Match().entryAmount);
+            RunUntil(() => Shown(Game + "/Canvas/Player2/UserName") && TextAt(Game + "/Canvas/Player2/UserName") == name && !Shown(Screens + "SearchingScreen(Clone)"));
+            return rival;
+        }
+
+        Rival NewRival(string userId, string server = "https://ludo-server.example")
+        {
+            rivals.Add(new Rival(userId, server));
+            return rivals.Last();
+        }
+
+        /// <summary>A rival's private table, waiting for players: its code.</summary>
+        static string PrivateTable(Rival rival)
+        {
+            rival.Emit("createPrivateRoom", "players", "2", "gameMode", "Classic", "betValue", "10", "roomId", "19", "playerType", "Real", "isFree", "No");
+            RunUntil(() => rival.Last("getPrivateRoomDetails") != null);
+            string code = (string)rival.Last("getPrivateRoomDetails")["tableId"];
+            rival.Emit("joinPrivateRoom", "userId", rival.UserId, "tableId", code);
+            return code;
+        }
+
+        /// <summary>From the home screen to the friends' selection screen, rooms loaded.</summary>
+        string FriendsSelection(string button = "play_with_friends")
+        {
+            string select = Choose(button, "ColorSelection");
+            RunUntil(() => TextAt(select + "/entryAmountText") != "");
+            Assert.Equal("Private Room", TextAt(select + "/Header"));
+            Run(0.6f);
+            return select;
+        }
+
+        bool Playing(string rival) { return Shown(Game + "/Canvas/Player2/UserName") && TextAt(Game + "/Canvas/Player2/UserName") == rival && !Shown(Screens + "SearchingScreen(Clone)"); }
+
+        /// <summary>The player's turn by hand: the dice, then the first token that may move, until the rival has the turn.</summary>
+        void MyTurn(Rival rival)
+        {
+            while (!rival.HasTurn)
+            {
+                RunUntil(() => rival.HasTurn || At<Ludo.DiceScript>(Dice(0)).IsDiceRollAvailable() || Enumerable.Range(0, 4).Any(t => Token(0, t).IsActive()));
+                if (At<Ludo.DiceScript>(Dice(0)).IsDiceRollAvailable()) Do("click " + Dice(0));
+                for (int t = 0; t < 4; t++)
+                    if (Token(0, t).IsActive())
+                    {
+                        Do("call " + Seat(0) + "/" + t + " TokenScript.OnClickOnToken");
+                        break;
+                    }
+                Run(0.05f);
+            }
+        }
+
         static string Seat(int seat) { return Game + "/Players/Player" + seat; }
         static string Dice(int seat) { return Game + "/Canvas/Player" + seat + "/dice"; }
         static Ludo.TokenScript Token(int seat, int token) { return At<Ludo.TokenScript>(Seat(seat) + "/" + token); }
@@ -121,6 +242,118 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void LG1_ChoosePlayersColourModeAndARoomTheBalanceAllows()
+        {
+            SignIn("Neha", coins: 20);
+            string select = Choose("quick_play", "ColorSelection", players: 3);
+            RunUntil(() => TextAt(select + "/entryAmountText") != "");
+            Assert.Equal(("10.00", "27.00", "Online Multiplayer"), (TextAt(select + "/entryAmountText"), TextAt(select + "/winAmountText"), TextAt(select + "/Header")));
+            Do("call " + select + " PlayerSelectionScript.OnChangeRoom true");
+            Assert.Equal(("50.00", "135.00"), (TextAt(select + "/entryAmountText"), TextAt(select + "/winAmountText")));
+            Do("call " + select + " PlayerSelectionScript.OnSelectColor 3");
+            Do("call " + select + " PlayerSelectionScript.SelectMode 1");
+            Do("call " + select + " PlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Popup));
+            Assert.Equal("You don't have sufficient balance please add balance to continue", TextAt(Popup + "/messageText"));
+            Tap(Popup + "/noButton");
+
+            Do("call " + select + " PlayerSelectionScript.OnChangeRoom false");
+            Run(0.6f);
+            Do("call " + select + " PlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Screens + "SearchingScreen(Clone)/Players3"));
+            Ludo.MatchDetails match = Match();
+            Assert.Equal((3, "10.00", "27.00", true, Ludo.BoardColors.YELLOW), (match.numberOfPlayers, match.entryAmount, match.winnigAmount, match.isQuickMode, match.userChoosenColor));
+            Assert.Equal("Neha", TextAt(Screens + "SearchingScreen(Clone)/Players3/0/Name"));
+            RunUntil(() => TextAt(Screens + "SearchingScreen(Clone)/messageField") == "Waiting For Opponent");
+            Assert.Equal("Searching...", TextAt(Screens + "SearchingScreen(Clone)/Players3/1/Name"));
+            Run(0.6f);
+            Do("call " + Screens + "SearchingScreen(Clone) SearchingScreenManager.OnClickOnBackButton");
+            RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)"));
+        }
+
+        [Fact]
+        public void LG4_CreateAPrivateRoomShareItsCodeAndLetAPlayerIn()
+        {
+            SignIn("Rohan");
+            Do("call " + FriendsSelection() + " PlayerSelectionScript.menu_request_room_create");
+            RunUntil(() => Shown(Friends + "RoomCode"));
+            string code = TextAt(Friends + "RoomCode/RoomCode/Text");
+            Assert.Equal((Match().tableId, "10"), (code, TextAt(Friends + "RoomCode/Entry/Text")));
+            Run(0.6f);
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton share_room_code");
+            Assert.Contains("[native] ShareRoomCode: " + code, engineLog.ToString());
+            Run(0.6f);
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton play_room_code");
+            RunUntil(() => Shown(Screens + "SearchingScreen(Clone)") && TextAt(Screens + "SearchingScreen(Clone)/messageField") == "Waiting For Opponent");
+            Assert.Equal(code, TextAt(Screens + "SearchingScreen(Clone)/roomcode"));
+
+            Rival rival = NewRival(Account("Kabir"));
+            rival.Emit("getPendingMatches", "userId", rival.UserId);
+            RunUntil(() => rival.Got.Any(e => e.Key == "getPendingMatches"));
+            var table = ((List<object>)rival.Got.Last(e => e.Key == "getPendingMatches").Value).Cast<Dictionary<string, object>>().Single(t => t["tableId"].ToString() == code);
+            string host = (string)((Dictionary<string, object>)((List<object>)table["players1"])[0])["socketId"];
+            rival.Emit("sendJoinRequest", "tableIdTOJoin", int.Parse(code), "senderUserId", int.Parse(rival.UserId), "senderUserName", "Kabir", "senderSocketId", rival.SocketId, "receiverSocketId", host);
+            string request = Game + "/Canvas/Layer3/JoinRequest_msg(Clone)";
+            RunUntil(() => Shown(request));
+            Assert.Equal("Kabir want to join your table", TextAt(request + "/descText"));
+            Do("call " + request + " Join_request_msg.OnClickOnYes");
+            RunUntil(() => rival.Last("approveJoinRequest") != null);
+            Run(0.1f);
+            Assert.False(Shown(request));
+            rival.Emit("joinPrivateRoom", "userId", rival.UserId, "tableId", (string)rival.Last("approveJoinRequest")["tableId"]);
+            RunUntil(() => Playing("Kabir"));
+        }
+
+        [Fact]
+        public void LG5_JoinAFriendsRoomByItsCode()
+        {
+            SignIn("Anil");
+            Rival rival = NewRival(Account("Diya"));
+            string code = PrivateTable(rival);
+            Do("call " + FriendsSelection() + " PlayerSelectionScript.OnClickOnButton joinRoom");
+            RunUntil(() => Shown(Friends + "JoinRoom"));
+            Run(0.6f);
+            Do("type " + Friends + "JoinRoom/RoomCode 1");
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton submit_room_code");
+            RunUntil(() => Shown(Message));
+            Assert.Equal("Room details not found", TextAt(Message + "/messageText"));
+            Tap(Message + "/okButton");
+
+            Do("type " + Friends + "JoinRoom/RoomCode " + code);
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton submit_room_code");
+            RunUntil(() => Shown(Friends + "RoomDetails"));
+            Assert.Equal(("10", "19.00", "500"), (TextAt(Friends + "RoomDetails/Entry/Text"), TextAt(Friends + "RoomDetails/Winning/Text"), TextAt(Friends + "RoomDetails/Coin/Text")));
+            Run(0.6f);
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton play_details");
+            RunUntil(() => Playing("Diya"));
+            Assert.Equal(code, Match().tableId);
+        }
+
+        [Fact]
+        public void LG6_BrowseOpenTablesAskToJoinOneAndGetLetIn()
+        {
+            SignIn("Pooja");
+            Rival rival = NewRival(Account("Sameer"));
+            PrivateTable(rival);
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton Request");
+            string row = Game + "/Canvas/Layer3/pending(Clone)/leadreBoardContainer/PendingTable(Clone)";
+            RunUntil(() => Shown(row));
+            Assert.Equal(("Sameer", "10", "19", "2"), (TextAt(row + "/no"), TextAt(row + "/bootamt"), TextAt(row + "/winamt"), TextAt(row + "/players")));
+            Run(0.6f);
+            Do("click " + row + "/Button");
+            Assert.Equal("Connecting", TextAt(row + "/Button/Text"));
+            RunUntil(() => rival.Last("receiveJoinRequest") != null);
+            Dictionary<string, object> request = rival.Last("receiveJoinRequest");
+            Assert.Equal("Pooja", request["senderUserName"]);
+            rival.Emit("approveJoinRequest", "tableIdTOJoin", request["tableIdTOJoin"], "senderSocketId", request["senderSocketId"]);
+            RunUntil(() => Shown(Friends + "RoomDetails"));
+            Run(0.6f);
+            Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton play_details");
+            RunUntil(() => Playing("Sameer"));
+        }
+
+        [Fact]
         public void LG7_PlayTheComputerToTheEndAndItLearnsFromYourMoves()
         {
             SignIn("Kavya");
@@ -141,6 +374,50 @@ namespace Games.Tests
             RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)"));
             JArray weights = (JArray)JObject.Parse(PlayerPrefs.GetString("AI_Data"))["actions"];
             Assert.True((int)weights[(int)Ludo.ActionStates.Move * 2 + 1] > 10);
+        }
+
+        [Fact]
+        public void LG8_PassAndPlayOnOneDevice()
+        {
+            SignIn("Ishaan");
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
+            string select = Menu + "/Layer1/LocalPlayerSelection(Clone)", names = select + "/TwoPlayerObject/FirstColor/";
+            RunUntil(() => Shown(select));
+            Run(0.6f);
+            Do("type " + names + "Player1 Asha");
+            Do("type " + names + "Player2 Ravi");
+            Do("call " + select + " LocalPlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Game));
+            Run(1f);
+            Assert.Equal(("Asha", "Ravi"), (TextAt(Game + "/Canvas/Player0/UserName"), TextAt(Game + "/Canvas/Player2/UserName")));
+            Assert.False(Shown(Game + "/SocketController"));
+            PlayToTheEnd(0, 2);
+            Run(0.5f);
+            string winner = TextAt(Screens + "WinnerScreen(Clone)/Players/0/Name");
+            Assert.Contains(winner, new[] { "Asha", "Ravi" });
+            Assert.Equal(winner == "Asha" ? "You win" : "You Lose", TextAt(Screens + "WinnerScreen(Clone)/messageText"));
+        }
+
+        [Fact]
+        public void LG2_OnlineMatchBetweenTwoPlayersShowsTurnsDiceAndMovesOnBoth()
+        {
+            SignIn("Arjun");
+            SearchOnline();
+            Assert.Matches(@"^00:\d+$", TextAt(Screens + "SearchingScreen(Clone)/remainingTime"));
+            Rival rival = Opponent("Meera");
+            Assert.Equal(Match().tableId, rival.TableId);
+
+            RunUntil(() => At<Ludo.DiceScript>(Dice(0)).IsDiceRollAvailable());
+            Do("click " + Dice(0));
+            RunUntil(() => rival.Last("diceResult") != null);
+            int face = Convert.ToInt32(rival.Last("diceResult")["diceNumber"]);
+            RunUntil(() => At<Image>(Dice(0)).sprite.name == "WhiteDice_" + (face - 1));
+            MyTurn(rival);
+            if (face == 6) Assert.Equal(0.0, rival.Last("moveTokenResult")["tokenIndex"]);
+
+            rival.Play(1, 6, 3);
+            RunUntil(() => Token(2, 1).GetCurrentPos() == 4 && !rival.HasTurn && At<Image>(Dice(2)).sprite.name == "WhiteDice_2");
         }
     }
 }
