@@ -160,7 +160,7 @@ namespace GamesHost
                 Put<SpriteRenderer>(token, "Token/ActiveTokenEffect");
             }
             foreach (string effect in new[] { "TurnGlowEffect", "Left_Image", "Gate", "WinEffect" })
-                SceneBuilder.Child(player, effect, typeof(SpriteRenderer)).SetActive(effect == "Gate");
+                SceneBuilder.Child(player, effect, typeof(SpriteRenderer)).SetActive(false);
             return player.GetComponent<Ludo.PlayerScript>();
         }
 

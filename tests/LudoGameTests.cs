@@ -138,6 +138,7 @@ namespace Games.Tests
             public string TableId { get { return (string)((Dictionary<string, object>)Players[0])["tableId"]; } }
             public bool HasTurn { get { return Players != null && Players.Cast<Dictionary<string, object>>().Any(p => (string)p["userId"] == UserId && (bool)p["isturn"]); } }
             public void Close() { manager.Close(); }
+            public void Leave() { manager.Socket.Emit("leftFromTable", ""); }
 
             /// <summary>Rolls the given numbers, moving the given token after each, while it keeps the turn.</summary>
             public void Play(int token, params int[] dice)
@@ -158,6 +159,7 @@ namespace Games.Tests
         {
             string select = Choose(quick ? "quick_play" : "online", "ColorSelection");
             RunUntil(() => TextAt(select + "/entryAmountText") != "");
+            Do("call " + select + " PlayerSelectionScript.SelectMode " + (quick ? 1 : 0));
             Do("call " + select + " PlayerSelectionScript.OnClickOnButton play");
             RunUntil(() => Shown(Screens + "SearchingScreen(Clone)") && TextAt(Screens + "SearchingScreen(Clone)/messageField") == "Waiting For Opponent");
         }
@@ -216,6 +218,36 @@ namespace Games.Tests
             }
         }
 
+        /// <summary>A dice to roll or a token to choose, nothing moving.</summary>
+        static bool Settled()
+        {
+            bool moving = new[] { 0, 2 }.Any(seat => Enumerable.Range(0, 4).Any(t => Token(seat, t).IsTokenMoving()));
+            return !moving && new[] { 0, 2 }.Any(seat => At<Ludo.DiceScript>(Dice(seat)).IsDiceRollAvailable() || Enumerable.Range(0, 4).Any(t => Token(seat, t).IsActive()));
+        }
+
+        /// <summary>Runs until the board settles: in engine time on one device, at the clock's pace with a server.</summary>
+        static void Settle(bool online)
+        {
+            if (online) RunUntil(Settled);
+            for (int i = 0; i < 400 && (i == 0 || !Settled()); i++) Run(0.1f);
+        }
+
+        /// <summary>Rolls the given face for the seat whose turn it is (the dice's own roll with its number chosen), then taps a token if asked.</summary>
+        void Roll(int seat, string face, int tap = -1, bool online = false)
+        {
+            if (online) RunUntil(() => At<Ludo.DiceScript>(Dice(seat)).IsDiceRollAvailable());
+            Assert.True(At<Ludo.DiceScript>(Dice(seat)).IsDiceRollAvailable(), "seat " + seat + " to roll");
+            Do("call " + Dice(seat) + " DiceScript.OnClickOnDice false true " + face);
+            Settle(online);
+            if (tap >= 0)
+            {
+                Do("call " + Seat(seat) + "/" + tap + " TokenScript.OnClickOnToken");
+                Settle(online);
+            }
+        }
+
+        static int[] Positions(int seat) { return Enumerable.Range(0, 4).Select(t => Token(seat, t).GetCurrentPos()).ToArray(); }
+
         static string Seat(int seat) { return Game + "/Players/Player" + seat; }
         static string Dice(int seat) { return Game + "/Canvas/Player" + seat + "/dice"; }
         static Ludo.TokenScript Token(int seat, int token) { return At<Ludo.TokenScript>(Seat(seat) + "/" + token); }
@@ -268,6 +300,42 @@ namespace Games.Tests
             Assert.Equal("Searching...", TextAt(Screens + "SearchingScreen(Clone)/Players3/1/Name"));
             Run(0.6f);
             Do("call " + Screens + "SearchingScreen(Clone) SearchingScreenManager.OnClickOnBackButton");
+            RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)"));
+        }
+
+        [Fact]
+        public void LG3_ATournamentRoundWonWhenTheOpponentLeaves()
+        {
+            SignIn("Tara");
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton tournament");
+            Ludo.MatchDetails match = Match();
+            (match.roomId, match.numberOfPlayers, match.entryAmount, match.winnigAmount, match.isQuickMode) = ("T" + random.Next(100000), 2, "20", "36", false);
+            (match.currentTournamentRound, match.remainingTime) = (1, "30");
+            Do("call " + Menu + " MainMenuController.LoadInGameScene");
+            RunUntil(() => Shown(Screens + "SearchingScreen(Clone)") && TextAt(Screens + "SearchingScreen(Clone)/messageField") == "Waiting For Opponent");
+            Rival rival = NewRival(Account("Vikram"), "http://203.0.113.10:3003");
+            rival.Emit("joinTournament", "userId", rival.UserId, "roomId", match.roomId, "players", "2", "currentRound", "1", "remainingTable", "30", "gameMode", "Classic");
+            RunUntil(() => Playing("Vikram"));
+            rival.Leave();
+            RunUntil(() => Shown(Screens + "WinnerScreen(Clone)/tournamentModeScreen/Message"));
+            Run(0.1f);
+            Assert.Equal("You won this round. Go ahed in same contest and check status.", TextAt(Screens + "WinnerScreen(Clone)/tournamentModeScreen/Message"));
+            Assert.True(Shown(Seat(2) + "/Left_Image"));
+        }
+
+        [Fact]
+        public void TournamentOpponentNotFoundCountsTheRoundAsWon()
+        {
+            SignIn("Farah");
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton tournament");
+            Ludo.MatchDetails match = Match();
+            (match.roomId, match.numberOfPlayers, match.entryAmount, match.remainingTime) = ("T" + random.Next(100000), 2, "20", "2");
+            Do("call " + Menu + " MainMenuController.LoadInGameScene");
+            RunUntil(() => Shown(Message), 15);
+            Assert.Equal("Opponent not found, but don't worry you will be considered as a winner for this round.", TextAt(Message + "/messageText"));
+            Tap(Message + "/okButton");
             RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)"));
         }
 
@@ -351,6 +419,94 @@ namespace Games.Tests
             Run(0.6f);
             Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton play_details");
             RunUntil(() => Playing("Sameer"));
+        }
+
+        [Fact]
+        public void LG9_TheRulesSixToLeaveTheYardKillsSafeSquaresExactHomeAndExtraTurns()
+        {
+            SignIn("Zara");
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
+            RunUntil(() => Shown(Menu + "/Layer1/LocalPlayerSelection(Clone)"));
+            Run(0.6f);
+            Do("call " + Menu + "/Layer1/LocalPlayerSelection(Clone) LocalPlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Game));
+            Settle(false);
+            Roll(2, "THREE");
+            Assert.Equal(new[] { 0, 0, 0, 0 }, Positions(2));
+            Roll(0, "SIX");
+            Assert.Equal(new[] { 1, 0, 0, 0 }, Positions(0));
+            Roll(0, "FIVE");
+            Assert.Equal(6, Token(0, 0).GetCurrentPos());
+
+            Roll(2, "SIX");
+            foreach (int i in Enumerable.Range(0, 5)) Roll(2, "SIX", tap: 0);
+            Assert.Equal(31, Token(2, 0).GetCurrentPos());
+            Roll(2, "ONE");
+            Assert.Equal((32, 0), (Token(2, 0).GetCurrentPos(), Token(0, 0).GetCurrentPos()));
+            Roll(2, "THREE");
+            Roll(0, "SIX");
+            Roll(0, "SIX", tap: 0);
+            Roll(0, "TWO");
+            Assert.Equal((9, 35), (Token(0, 0).GetCurrentPos(), Token(2, 0).GetCurrentPos()));
+
+            foreach (int i in Enumerable.Range(0, 3)) Roll(2, "SIX", tap: 0);
+            Roll(2, "FIVE");
+            Assert.Equal(53, Token(2, 0).GetCurrentPos());
+            Roll(0, "ONE");
+            Roll(2, "FOUR");
+            Assert.Equal(57, Token(2, 0).GetCurrentPos());
+            Assert.True(At<Ludo.DiceScript>(Dice(2)).IsDiceRollAvailable());
+        }
+
+        [Fact]
+        public void LG10_TheTurnTimerCostsALifeAndALeaverIsShownLeft()
+        {
+            SignIn("Omkar");
+            SearchOnline();
+            Rival rival = Opponent("Lata");
+            MyTurn(rival);
+            string bar = Game + "/Canvas/Player2/Timer/Bar", life = Game + "/Canvas/Player2/Life_Container/2";
+            RunUntil(() => At<Image>(bar).fillAmount > 0.8f);
+            Assert.Equal("filledLifeSprite", At<Image>(life).sprite.name);
+            RunUntil(() => At<Image>(life).sprite.name == "emptyLifeSprite", 25);
+            Assert.Equal("filledLifeSprite", At<Image>(Game + "/Canvas/Player2/Life_Container/1").sprite.name);
+            rival.Leave();
+            RunUntil(() => Shown(Seat(2) + "/Left_Image"));
+            Assert.Equal(Vector3.one * 1000, GameObject.Find(Seat(2) + "/0").transform.position);
+        }
+
+        [Fact]
+        public void QuickModeGateOpensAfterTheFirstKill()
+        {
+            SignIn("Gopal");
+            SearchOnline(quick: true);
+            Rival rival = Opponent("Hema");
+            Assert.True(Shown(Seat(0) + "/Gate") && Shown(Seat(2) + "/Gate"));
+            Roll(0, "SIX", online: true);
+            Roll(0, "FIVE", online: true);
+            RunUntil(() => rival.HasTurn);
+            rival.Play(0, 6, 6, 6, 6, 6, 6, 1);
+            RunUntil(() => !Shown(Seat(2) + "/Gate") && Token(0, 0).GetCurrentPos() == 0 && Token(2, 0).GetCurrentPos() == 32);
+            Assert.True(Shown(Seat(0) + "/Gate"));
+        }
+
+        [Fact]
+        public void LG15_TheWinnerScreenCountsTheWinSavesAndSendsItAndPaysThePot()
+        {
+            SignIn("Bhavna");
+            SearchOnline();
+            Rival rival = Opponent("Chirag");
+            rival.Leave();
+            string winner = Screens + "WinnerScreen(Clone)/";
+            RunUntil(() => Shown(winner + "messageText"));
+            Run(0.1f);
+            Assert.Equal(("You win", "+18.00", "1", "0"), (TextAt(winner + "messageText"), TextAt(winner + "onlineModeScreen/Profile/Coins"), TextAt(winner + "onlineModeScreen/Wins/Text"), TextAt(winner + "onlineModeScreen/Lose/Text")));
+            Assert.Equal(1, JsonUtility.FromJson<PlayerProgressData>(PlayerPrefs.GetString("PlayerProgressData")).ludoWinMatches[(int)GameMode.ONLINE, 0]);
+            RunUntil(() => Post("getplayerProgress", new { userId })["result"]["playerProgress"].ToString().Contains("ludoWinMatches"));
+            Run(0.6f);
+            Do("call " + winner.TrimEnd('/') + " WinningScreenManager.OnClickOnButton home");
+            RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)") && GlobalGameManager.instance.GetPlayerPersonalDetails().coins == "508");
         }
 
         [Fact]
