@@ -129,6 +129,7 @@ namespace Games.Tests
                 manager = new BestHTTP.SocketIO.SocketManager(new Uri(server + "/socket.io/"));
                 foreach (string name in new[] { "playerObject", "diceResult", "moveTokenResult", "sendMessage", "getPrivateRoomDetails", "getPendingMatches", "receiveJoinRequest", "approveJoinRequest", "userReconnectMsg", "onlinePlayerCount" })
                     manager.Socket.On(name, (socket, packet, args) => Got.Add(new KeyValuePair<string, object>(name, args.Length > 0 ? args[0] : null)));
+                Emit("connnectsenduserid", "userId", userId, "socketId", "");
             }
 
             public string SocketId { get { return manager.Socket.Id; } }
@@ -489,6 +490,112 @@ namespace Games.Tests
             rival.Play(0, 6, 6, 6, 6, 6, 6, 1);
             RunUntil(() => !Shown(Seat(2) + "/Gate") && Token(0, 0).GetCurrentPos() == 0 && Token(2, 0).GetCurrentPos() == 32);
             Assert.True(Shown(Seat(0) + "/Gate"));
+        }
+
+        [Fact]
+        public void LG11_TheMatchGoesOnAfterTheNetworkDrops()
+        {
+            SignIn("Devika");
+            SearchOnline();
+            Rival rival = Opponent("Yash");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.ReConnecting);
+            }
+            finally
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+            RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.Game_Running, 20);
+            MyTurn(rival);
+            rival.Play(1, 6);
+            RunUntil(() => Token(2, 1).GetCurrentPos() == 1);
+        }
+
+        [Fact]
+        public void LG12_ResumeAnUnfinishedMatchAfterARestartAndSeeWhoIsOnline()
+        {
+            SignIn("Esha");
+            SearchOnline();
+            RunUntil(() => TextAt(Screens + "SearchingScreen(Clone)/onlinePlayersText") == "Online Players : " + GlobalGameManager.instance.ONLINE_PLAYERS);
+            Rival rival = Opponent("Farhan");
+            string table = Match().tableId;
+            session.Quit();
+            EngineLoop.Reset();
+
+            session = Start("ludo");
+            RunUntil(() => Shown(Popup + "/yesButton"), 20);
+            Assert.Equal("Previous match is not ended yet, do you wants to continue from last match?", TextAt(Popup + "/messageText"));
+            Assert.True(GlobalGameManager.instance.ONLINE_PLAYERS >= 1);
+            Tap(Popup + "/yesButton");
+            RunUntil(() => Shown(Game) && Playing("Farhan"));
+            Assert.Equal(table, Match().tableId);
+        }
+
+        [Fact]
+        public void LG13_ChatAndGiftsReachTheOtherSeat()
+        {
+            SignIn("Kirti");
+            SearchOnline();
+            Rival rival = Opponent("Nisha");
+            string chat = Screens + "Chat(Clone)";
+            Run(0.6f);
+            Do("call " + Game + " InGameUiManager.OnClickOnButton chat");
+            Run(0.6f);
+            Do("call " + chat + " ChatManager.OnClickOnButton send");
+            Assert.Equal("Please enter any message to send", TextAt(Message + "/messageText"));
+            Tap(Message + "/okButton");
+            Do("type " + chat + "/inputField Well played");
+            Run(0.6f);
+            Do("call " + chat + " ChatManager.OnClickOnButton send");
+            Assert.Equal("Well played", TextAt(Game + "/Canvas/Player0/Message/Text"));
+            RunUntil(() => rival.Last("sendMessage") != null);
+            Assert.Equal((userId, "m", "Well played"), ((string)rival.Last("sendMessage")["from"], (string)rival.Last("sendMessage")["title"], (string)rival.Last("sendMessage")["desc"]));
+
+            rival.Emit("sendMessage", "from", rival.UserId, "to", userId, "title", "c", "desc", "rose", "tableId", rival.TableId, "userId", rival.UserId, "playerType", "Real");
+            RunUntil(() => Shown(Game + "/Canvas/Layer2/GiftIcon(Clone)"));
+            Assert.Equal("rose", At<Image>(Game + "/Canvas/Layer2/GiftIcon(Clone)").sprite.name);
+            Run(0.6f);
+            Do("click " + Game + "/Canvas/Player2/Gift");
+            Run(0.6f);
+            Do("call " + Screens + "Gift(Clone) GiftManager.OnClickOnGiftIcon " + Screens + "Gift(Clone)/Icons/kiss");
+            RunUntil(() => (string)rival.Last("sendMessage")["desc"] == "kiss");
+            Assert.Equal((rival.UserId, "c"), ((string)rival.Last("sendMessage")["to"], (string)rival.Last("sendMessage")["title"]));
+        }
+
+        [Fact]
+        public void LG14_InGameSettingsAndTheHudButtons()
+        {
+            SignIn("Manav");
+            SearchOnline();
+            Rival rival = Opponent("Ritu");
+            RunUntil(() => TextAt(Game + "/Canvas/Balance") == "490");
+            foreach (string button in new[] { "trophy", "info" })
+            {
+                Run(0.6f);
+                Do("call " + Game + " InGameUiManager.OnClickOnButton " + button);
+            }
+            Run(0.5f);
+            Assert.Equal(("bet:20 prize:18.00", "variation: Classic"), (TextAt(Game + "/Canvas/trophyPopUp/Text"), TextAt(Game + "/Canvas/infoPopup/Text")));
+
+            Run(0.6f);
+            Do("call " + Game + " InGameUiManager.OnClickOnButton settings");
+            string settings = Screens + "Settings(Clone)/";
+            Run(0.1f);
+            Do("click " + settings + "musicButton");
+            Do("click " + settings + "gameChatButton");
+            Assert.Equal(("offSprite", false), (At<Image>(settings + "musicImage").sprite.name, GlobalGameManager.instance.GetSettingsData().isMusicOn));
+            Assert.False(At<Button>(Game + "/Canvas/Player0/Chat").interactable);
+            Do("click " + settings + "BackButton");
+            Run(0.1f);
+            Assert.False(Shown(settings + "BackButton"));
+
+            Run(0.6f);
+            Do("call " + Game + " InGameUiManager.OnClickOnButton addcash");
+            Assert.Equal("Are you sure you wants to leave game and add cash?", TextAt(Message + "/messageText"));
+            Tap(Message + "/yesButton");
+            RunUntil(() => Shown(Menu + "/Layer1/PayoutManagement(Clone)"));
         }
 
         [Fact]
