@@ -153,6 +153,7 @@ namespace GamesHost
             for (int i = 0; i < 4; i++)
             {
                 GameObject token = SceneBuilder.Child(player, i.ToString(), typeof(Ludo.TokenScript), typeof(BoxCollider2D));
+                token.GetComponent<BoxCollider2D>().size = Vector2.one * 0.45f;
                 token.tag = "Tokens";
                 token.transform.position = Square(2 + i % 2, 2 + i / 2, seat);
                 SceneBuilder.Child(token, "Token", typeof(SpriteRenderer), typeof(Animator));

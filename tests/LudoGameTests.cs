@@ -441,7 +441,11 @@ namespace Games.Tests
             Assert.Equal(6, Token(0, 0).GetCurrentPos());
 
             Roll(2, "SIX");
-            foreach (int i in Enumerable.Range(0, 5)) Roll(2, "SIX", tap: 0);
+            Roll(2, "SIX");
+            Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.Find(Seat(2) + "/0").transform.position);
+            Input.PressKey(KeyCode.Mouse0);
+            Settle(false);
+            foreach (int i in Enumerable.Range(0, 4)) Roll(2, "SIX", tap: 0);
             Assert.Equal(31, Token(2, 0).GetCurrentPos());
             Roll(2, "ONE");
             Assert.Equal((32, 0), (Token(2, 0).GetCurrentPos(), Token(0, 0).GetCurrentPos()));

@@ -177,7 +177,7 @@ function start() {
       for (const m of mods) if (typeof m.mod.socket === 'function') m.mod.socket(socket, io, ctx);
     });
 
-    // A port of the stand-in may be held for a while as another program's outgoing (ephemeral) port: try again.
+    // A port of the stand-in may be held a while as another program's outgoing (ephemeral) port: try again until it is free.
     server.on('error', (err) => { if (err.code !== 'EADDRINUSE') throw err; setTimeout(() => server.listen(port, '127.0.0.1'), 250); });
     server.listen(port, '127.0.0.1', () => log('listening', port));
   }
