@@ -57,24 +57,22 @@ namespace Games.Tests
             return JObject.Parse(http.PostAsync(HostMap.Rewrite("https://node.cardgameserver.example/" + path), content).Result.Content.ReadAsStringAsync().Result);
         }
 
-        string SmsTo(string mobile, Action action)
+        /// <summary>Does the action; the SMS the server then sends to the mobile: its code, and the password if one is sent.</summary>
+        Match SmsTo(string mobile, Action action)
         {
             serverLog.Clear();
             action();
             string line = null;
             RunUntil(() => (line = serverLog.FirstOrDefault(l => l.StartsWith("SMS to " + mobile + ": "))) != null);
-            return Regex.Match(line, @"OTP is (\d+)").Groups[1].Value;
+            return Regex.Match(line, @"OTP is (\d+)(?:\. Your password is (\d+))?");
         }
 
         /// <summary>A verified account with coins on the server, signed in on the Ludo menu.</summary>
         void SignIn(string name, int coins = 500)
         {
-            string mobile = "9" + random.Next(100000000, 999999999), password = null;
+            string mobile = "9" + random.Next(100000000, 999999999);
             JObject reply = null;
-            serverLog.Clear();
-            reply = Post("signUp", new { name, mobile, referalCode = "", deviceId = "" });
-            RunUntil(() => (password = serverLog.Select(l => Regex.Match(l, "^SMS to " + mobile + @": .*OTP is (\d+)\. Your password is (\d+)")).FirstOrDefault(m => m.Success)?.Value) != null);
-            Match sms = Regex.Match(password, @"OTP is (\d+)\. Your password is (\d+)");
+            Match sms = SmsTo(mobile, () => reply = Post("signUp", new { name, mobile, referalCode = "", deviceId = "" }));
             Post("OtpVerify", new { mobile, otp = sms.Groups[1].Value });
             userId = (string)reply["result"]["userId"];
             Post("transferamount", new { userId, amount = coins });
@@ -83,7 +81,7 @@ namespace Games.Tests
             Tap(Popup + "/okButton");
             Do("type " + Login + "/Bg/Mobile " + mobile);
             Do("type " + Login + "/Bg/Password " + sms.Groups[2].Value);
-            string otp = SmsTo(mobile, () => Tap(Login + "/Submit"));
+            string otp = SmsTo(mobile, () => Tap(Login + "/Submit")).Groups[1].Value;
             RunUntil(() => Shown(Otp));
             Run(0.1f);
             foreach (char digit in otp) Do("click " + Otp + "/Keypad/" + digit);
@@ -91,7 +89,7 @@ namespace Games.Tests
             RunUntil(() => Shown(Home) && !Shown(Auth) && At<Ludo.MenuHandller>(Home).currentBalanceText.text != "");
         }
 
-        /// <summary>From the home screen through a selection screen: players, colour, then play.</summary>
+        /// <summary>From the home screen to a selection screen, with the number of players chosen.</summary>
         string Choose(string button, string screen, int players = 2)
         {
             Run(0.6f);
@@ -103,7 +101,7 @@ namespace Games.Tests
             return select;
         }
 
-        /// <summary>A verified account made on another phone; its userId.</summary>
+        /// <summary>An account made on another phone; its userId.</summary>
         static string Account(string name)
         {
             return (string)Post("signUp", new { name, mobile = "9" + random.Next(100000000, 999999999), referalCode = "", deviceId = "" })["result"]["userId"];
@@ -191,9 +189,9 @@ namespace Games.Tests
         }
 
         /// <summary>From the home screen to the friends' selection screen, rooms loaded.</summary>
-        string FriendsSelection(string button = "play_with_friends")
+        string FriendsSelection()
         {
-            string select = Choose(button, "ColorSelection");
+            string select = Choose("play_with_friends", "ColorSelection");
             RunUntil(() => TextAt(select + "/entryAmountText") != "");
             Assert.Equal("Private Room", TextAt(select + "/Header"));
             Run(0.6f);
