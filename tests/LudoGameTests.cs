@@ -594,6 +594,10 @@ namespace Games.Tests
             Assert.False(Shown(settings + "BackButton"));
 
             Run(0.6f);
+            Do("call " + Game + " InGameUiManager.OnClickOnButton back");
+            Assert.Equal("Are you sure you wants to exit?", TextAt(Message + "/messageText"));
+            Tap(Message + "/noButton");
+            Run(0.6f);
             Do("call " + Game + " InGameUiManager.OnClickOnButton addcash");
             Assert.Equal("Are you sure you wants to leave game and add cash?", TextAt(Message + "/messageText"));
             Tap(Message + "/yesButton");
