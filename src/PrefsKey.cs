@@ -11,6 +11,5 @@ public enum PrefsKey
     SelectedAmbienceIndex,
     TableId,
     PreviousMatchDetails,
-    AI_Data,
-    LudoMatchDetails
+    AI_Data
 }

@@ -49,7 +49,6 @@ namespace Ludo
             else
             {
                 isIgnorePreviousGame = true;
-                GlobalGameManager.isPreviousMatchTableFound = false;
             }
             Connect();
         }

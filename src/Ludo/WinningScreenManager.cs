@@ -178,7 +178,7 @@ namespace Ludo
             }
 
 
-            GlobalGameManager.instance.SetPlayerProgressData(GlobalGameManager.instance.GetPlayerProgressData(), true);
+            GlobalGameManager.instance.SetPlayerProgressData(null, true);
 
         }
 
