@@ -18,7 +18,7 @@ namespace GamesHost
             Camera(scene);
             GameObject manager = scene.Root("GlobalGameManager", typeof(GlobalGameManager), typeof(WebServices), typeof(Ludo.WebServices),
                 typeof(Ludo.SoundManager), typeof(Ludo.FacebookHandller), typeof(Ludo.BackButtonHandller));
-            manager.GetComponent<GlobalGameManager>().gameScensPrefabs = new[] { LudoMainMenuPrefab(), SceneBuilder.Prefab("InGame") };
+            manager.GetComponent<GlobalGameManager>().gameScensPrefabs = LudoScenePrefabs(LudoMainMenuPrefab());
             manager.GetComponent<Ludo.SoundManager>().sounds = Array.ConvertAll(Enum.GetNames(typeof(Ludo.Sounds)), name => Resources.Load<AudioClip>(name));
             // The token styles' in-game prefabs (SettingsManager): the board reads the chosen style from PlayerPrefs.
             manager.GetComponent<GlobalGameManager>().ingameScensPrefabs = Array.ConvertAll(new int[4], i => manager.GetComponent<GlobalGameManager>().gameScensPrefabs[1]);

@@ -400,6 +400,10 @@ public class GlobalGameManager : MonoBehaviour
             CardFrontIndex = PlayerPrefsData.GetInt(PrefsKey.FrontSideCardIndex, 0);
         }
         USER_ID = PlayerPrefsData.GetInt(PrefsKey.UserId, 0);
+        if (PlayerPrefsData.HasKey(PrefsKey.LudoMatchDetails))
+        {
+            matchDetails = JsonUtility.FromJson<Ludo.MatchDetails>(PlayerPrefsData.GetString(PrefsKey.LudoMatchDetails));
+        }
 
         Debug.Log("Loading Game With User Id" + USER_ID);
     }
@@ -827,9 +831,14 @@ public class GlobalGameManager : MonoBehaviour
         return matchDetails;
     }
 
+    /// <summary>Also kept for the next start (without its players), so a match left unfinished can be resumed from the menu.</summary>
     public void SetMatchDetails(Ludo.MatchDetails details)
     {
         matchDetails = details;
+        Ludo.PlayerDetails[] players = details.playerDetails;
+        details.playerDetails = null;
+        PlayerPrefsData.SaveData(PrefsKey.LudoMatchDetails, JsonUtility.ToJson(details));
+        details.playerDetails = players;
     }
 
     public bool IsGameJustOpened()

@@ -11,5 +11,6 @@ public enum PrefsKey
     SelectedAmbienceIndex,
     TableId,
     PreviousMatchDetails,
-    AI_Data
+    AI_Data,
+    LudoMatchDetails
 }

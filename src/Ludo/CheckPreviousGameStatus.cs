@@ -49,6 +49,7 @@ namespace Ludo
             else
             {
                 isIgnorePreviousGame = true;
+                GlobalGameManager.isPreviousMatchTableFound = false;
             }
             Connect();
         }

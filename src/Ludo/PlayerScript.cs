@@ -152,7 +152,7 @@ namespace Ludo
                 }
                 else
                 {
-                    playerUI.transform.Find("Gift").gameObject.SetActive(false);
+                    playerUI.transform.Find("Gift").GetComponent<Button>().onClick.AddListener(OnClickOnGift);
                 }
 
             }

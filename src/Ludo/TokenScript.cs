@@ -119,7 +119,7 @@ namespace Ludo
 
             if(GetParentScript().IsMe()){
                 MovableTokensData tokensData = AIManager.instance.GetTokenStats(GetParentScript(),GetParentScript().GetDiceResult());
-                if(tokensData==null){
+                if(tokensData!=null){
                     AIManager.instance.LearnPlayerAction(tokensData,this);
                 }
             }

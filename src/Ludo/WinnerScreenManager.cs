@@ -148,8 +148,8 @@ namespace Ludo
                     }
                 }
             }
-            // Called once, after whichever counter changed, with null as its first argument.
-            GlobalGameManager.instance.SetPlayerProgressData(null, true);
+            // Called once, after whichever counter changed: saved and sent to the server.
+            GlobalGameManager.instance.SetPlayerProgressData(GlobalGameManager.instance.GetPlayerProgressData(), true);
         }
 
         /// <summary>

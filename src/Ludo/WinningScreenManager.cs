@@ -178,7 +178,7 @@ namespace Ludo
             }
 
 
-            GlobalGameManager.instance.SetPlayerProgressData(null, true);
+            GlobalGameManager.instance.SetPlayerProgressData(GlobalGameManager.instance.GetPlayerProgressData(), true);
 
         }
 

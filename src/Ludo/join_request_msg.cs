@@ -107,7 +107,7 @@ namespace Ludo
 		    {
 			    if (InGameUiManager.instance != null)
 			    {
-				    InGameUiManager.instance.DestroyOldScreen(InGameScreens.Message);
+				    InGameUiManager.instance.DestroyOldScreen(InGameScreens.JoinRequest_msg);
 			    }
 		    }
 	    }

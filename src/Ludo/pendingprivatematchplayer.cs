@@ -61,9 +61,8 @@ namespace Ludo
                     var tblid = _data[i].tableId;
 
                     // The last argument, passed as reciver_socket_id, is the listed player's
-                    // userId converted from float to int and then to string; the player's socketId
-                    // field is not used here.
-                    obj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => send_request_btn(tblid, SocketController.instance.socket_id, GlobalGameManager.instance.GetPlayerPersonalDetails().userId, GlobalGameManager.instance.GetPlayerPersonalDetails().userName, Convert.ToInt32(item.userId).ToString()));
+                    // socketId, where the server delivers the request.
+                    obj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => send_request_btn(tblid, SocketController.instance.socket_id, GlobalGameManager.instance.GetPlayerPersonalDetails().userId, GlobalGameManager.instance.GetPlayerPersonalDetails().userName, item.socketId));
                 }
 
             }

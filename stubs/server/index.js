@@ -20,22 +20,22 @@ const { Server } = require('socket.io');
 const SERVERS = {
   'node.cardgame.example': ['common', 'cardgame'],            // common API (clubs, banners, password) + CheckPreviousGameStatus socket
   '203.0.113.10:3005': ['common'],                            // GameConstants.COMMON_API_URL
-  'node.gameserver.example': ['common', 'ludo', 'rummyrooms'], // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw; Ludo FortuneWheelScript transferamount; getrummyrooms
+  'node.gameserver.example': ['common', 'ludogame', 'ludo', 'rummyrooms'], // GameConstants.NORMAL_GAMES_URL (GAME_URLS), withdraw; Ludo FortuneWheelScript transferamount; getrummyrooms
   'api.gameserver.example': ['common'],                       // avatar_controller updateimage
   'payment.gameserver.example': ['common'],                   // GameConstants.PAYMENT_BASE_URL (Kyc, withdraw)
   'rummy.gameserver.example': ['cardgame'],                   // GameConstants.Rummy_socket_url
-  'game-server.example': ['ludo'],                           // Ludo's CheckPreviousGameStatus socket
+  'game-server.example': ['ludo', 'ludogame'],               // Ludo's CheckPreviousGameStatus socket
   'andarbahar.gameserver.example': ['andarbahar'],            // GameConstants.andarbahar_socket_url
   'dvst.gameserver.example': ['dragontiger'],                 // GameConstants.dragon_vs_tiger_socket_url
   '7updown.gameserver.example': ['updown7'],                  // GameConstants._7updown_socket_url
   '203.0.113.10:3032': ['tournaments'],                       // GameConstants.TOURNAMAMENT_URL
   'gameserver.example': ['teenpatti'],                        // GameConstants.teenpatti_socket_url
   'cardgame.example:5000': ['teenpatti'],                     // Teen Patti REST (TestSocketIO.myIp, BuyCoins payment page)
-  'node.cardgameserver.example': ['ludo'],                    // Ludo.GameConstant.BASE_URL
+  'node.cardgameserver.example': ['ludo', 'ludogame'],                    // Ludo.GameConstant.BASE_URL
   'ludo.cardgameserver.example': ['ludo'],                    // Ludo.GameConstant.SOCKET_BASE_URL
   'ludo.gameserver.example': ['ludo'],                        // GameConstants.Ludo_socket_url
-  'ludo-server.example': ['ludo'],                            // Ludo SocketController socket
-  '203.0.113.10:3003': ['tournaments', 'ludo'],               // Ludo TOURNAMENT_BASE_URL REST + Ludo tournament socket
+  'ludo-server.example': ['ludo', 'ludogame'],                            // Ludo SocketController socket
+  '203.0.113.10:3003': ['tournaments', 'ludo', 'ludogame'],               // Ludo TOURNAMENT_BASE_URL REST + Ludo tournament socket
   '203.0.113.10': ['ludo'],                                   // Ludo.GameConstant.BASE_URL_image
   'node.api.example': ['ludo'],                               // Ludo RegistrationManager sendotp/resendOtp
   'payment.cardgameserver.example': ['ludo'],                 // Ludo.GameConstant.PAYMENT_BASE_URL

@@ -101,7 +101,7 @@ function login(req, res) {
   if (account.deviceId && b.deviceId !== account.deviceId) return res.json({ status: false, message: 'Device Id not matched' });
   account.deviceId = b.deviceId || '';
   account.otpLogin = false;
-  res.json({ status: true, message: 'Login successfully', result: result(account) });
+  res.json({ status: true, success: 1, message: 'Login successfully', result: result(account) }); // success: the board's re-login reads it
 }
 
 function otpVerify(req, res) {
