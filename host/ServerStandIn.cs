@@ -42,18 +42,12 @@ namespace GamesHost
         {
             int[] ports = Ports();
             if (ports.Length == 0 || ports.All(Answers)) return;
-            // One started here that still waits for a port (held by another program) is waited for, not started again.
-            if (server == null || server.HasExited) StartServer();
-            for (int i = 0; i < 100 && !ports.All(Answers); i++) Thread.Sleep(100);
-        }
-
-        static void StartServer()
-        {
             server = Process.Start(new ProcessStartInfo("node", "\"" + ServerDir() + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (Environment.GetEnvironmentVariable("GAMES_SERVER_LOG") == "1" && e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
             server.OutputDataReceived += (s, e) => { if (e.Data != null) OutputLine?.Invoke(e.Data); };
             server.BeginOutputReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(true); } catch (InvalidOperationException) { } };
+            for (int i = 0; i < 100 && !ports.All(Answers); i++) Thread.Sleep(100);
         }
     }
 }

@@ -177,13 +177,6 @@ function start() {
       for (const m of mods) if (typeof m.mod.socket === 'function') m.mod.socket(socket, io, ctx);
     });
 
-    // The ports lie in the range the system lends to outgoing connections, so another program's connection
-    // may hold one for a while: it is tried again, for a minute at most.
-    let tries = 0;
-    server.on('error', (err) => {
-      if (err.code !== 'EADDRINUSE' || ++tries > 240) throw err;
-      setTimeout(() => server.listen(port, '127.0.0.1'), 250);
-    });
     server.listen(port, '127.0.0.1', () => log('listening', port));
   }
 }
