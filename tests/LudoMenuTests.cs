@@ -135,6 +135,7 @@ namespace Games.Tests
 
             Open("quick_play", "ColorSelection");
             Assert.Equal((GameMode.ONLINE, true), (GlobalGameManager.instance.GetMatchDetails().gameMode, GlobalGameManager.instance.GetMatchDetails().isQuickMode));
+            RunUntil(() => !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
             Back();
             RunUntil(() => Shown(Home));
             Open("offline", "OfflineColorSelection");
@@ -461,7 +462,8 @@ namespace Games.Tests
             SignIn(mobile, password);
             Open("spin", "SpinWheel");
             string wheel = L1 + "SpinWheel(Clone)";
-            RunUntil(() => TextAt(wheel + "/timerText") == "Spin is available");
+            RunUntil(() => Logged("GetSpinPrices response = "));
+            Assert.Equal("Spin is available", TextAt(wheel + "/timerText"));
             Do("call " + wheel + " FortuneWheelScript.OnClickOnButton spin");
             Run(7.5f);
             int prize = Ludo.FortuneWheelScript.instance.amountWin;
