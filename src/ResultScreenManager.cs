@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,10 +11,48 @@ public class ResultScreenManager : MonoBehaviour
     public Transform container;
     public GameObject resultRowPrefab, cardPrefab;
     string lastServerResponse = "";
+    int remainingTime = GameConstants.RESULT_SCREEN_TIMER_LIMIT;
 
     private void Awake()
     {
         SharedInstance = this;
+    }
+
+    private void Start()
+    {
+        if (GlobalGameManager.instance.GetGameMode() == GameMode.OFFLINE)
+        {
+            ShowOfflineResults();
+            InvokeRepeating("UpdateOfflineCountDown", 0f, 1f);
+        }
+    }
+
+    void ShowOfflineResults()
+    {
+        InGameManager game = InGameManager.instance;
+        List<Player> players = game.GetMatchDetals().players;
+        int[] points = players.Select(p => p == game.GetMyPlayerObject() ? game.GetSubmitedCardsPoint() : p.GetBestCardCalculatedPoint()).ToArray();
+        int shower = players.FindIndex(p => p.GetPlayerData().userId == game.GetCurrentTurn());
+        int winner = points[shower] <= 0 ? shower : Enumerable.Range(0, players.Count).Where(i => i != shower).OrderBy(i => points[i]).First();
+        ShowWinnersDetails(JsonMapper.ToJson(new[] { players.Select((p, i) => new
+        {
+            name = p.GetPlayerData().userName,
+            isWinner = i == winner,
+            cardGroup = new { result = i == shower && i != winner ? "wrongShow" : "" },
+            gamePoints = i == winner ? 0 : points[i],
+            totalPoints = i == winner ? 0 : points[i],
+            winningAmount = 0,
+            cards = p.GetCards().Select(c => c.GetCardData().serverCardObject).ToArray()
+        }).ToArray() }));
+    }
+
+    void UpdateOfflineCountDown()
+    {
+        if (remainingTime <= 0)
+        {
+            CancelInvoke("UpdateOfflineCountDown");
+        }
+        InGameManager.instance.OnNextMatchCountDownFound("[" + remainingTime-- + "]", true);
     }
 
     public void OnClickOnRematch()

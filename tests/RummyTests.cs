@@ -98,6 +98,7 @@ namespace Games.Tests
         [Fact]
         public void R14_OfflineTableDealsAgainstTheComputerAndTurnsGoRound()
         {
+            UnityEngine.Random.InitState(12); // the computer then shows after this player's second discard
             OpenTable("rummy-offline-2");
             Play(MyTurnToDraw);
             Run(1.5f);
@@ -116,6 +117,36 @@ namespace Games.Tests
 
             Play(MyTurnToDraw);
             Assert.Equal(discarded + 2, Game.GetComponent<DiscardedCardHistoryManager>().GetDiscardedCardHistoryData().playerDiscardedCardHistory.Sum(p => p.cards.Count));
+
+            // The computer shows: this player's cards go in, each seat's result is counted here and the game ends.
+            Tap(Game.tableCards[(int)CardType.Stack]);
+            Play(() => Me.GetCards().Count == 14);
+            Tap(Me.GetCards().Last().gameObject);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Discard");
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/SendCard") != null);
+            string computer = Game.GetPlayerObject(Game.GetCurrentTurn()).GetPlayerData().userName;
+            Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards");
+            Assert.Equal("Lost", MyResult("Result"));
+            Assert.Equal(AIBrainScript.CalculateCardPoints(Me.GetAllCardsGroup()).totalCardGroupPoint.ToString(), MyResult("Points"));
+            Assert.Equal(new[] { "Winner", "0" }, new[] { "Result", "Points" }.Select(column => Result(computer, column)));
+            Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Game Ends in "));
+            Play(() => GamesHost.Session.Find("MainMenu(Clone)/Layer1/MAIN_MENU") != null && GamesHost.Session.Find(Table) == null);
+
+            // This player shows a hand that is not valid: a wrong show, and the computer wins.
+            Do("call MainMenu(Clone) MainMenuController.ToggleScreen TABLE_SELECTION");
+            RunUntil(() => GamesHost.Session.Find("MainMenu(Clone)/Layer1/TABLE_SELECTION/container/rummy-offline-2") != null);
+            Do("click MainMenu(Clone)/Layer1/TABLE_SELECTION/container/rummy-offline-2");
+            Play(MyTurnToDraw);
+            Run(1.5f);
+            Tap(Game.tableCards[(int)CardType.Stack]);
+            Play(() => Me.GetCards().Count == 14);
+            Tap(Me.GetCards().Last().gameObject);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Finish");
+            Do("click " + Popup + "yesButton");
+            Play(() => GamesHost.Session.Find(Table + "/Layer2/SendCard") != null);
+            Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards");
+            Assert.Equal(new[] { "Wrong Show", "80" }, new[] { "Result", "Points" }.Select(MyResult));
+            Assert.Equal("Winner", Result(Game.GetMatchDetals().players.Single(p => p != Me).GetPlayerData().userName, "Result"));
         }
 
         static Card[] Meld(Func<Card, Card, bool> together)
@@ -243,11 +274,14 @@ namespace Games.Tests
         const string Popup = Table + "/Layer4/MessageScreen/";
 
         /// <summary>The result row of this player, once the round's results are in.</summary>
-        string MyResult(string column)
+        string MyResult(string column) { return Result("Guest", column); }
+
+        /// <summary>The result row of the named player, once the round's results are in.</summary>
+        string Result(string name, string column)
         {
             Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen/container/ResultRow(Clone)") != null);
             Transform row = GamesHost.Session.Find(Table + "/Layer2/ResultScreen/container").transform.Cast<Transform>()
-                .First(r => r.Find("Name").GetComponent<Text>().text == "Guest");
+                .First(r => r.Find("Name").GetComponent<Text>().text == name);
             return row.Find(column).GetComponent<Text>().text;
         }
 
