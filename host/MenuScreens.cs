@@ -82,6 +82,7 @@ namespace GamesHost
             dateOfBirth.dateField = Choice(dateOfBirth.gameObject, "Day");
             dateOfBirth.monthField = Choice(dateOfBirth.gameObject, "Month");
             dateOfBirth.yearField = Choice(dateOfBirth.gameObject, "Year");
+            foreach (Dropdown field in new[] { dateOfBirth.monthField, dateOfBirth.yearField }) UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(field.onValueChanged, dateOfBirth.OnValueChange);
             SceneBuilder.Child(sub[1], "BirthDate", typeof(InputField), typeof(CreateValidDOb)).GetComponent<CreateValidDOb>().outputText = Ui<Text>(sub[1], "BirthDate/Text");
             foreach (string row in new[] { "Adhar", "Pan", "BankDetails" })
             {

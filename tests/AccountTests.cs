@@ -283,12 +283,13 @@ namespace Games.Tests
             Assert.Equal("12/03/1990", Shown(Screens + "Profile/BirthDate/Text"));
 
             DateManager dates = GameObject.Find(Screens + "Profile/DateOfBirth").GetComponent<DateManager>();
-            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 0);
+            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 1);
             dates.monthField.value = 1;
-            Do("call " + Screens + "Profile/DateOfBirth DateManager.OnValueChange");
+            Assert.Equal(28, dates.dateField.options.Count);
+            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 0);
+            Assert.Equal(29, dates.dateField.options.Count);
             dates.dateField.value = 28;
             dates.monthField.value = 3;
-            Do("call " + Screens + "Profile/DateOfBirth DateManager.OnValueChange");
             Assert.Equal(30, dates.dateField.options.Count);
             Assert.Equal("29", Shown(Screens + "Profile/DateOfBirth/Day/Label"));
         }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Object: identity, names, Instantiate as a deep copy of the object tree,
-// Destroy at the end of the frame (or after its delay), DontDestroyOnLoad and FindObjectOfType.
+// Stand-in for UnityEngine.Object: identity, names, Instantiate as a deep copy of the object tree (the
+// events' persistent calls pointed at the copies), Destroy at the end of the frame (or after its delay),
+// DontDestroyOnLoad and FindObjectOfType.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -143,7 +144,13 @@ namespace UnityEngine
             if (value is Object uo) return map.TryGetValue(uo, out var mapped) ? mapped : uo;
             Type type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || value is Delegate) return value;
-            if (value is Events.UnityEventBase) return Activator.CreateInstance(type);
+            if (value is Events.UnityEventBase unityEvent)
+            {
+                var events = (Events.UnityEventBase)Activator.CreateInstance(type);
+                foreach (Events.UnityAction call in unityEvent.persistentCalls)
+                    events.persistentCalls.Add(call.Target is Object target && map.TryGetValue(target, out var to) ? (Events.UnityAction)Delegate.CreateDelegate(typeof(Events.UnityAction), to, call.Method) : call);
+                return events;
+            }
             if (value is Array array)
             {
                 var copy = Array.CreateInstance(type.GetElementType(), array.Length);

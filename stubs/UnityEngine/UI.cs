@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events, UnityEngine.EventSystems, UnityEngine.UI and TMPro: components keep
-// their state and raise their events; nothing is drawn.
+// their state and raise their events; nothing is drawn. UnityEditor.Events wires an event as the editor
+// does (a persistent call, which Instantiate points at the copy).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,15 +15,18 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
+        internal readonly List<UnityAction> persistentCalls = new List<UnityAction>();
         public int GetListenerCount() { return listeners.Count; }
         public void RemoveAllListeners() { listeners.Clear(); }
         protected void Fire(params object[] args)
         {
-            foreach (Delegate d in listeners.ToList())
-            {
-                try { d.DynamicInvoke(args); }
-                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            }
+            foreach (UnityAction call in persistentCalls.ToList()) Call(call);
+            foreach (Delegate d in listeners.ToList()) Call(d, args);
+        }
+        static void Call(Delegate d, params object[] args)
+        {
+            try { d.DynamicInvoke(args); }
+            catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
     }
     [Serializable]
@@ -38,6 +42,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { Fire(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddVoidPersistentListener(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction call) { unityEvent.persistentCalls.Add(call); }
     }
 }
 
