@@ -435,6 +435,15 @@ public class PlayerProfileManager : MonoBehaviour
         NativeFunctionalityIntegration.SharedInstance.LoadImageFromGallary(OnImageLoadedFromGallary, imageName);
     }
 
+    /// <summary>
+    /// The KYC document buttons: document is "front" or "back" (Aadhaar) or "face" (PAN).
+    /// </summary>
+    public void OnClickOnDocument(string document)
+    {
+        imageName = document;
+        NativeFunctionalityIntegration.SharedInstance.LoadImageFromGallary(OnImageLoadedFromGallary, imageName);
+    }
+
     public void OnClickOnShareReferralCode()
     {
         if (!WebServices.instance.IsInternetAvailable())

@@ -231,6 +231,23 @@ namespace Games.Tests
             for (int i = 0; i < 5; i++) Do("call " + Profile + " PlayerProfileManager.OnClickOnArrowButtons false");
             Do("type " + Screens + "Documents/AdhaarNumber 123412341234", "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC adhaar");
             Assert.Equal("Please select Adhaar card front image", Shown(Message + "/messageText"));
+            Ok();
+
+            string picture = Path.Combine(Application.persistentDataPath, "document.png");
+            File.WriteAllBytes(picture, new Texture2D(4, 3).EncodeToPNG());
+            Environment.SetEnvironmentVariable("GAMES_GALLERY_IMAGE", picture);
+            try
+            {
+                foreach (string document in new[] { "front", "back", "face" }) Do("call " + Profile + " PlayerProfileManager.OnClickOnDocument " + document);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAMES_GALLERY_IMAGE", null);
+            }
+            Do("type " + Screens + "Documents/PanNumber ABCDE1234F", "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC adhaar",
+                "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC pan");
+            Assert.Null(Shown(Message + "/messageText"));
+            Assert.Equal(4, GameObject.Find(Screens + "Documents/Pan").GetComponent<RawImage>().texture.width);
         }
 
         [Fact]
