@@ -39,6 +39,7 @@ namespace Games.Tests
             GamesHost.ServerStandIn.OutputLine -= serverLog.Enqueue;
             Console.SetOut(console);
             Environment.SetEnvironmentVariable("GAMES_FACEBOOK", null);
+            Environment.SetEnvironmentVariable("GAMES_GOOGLE", null);
             base.Dispose();
         }
 
@@ -224,7 +225,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void LA6_FacebookSignsUpWithTheReferralCodeThenSignsInGoogleOnlyChoosesItsLoginType()
+        public void LA6_FacebookSignsUpWithTheReferralCodeThenSignsInAndSoDoesGoogle()
         {
             string friend = NewMobile();
             (string password, string code) = Account("Ana", friend);
@@ -246,6 +247,19 @@ namespace Games.Tests
             RunUntil(() => GlobalGameManager.userProfileSprite != null && GlobalGameManager.userProfileSprite.name == "facebook");
             JObject ana = Post("login", new { email = friend, password, LoginType = "phone", deviceId = "" });
             Assert.Equal(50, (int)ana["result"]["referredAmt"]);
+
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton logout");
+            RunUntil(() => Shown(Login));
+            string google = "g" + NewMobile();
+            Environment.SetEnvironmentVariable("GAMES_GOOGLE", "{\"id\":\"" + google + "\",\"name\":\"Gita Rao\",\"email\":\"" + google + "@example.com\"}");
+            Tap(Login + "/Google");
+            RunUntil(() => Shown(Popup));
+            Assert.Equal("Registration successful, login to continue", TextAt(Popup + "/messageText"));
+            Tap(Popup + "/okButton");
+            Tap(Login + "/Google");
+            RunUntil(() => AtHome() && TextAt(Home + "/userNameText") == "Gita Rao");
+            Assert.Equal((google, google + "@example.com"), (Details().socialId, Details().emailId));
         }
 
         [Fact]

@@ -369,6 +369,7 @@ namespace Ludo
             playerPersonalDetails.mobileNo = "";
              playerPersonalDetails.loginType = LoginType.google;
             Debug.Log("calling solana google function");
+            GoogleHandller.Login();
         }
 
         public void OnClickOnForgotPassword(string mobile)
