@@ -180,6 +180,7 @@ namespace Games.Tests
             Ok("Profile updated successfully");
             Assert.Equal(("Kavya Rao", "kavya@mail.example"), ((string)Account(mobile, password)["name"], (string)Account(mobile, password)["emailId"]));
             Assert.Equal(("Kavya Rao", "avatar2", "avatar2"), (Details().userName, GlobalGameManager.instance.GetPlayerProgressData().profilePicture, GlobalGameManager.userProfileSprite.name));
+            RunUntil(() => ((string)Api("getplayerProgress", new { userId = GlobalGameManager.USER_ID })["result"]["playerProgress"]).Contains("\"profilePicture\":\"avatar2\""));
         }
 
         [Fact]
