@@ -281,12 +281,10 @@ namespace Games.Tests
         [Fact]
         public void LA8_AppStartRestoresTheSessionCreditsTheReferralAndKeepsTheMaintenanceGate()
         {
-            string mobile = NewMobile();
-            (string password, string code) = Account("Nina", mobile);
             StartLudo();
-            EnterOtp(OtpIn(LogIn(mobile, password)));
+            EnterOtp(OtpIn(Register("Nina", NewMobile())));
             RunUntil(AtHome);
-            int userId = GlobalGameManager.USER_ID;
+            (int userId, string code) = (GlobalGameManager.USER_ID, Details().referralCode);
             session.Quit();
             EngineLoop.Reset();
 

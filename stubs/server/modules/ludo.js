@@ -100,7 +100,6 @@ function login(req, res) {
   if (!account.verified) return res.json({ status: false, message: 'User Not Verified' });
   if (account.deviceId && b.deviceId !== account.deviceId) return res.json({ status: false, message: 'Device Id not matched' });
   account.deviceId = b.deviceId || '';
-  account.otpLogin = false;
   res.json({ status: true, success: 1, message: 'Login successfully', result: result(account) }); // success: the board's re-login reads it
 }
 
@@ -109,7 +108,7 @@ function otpVerify(req, res) {
   if (!account || !account.otp || String(req.body.otp) !== account.otp) return res.json({ success: 0, message: 'Invalid OTP' });
   account.otp = null;
   account.verified = true;
-  account.otpLogin = true; // the next login from this mobile needs no password
+  account.otpLogin = true; // from now on a login from this mobile needs no password
   res.json({ success: 1, message: 'Otp Verified successfully', userId: account.userId });
 }
 
