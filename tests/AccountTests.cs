@@ -231,6 +231,23 @@ namespace Games.Tests
             for (int i = 0; i < 5; i++) Do("call " + Profile + " PlayerProfileManager.OnClickOnArrowButtons false");
             Do("type " + Screens + "Documents/AdhaarNumber 123412341234", "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC adhaar");
             Assert.Equal("Please select Adhaar card front image", Shown(Message + "/messageText"));
+            Ok();
+
+            string picture = Path.Combine(Application.persistentDataPath, "document.png");
+            File.WriteAllBytes(picture, new Texture2D(4, 3).EncodeToPNG());
+            Environment.SetEnvironmentVariable("GAMES_GALLERY_IMAGE", picture);
+            try
+            {
+                foreach (string document in new[] { "front", "back", "face" }) Do("call " + Profile + " PlayerProfileManager.OnClickOnDocument " + document);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAMES_GALLERY_IMAGE", null);
+            }
+            Do("type " + Screens + "Documents/PanNumber ABCDE1234F", "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC adhaar",
+                "call " + Profile + " PlayerProfileManager.OnClickUpdateKYC pan");
+            Assert.Null(Shown(Message + "/messageText"));
+            Assert.Equal(4, GameObject.Find(Screens + "Documents/Pan").GetComponent<RawImage>().texture.width);
         }
 
         [Fact]
@@ -283,12 +300,13 @@ namespace Games.Tests
             Assert.Equal("12/03/1990", Shown(Screens + "Profile/BirthDate/Text"));
 
             DateManager dates = GameObject.Find(Screens + "Profile/DateOfBirth").GetComponent<DateManager>();
-            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 0);
+            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 1);
             dates.monthField.value = 1;
-            Do("call " + Screens + "Profile/DateOfBirth DateManager.OnValueChange");
+            Assert.Equal(28, dates.dateField.options.Count);
+            dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 0);
+            Assert.Equal(29, dates.dateField.options.Count);
             dates.dateField.value = 28;
             dates.monthField.value = 3;
-            Do("call " + Screens + "Profile/DateOfBirth DateManager.OnValueChange");
             Assert.Equal(30, dates.dateField.options.Count);
             Assert.Equal("29", Shown(Screens + "Profile/DateOfBirth/Day/Label"));
         }
