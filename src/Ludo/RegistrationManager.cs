@@ -369,7 +369,7 @@ namespace Ludo
             playerPersonalDetails.mobileNo = "";
              playerPersonalDetails.loginType = LoginType.google;
             Debug.Log("calling solana google function");
-            GoogleHandller.Login();
+            GoogleSignIn.GoogleAuth.SignIn(account => OnSocialLoginCompleted(new SocialRegistrationDTO { userId = account.Id, name = account.Name, email = account.Email, profileurl = "" }));
         }
 
         public void OnClickOnForgotPassword(string mobile)
