@@ -343,6 +343,8 @@ namespace Games.Tests
                 RunUntil(() => TextAt(Private + "/Create_Room_win/Player1/Name") == "Ravi");
                 other.Do("click " + Private + "/Create_Room_win/Leave");
                 other.WaitFor(Private, "");
+                RunUntil(() => TextAt(Private + "/Create_Room_win/Player1/Name") == "");
+                Assert.Null(At(Private + "/Create_Room_win/Player1").GetComponent<Image>().sprite);
                 Do("click " + Private + "/Create_Room_win/playbtn");
                 RunUntil(() => At(Private + "/ErrorMsgBox") != null);
                 Assert.Equal("Invite a friend to play", TextAt(Private + "/ErrorMsgBox/errorTxt"));

@@ -74,6 +74,11 @@ namespace tp
             Create_Room_win.SetActive(true);
             playbtn.SetActive(hostId == DataManager.Instance.userId);
             bool flag = false;
+            for (int i = 0; i < playerName.Length; i++)
+            {
+                playerSprites[i].GetComponent<Image>().sprite = null;
+                playerName[i].GetComponent<Text>().text = "";
+            }
             for (int i = 0; i < users.keys.Count; i++)
             {
                 string userId = users.keys[i].ToString().Trim(new char[] { '\"' });
