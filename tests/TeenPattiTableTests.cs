@@ -282,6 +282,20 @@ namespace Games.Tests
             Assert.Equal("6", TextAt(Table + "/VariationCanvas/secondTxt"));
             Run(7.1f);
             Assert.Null(At(Table + "/VariationCanvas"));
+            // Packing ends the rounds within the countdown: the next round's countdown starts from ten again.
+            PackUntilTheNextRound();
+            PackUntilTheNextRound();
+            Run(0.05f);
+            Assert.Equal("10", TextAt(Table + "/VariationCanvas/secondTxt"));
+            Run(4);
+            Assert.Equal("6", TextAt(Table + "/VariationCanvas/secondTxt"));
+        }
+
+        void PackUntilTheNextRound()
+        {
+            RunUntil(MyTurn);
+            Do("click " + Table + "/ActionPanel/Pack");
+            RunUntil(() => !Seat(0).pack.activeSelf);
         }
 
         [Fact]

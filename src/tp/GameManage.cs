@@ -119,6 +119,7 @@ namespace tp
             GameManager.Instance.progress.SetActive(true);
             if (PlayerPrefs.GetInt("game_mode") == 2)
             {
+                VariationManager.Instance.VariationCanvas.SetActive(false);
                 VariationManager.Instance.VariationCanvas.SetActive(true);
             }
         }

@@ -14,6 +14,7 @@ namespace tp
         private void OnEnable()
         {
             s = 10;
+            CancelSecondInvoke();
             VariationManager.Instance.ResetData();
             GetSeconds();
         }
