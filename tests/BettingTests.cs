@@ -27,6 +27,11 @@ namespace Games.Tests
                 : scene == "dragontiger" ? Dragon_socket_controller.instance.socketManager : socket_controller_7updown.instance.socketManager;
         }
 
+        static dynamic Game(string scene)
+        {
+            return scene == "andarbahar" ? gamemanager_andebhr.instance : scene == "dragontiger" ? Dragon_gamemanager.instance : (object)gamemanager_7updown.instance;
+        }
+
         static string TableId(string scene)
         {
             return scene == "andarbahar" ? Socket_Controller_andar_bahar.instance.GetTableId()
@@ -175,16 +180,25 @@ namespace Games.Tests
         }
 
         [Theory]
-        [InlineData("andarbahar")]
-        [InlineData("dragontiger")]
-        [InlineData("sevenupdown")]
-        public void DroppedConnectionReconnectsToTheSameTable(string scene)
+        [InlineData("andarbahar", "AndarBahar/Andar", "AndarBahar/Bahar")]
+        [InlineData("dragontiger", "DragonTiger/Dragon", "DragonTiger/Tiger", "DragonTiger/Tie")]
+        [InlineData("sevenupdown", "SevenUpDown/Down", "SevenUpDown/Seven", "SevenUpDown/Up")]
+        public void DroppedConnectionReconnectsToTheSameTable(string scene, params string[] sides)
         {
+            PlayerPrefs.SetInt("UserId", new System.Random().Next(1000, 1000000));
             session = Start(scene);
-            RunUntil(() => TableId(scene) != "");
+            dynamic game = Game(scene);
+            Join(scene, game.PlaceBet_time_txt);
             string table = TableId(scene);
+            // The table's only player bets on every side (one bet wins), the bets go out, and the player is away for
+            // longer than a tick of the table's round: the round goes on and pays.
+            float start = Balance(game.coins_user), staked = 10 * sides.Length;
+            foreach (string side in sides) Click(side);
+            Assert.Equal(start - staked, Balance(game.coins_user));
+            EngineLoop.Run(1.5f, () => false);
 
             Manager(scene).Close();
+            System.Threading.Thread.Sleep(1500);
             RunUntil(() => GameObject.Find("InGameUiManager/Layer5/SocketMessage/Text")?.GetComponent<Text>().text == "ReConnecting");
             Func<SocketState> state = scene == "andarbahar" ? Socket_Controller_andar_bahar.instance.GetSocketState
                 : scene == "dragontiger" ? Dragon_socket_controller.instance.GetSocketState : (Func<SocketState>)socket_controller_7updown.instance.GetSocketState;
@@ -192,6 +206,7 @@ namespace Games.Tests
             Assert.Equal(table, TableId(scene));
             Run(0.1f);
             Assert.Null(GameObject.Find("InGameUiManager/Layer5/SocketMessage"));
+            RunUntil(() => Balance(game.coins_user) > start - staked);
         }
 
         [Fact]

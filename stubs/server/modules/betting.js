@@ -49,12 +49,12 @@ function server(game) {
       mainWallet: wallet(p.userId).mainWallet, winWallet: wallet(p.userId).winWallet })));
   }
 
-  // Rounds follow each other while someone is connected; a player joining an abandoned table starts afresh.
+  // Rounds follow each other while someone is connected; a round with bets on it plays to its end; a player
+  // joining an abandoned table without bets starts afresh.
   async function run(t) {
-    const round = ++t.round, live = () => t.round === round && connected(t);
+    const round = ++t.round, live = () => t.round === round && (connected(t) || t.bets.length > 0);
     while (live()) {
       t.players = t.players.filter((p) => p.socket);
-      t.bets = [];
       sendPlayers(t);
       for (let n = COUNTDOWN; n >= 0 && live(); n--) {
         t.open = n > 0;
@@ -74,6 +74,7 @@ function server(game) {
         wallet(userId).winWallet += winAmt;
         emit(t, 'updateWinning', { userId, winAmt });
       }
+      t.bets = [];
       emit(t, 'resetData');
       t.history = t.history.concat([result]).slice(-HISTORY);
       for (const [event, data] of game.last(t.history)) emit(t, event, data);
@@ -95,7 +96,7 @@ function server(game) {
     }
     socket.join(t.id);
     sendPlayers(t);
-    if (idle) run(t);
+    if (idle && !t.bets.length) run(t);
   }
 
   function leave(socket) {
