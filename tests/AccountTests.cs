@@ -72,15 +72,47 @@ namespace Games.Tests
         [Fact]
         public void ProfileShowsAccountAndWalletsFromReLogin()
         {
-            SignIn("9876500001", "secret1");
+            SignIn("9876500008", "secret8");
             OpenProfile();
 
-            Assert.Equal("Asha", Shown(Screens + "Account/UserName"));
-            Assert.Equal("750", Shown(Screens + "Account/Coins"));
-            Assert.Equal("250", Shown(Screens + "Account/Winnings"));
-            Assert.Equal("ASHA101", Shown(Screens + "Account/ReferralCode"));
+            Assert.Equal("Tara", Shown(Screens + "Account/UserName"));
+            Assert.Equal("400", Shown(Screens + "Account/Coins"));
+            Assert.Equal("100", Shown(Screens + "Account/Winnings"));
+            Assert.Equal("TARA108", Shown(Screens + "Account/ReferralCode"));
             Assert.Equal("Royal Club", Shown(Screens + "Account/Club"));
-            Assert.Equal("750", Shown(Menu + "/coinsText"));
+            Assert.Equal("400", Shown(Menu + "/coinsText"));
+
+            // A betting table plays from the account's coins and writes its results there.
+            Do("call " + Menu + "/Layer1/MAIN_MENU/SevenUpDown game7updown.open7updown");
+            RunUntil(() => gamemanager_7updown.instance && gamemanager_7updown.instance.PlaceBet_time_txt.gameObject.activeSelf);
+            gamemanager_7updown table = gamemanager_7updown.instance;
+            Assert.Equal("400", table.coins_user.text);
+            Do("click SevenUpDown/Up");
+            RunUntil(() => !table.PlaceBet_time_txt.gameObject.activeSelf);
+            RunUntil(() => table.PlaceBet_time_txt.gameObject.activeSelf);
+            string coins = table.coins_user.text;
+            Do("click SevenUpDown/Exit");
+            RunUntil(() => GameObject.Find(Menu + "/Layer1/MAIN_MENU") != null);
+            Assert.Equal(coins, Shown(Menu + "/coinsText"));
+            OpenProfile();
+            Assert.Equal(coins, Shown(Screens + "Account/Coins"));
+
+            // So does Teen Patti's table: a round the player packs at once costs the boot of 1.
+            Do("call GlobalGameManager GlobalGameManager.LoadTeenpatti",
+                "type TeenPatti/login_win/login_activity/email_login_txt asha@example.com",
+                "type TeenPatti/login_win/login_activity/password_login_txt asha1234",
+                "call TeenPatti Login_Screen_Management.signIn_Btn_Click");
+            RunUntil(() => GameObject.Find("TeenPatti/home_screen_win") != null);
+            Do("call TeenPatti/home_screen_win HomeScreenManager.OnGameSelect 0");
+            RunUntil(() => GameObject.Find("TeenPatti/home_screen_win/BetPanel/Context/Header_bet(Clone)/play_now_btn") != null);
+            Do("click TeenPatti/home_screen_win/BetPanel/Context/Header_bet(Clone)/play_now_btn");
+            RunUntil(() => GameObject.Find("Table/Screen/ActionPanel") != null);
+            Do("click Table/Screen/ActionPanel/Pack");
+            RunUntil(() => Shown("Table/Screen/resultTxt") != "");
+            tp.HomeScreenManager.instance.ExitGame();
+            RunUntil(() => GameObject.Find(Menu + "/Layer1/MAIN_MENU") != null);
+            OpenProfile();
+            Assert.Equal("" + (int.Parse(coins) - 1), Shown(Screens + "Account/Coins"));
         }
 
         [Fact]

@@ -91,6 +91,7 @@ const accounts = [
   account(105, 'Dev', '9876500005', 'secret5', 200, 0, ''),
   account(106, 'Neha', '9876500006', 'secret6', 50, 10, ''),
   account(107, 'Sara', '9876500007', 'secret7', 100, 0, ''),
+  account(108, 'Tara', '9876500008', 'secret8', 300, 100, ''),
 ];
 accounts[0].lastSpinDate = ago(5);
 const bank = (accno, acc_holderName, ifsc, bank_name, bank_city, is_bankVerified) => ({ adharCard_no: '', is_aadharVerified: '',

@@ -8,6 +8,7 @@
 // events it sends are named after the client's handlers (OnJoinUser, OnRoundStart, OnTurn, OnWinner, showErr...).
 'use strict';
 const crypto = require('crypto');
+const common = require('./common');
 
 const hex = (n) => crypto.randomBytes(n).toString('hex');
 const now = () => new Date().toISOString();
@@ -96,6 +97,13 @@ const seated = (room) => Object.values(room.players).sort((a, b) => a.seatNo - b
 const active = (room) => seated(room).filter((p) => p.cards && !p.packed);
 const need = (room, p) => room.round.stake * (p.seen ? 2 : 1);
 
+// A hub player (by user id) plays from the common API's account: stakes come off its main wallet, a pot won goes
+// to its win wallet.
+function pay(p, stake, won = 0) {
+  const a = common.state.accounts.find((x) => String(x.userId) === p.uid);
+  if (a) Object.assign(a, { mainWallet: a.mainWallet - stake, winWallet: a.winWallet + won });
+}
+
 function seat(room, p) {
   const taken = seated(room).map((x) => x.seatNo);
   p.seatNo = [0, 1, 2, 3, 4].find((s) => !taken.includes(s));
@@ -147,6 +155,7 @@ function deal(io, room) {
     [deck[i], deck[j]] = [deck[j], deck[i]];
   }
   for (const p of list) Object.assign(p, { cards: deck.splice(0, 3), seen: false, packed: false, turns: 0 });
+  for (const p of list) pay(p, room.boot);
   room.round = { stake: room.boot, pot: room.boot * list.length, joker: 2 + crypto.randomInt(13), side: null };
   emitJoin(io, room);
   for (const p of list) if (p.socket) p.socket.emit('OnRoundStart', { boot: room.boot, pot: room.round.pot, cards: p.cards });
@@ -194,6 +203,7 @@ function stake(io, room, p, amount, allowed) {
     return false;
   }
   room.round.pot += amount;
+  pay(p, amount);
   room.round.stake = p.seen ? amount / 2 : amount;
   io.to(room.id).emit('OnMove', { userId: p.uid, chalAmount: amount, isPack: false, pot: room.round.pot });
   return true;
@@ -251,6 +261,7 @@ function answer(io, room, t, accept) {
 function win(io, room, w, reveal) {
   const r = room.round;
   room.round = null;
+  pay(w, 0, r.pot);
   const cards = {};
   if (reveal) for (const p of active(room)) cards[p.uid] = p.cards;
   io.to(room.id).emit('OnWinner', { userId: w.uid, name: w.name, pot: r.pot, hand: reveal ? HANDS[rank(room, w.cards, r)[0]] : '', cards });
