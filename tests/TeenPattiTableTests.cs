@@ -282,6 +282,20 @@ namespace Games.Tests
             Assert.Equal("6", TextAt(Table + "/VariationCanvas/secondTxt"));
             Run(7.1f);
             Assert.Null(At(Table + "/VariationCanvas"));
+            // Packing ends the rounds within the countdown: the next round's countdown starts from ten again.
+            PackUntilTheNextRound();
+            PackUntilTheNextRound();
+            Run(0.05f);
+            Assert.Equal("10", TextAt(Table + "/VariationCanvas/secondTxt"));
+            Run(4);
+            Assert.Equal("6", TextAt(Table + "/VariationCanvas/secondTxt"));
+        }
+
+        void PackUntilTheNextRound()
+        {
+            RunUntil(MyTurn);
+            Do("click " + Table + "/ActionPanel/Pack");
+            RunUntil(() => !Seat(0).pack.activeSelf);
         }
 
         [Fact]
@@ -343,6 +357,8 @@ namespace Games.Tests
                 RunUntil(() => TextAt(Private + "/Create_Room_win/Player1/Name") == "Ravi");
                 other.Do("click " + Private + "/Create_Room_win/Leave");
                 other.WaitFor(Private, "");
+                RunUntil(() => TextAt(Private + "/Create_Room_win/Player1/Name") == "");
+                Assert.Null(At(Private + "/Create_Room_win/Player1").GetComponent<Image>().sprite);
                 Do("click " + Private + "/Create_Room_win/playbtn");
                 RunUntil(() => At(Private + "/ErrorMsgBox") != null);
                 Assert.Equal("Invite a friend to play", TextAt(Private + "/ErrorMsgBox/errorTxt"));

@@ -7,6 +7,7 @@
 // seats him again at his table, leftFromTable frees the seat and tells the table (leaveUser); a dropped
 // socket keeps its seat until the next round starts.
 'use strict';
+const { state: { accounts } } = require('./common');
 
 const COUNTDOWN = 8;     // seconds of betting
 const SEATS = 7;         // the player and six opponents
@@ -20,7 +21,10 @@ const random = (n) => Math.floor(Math.random() * n);
 const deck = () => { const d = Array.from({ length: 52 }, (_, i) => i + 1); for (let i = d.length - 1; i > 0; i--) { const j = random(i + 1); [d[i], d[j]] = [d[j], d[i]]; } return d; };
 const rank = (card) => (card - 1) % 13 + 1;
 
+// A user's wallet: the common API's account of that user id, else one kept here.
 function wallet(userId) {
+  const account = accounts.find((a) => a.userId === userId);
+  if (account) return account;
   if (!wallets.has(userId)) wallets.set(userId, { mainWallet: 1000, winWallet: 0 });
   return wallets.get(userId);
 }
@@ -49,12 +53,12 @@ function server(game) {
       mainWallet: wallet(p.userId).mainWallet, winWallet: wallet(p.userId).winWallet })));
   }
 
-  // Rounds follow each other while someone is connected; a player joining an abandoned table starts afresh.
+  // Rounds follow each other while someone is connected; a round with bets on it plays to its end; a player
+  // joining an abandoned table without bets starts afresh.
   async function run(t) {
-    const round = ++t.round, live = () => t.round === round && connected(t);
+    const round = ++t.round, live = () => t.round === round && (connected(t) || t.bets.length > 0);
     while (live()) {
       t.players = t.players.filter((p) => p.socket);
-      t.bets = [];
       sendPlayers(t);
       for (let n = COUNTDOWN; n >= 0 && live(); n--) {
         t.open = n > 0;
@@ -74,6 +78,7 @@ function server(game) {
         wallet(userId).winWallet += winAmt;
         emit(t, 'updateWinning', { userId, winAmt });
       }
+      t.bets = [];
       emit(t, 'resetData');
       t.history = t.history.concat([result]).slice(-HISTORY);
       for (const [event, data] of game.last(t.history)) emit(t, event, data);
@@ -95,7 +100,7 @@ function server(game) {
     }
     socket.join(t.id);
     sendPlayers(t);
-    if (idle) run(t);
+    if (idle && !t.bets.length) run(t);
   }
 
   function leave(socket) {
