@@ -277,7 +277,7 @@ namespace Games.Tests
         public void R7_ADropBeforeDrawingFoldsTheHandAndCostsTwentyThenTheGameEnds()
         {
             OpenTable("rummy-point-2");
-            Play(MyTurnCounting);
+            Play(MyTurnToDraw); // the drop is offered as the deal ends, on the first turn before the server starts it
             Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
             Assert.Equal("Are you sure you want to drop?", Text(Popup + "messageText"));
             Do("click " + Popup + "yesButton");

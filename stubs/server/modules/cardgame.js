@@ -945,6 +945,7 @@ const handlers = {
   },
   dropRound(socket, data) {
     const { t, seat } = seatFor(socket, data);
+    if (t && t.state === 'deal' && t.seats[t.turn] === seat) startTurn(t); // the first player may drop before the deal's wait ends
     if (!t || !inRound(seat) || t.state !== 'turn') return log('dropRound ignored');
     dropRound(t, seat, data);
   },
