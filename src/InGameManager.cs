@@ -1078,6 +1078,7 @@ public class InGameManager : MonoBehaviour
         if (ResultScreenManager.SharedInstance != null)
         {
             ResultScreenManager.SharedInstance.ShowWinnersDetails(serverResponse);
+            SocketController.instance.RequestForLastRoundResult();
         }
         else
         {

@@ -293,32 +293,49 @@ namespace Games.Tests
         [Fact]
         public void R8_PoolResultsScoreboardAndTheNextRound()
         {
-            OpenTable("rummy-pool101-2");
-            Play(MyTurnCounting);
-            Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
-            Do("click " + Popup + "yesButton");
-            Assert.Equal("20", MyResult("Total"));
-            Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Next match will start in "));
-            Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen/scoreContainer/ScoreRow(Clone)") != null);
-            Transform score = GamesHost.Session.Find(Table + "/Layer2/ResultScreen/scoreContainer").transform.Cast<Transform>()
-                .First(r => r.Find("Name").GetComponent<Text>().text == "Guest");
-            Assert.Equal("20", score.Find("Rounds").GetComponent<Text>().text);
+            OpenTable("rummy-pool201-6");
+            Play(() => Game != null && SocketController.instance.GetTableId() != "");
+            BestHTTP.SocketIO.SocketManager other = OtherDevice(GlobalGameManager.USER_ID + 1);
+            // The other player shows as its first turn starts (0 points: the server takes the show), once; bots fill the seats left.
+            bool shown = false;
+            other.Socket.On("showCardTime", (s, p, a) => shown = true);
+            other.Socket.On("cardDropTimeCount", (s, p, a) =>
+            {
+                if (!shown) foreach (string e in new[] { "getCard", "showCards", "sendShowCards" }) s.Emit(e, new System.Collections.Generic.Dictionary<string, object> { { "point", 0 } });
+            });
+            try
+            {
+                Play(() => Find(Table + "/Layer2/SendCard") != null, 90);
+                Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards"); // the result screen opens before the round ends
+                string points = MyResult("Points");
+                Play(() => Text(Table + "/Layer2/ResultScreen/timerText").StartsWith("Next match will start in "));
+                Func<Transform> score = () => Find(Table + "/Layer2/ResultScreen/scoreContainer")?.transform.Cast<Transform>()
+                    .FirstOrDefault(r => r.Find("Name").GetComponent<Text>().text == "Guest");
+                Play(() => score() != null && score().Find("Rounds").GetComponent<Text>().text != "", 10);
+                Assert.Equal(points, score().Find("Rounds").GetComponent<Text>().text);
+                Assert.Equal(points, score().Find("Total").GetComponent<Text>().text);
 
-            Play(() => GamesHost.Session.Find(Table + "/Layer2/ResultScreen") == null && Dealt() && SocketController.instance.GetRoundNo() == 2);
-            Assert.Equal(13, Me.GetCards().Count);
-            Assert.Equal("Pool-101   " + SocketController.instance.GetTableId() + "-2", Text(Table + "/tableIdText"));
+                Play(() => Find(Table + "/Layer2/ResultScreen") == null && Dealt() && SocketController.instance.GetRoundNo() == 2);
+                Assert.Equal(13, Me.GetCards().Count);
+                Assert.Equal("Pool-201   " + SocketController.instance.GetTableId() + "-2", Text(Table + "/tableIdText"));
+            }
+            finally
+            {
+                other.Close();
+            }
         }
 
         static GameObject Find(string path) { return GamesHost.Session.Find(path); }
 
-        /// <summary>Another device joining the two-player Points room as the given user; it never plays (the server plays its turns).</summary>
+        /// <summary>Another device joining this player's room as the given user; it plays nothing by itself (the server plays its turns).</summary>
         static BestHTTP.SocketIO.SocketManager OtherDevice(int userId)
         {
+            RoomData room = GlobalGameManager.instance.GetRoomDetails();
             var other = new BestHTTP.SocketIO.SocketManager(new Uri(GameConstants.Rummy_socket_url + "/socket.io/"));
             other.Socket.Emit("joinRoom", new System.Collections.Generic.Dictionary<string, object>
             {
-                { "userId", "" + userId }, { "userName", "Other" }, { "roomId", "rummy-point-2" }, { "players", "2" },
-                { "value", "1" }, { "gameType", "Point" }, { "gameOrpoint", 80 },
+                { "userId", "" + userId }, { "userName", "Other" }, { "roomId", room.roomId }, { "players", room.playersCount },
+                { "value", room.values }, { "gameType", "" + room.gameType }, { "gameOrpoint", room.gameOrPoint },
             });
             return other;
         }
