@@ -769,6 +769,7 @@ public class InGameManager : MonoBehaviour
                 }
                 else
                 {
+                    SocketController.instance.SetTableId("", 0);
                     FlushGameData();
                     GlobalGameManager.instance.LoadScene(GameScenes.MainMenu);
                 }

@@ -430,6 +430,12 @@ namespace Games.Tests
             Do("call MainMenu(Clone) MainMenuController.OnClickOnRunningGame");
             Play(Dealt);
             Assert.Equal(hand, Me.GetCards().Select(c => c.GetCardData().cardId).OrderBy(id => id).Take(13));
+
+            Play(MyTurnToDraw);
+            Do("call " + Table + " InGameUiManager.HandleUiEvents Drop");
+            Do("click " + Popup + "yesButton");
+            Play(() => Find("MainMenu(Clone)/Layer1/MAIN_MENU") != null && Find("MainMenu(Clone)/CheckPreviousGameStatus") == null);
+            Assert.Null(Find("MainMenu(Clone)/runningGameButton")); // the game is over: its table is not offered
         }
 
         [Fact]

@@ -872,7 +872,7 @@ function userReconnect(socket, data) {
   const userId = String(data.userId == null ? '' : data.userId);
   const t = users.get(userId);
   const seat = seatOf(t, userId);
-  const ok = t && !t.closed && seat && !seat.left && (!data.tableId || String(data.tableId) === t.id) && !(t.over && t.state !== 'results');
+  const ok = t && !t.closed && seat && !seat.left && (!data.tableId || String(data.tableId) === t.id) && !t.over;
   socket.emit('userReconnectMsg', ok ? { success: true, message: 'Reconnect Success' } : { success: false, message: 'Match is ended.' });
   if (!ok) return;
   log('table', t.id, seat.name, 'reconnects');
