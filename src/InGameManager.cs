@@ -769,6 +769,7 @@ public class InGameManager : MonoBehaviour
                 }
                 else
                 {
+                    SocketController.instance.SetTableId("", 0);
                     FlushGameData();
                     GlobalGameManager.instance.LoadScene(GameScenes.MainMenu);
                 }
@@ -1078,6 +1079,7 @@ public class InGameManager : MonoBehaviour
         if (ResultScreenManager.SharedInstance != null)
         {
             ResultScreenManager.SharedInstance.ShowWinnersDetails(serverResponse);
+            SocketController.instance.RequestForLastRoundResult();
         }
         else
         {
