@@ -136,14 +136,7 @@ namespace Games.Tests
             Do("call MainMenu(Clone) MainMenuController.ToggleScreen TABLE_SELECTION");
             RunUntil(() => GamesHost.Session.Find("MainMenu(Clone)/Layer1/TABLE_SELECTION/container/rummy-offline-2") != null);
             Do("click MainMenu(Clone)/Layer1/TABLE_SELECTION/container/rummy-offline-2");
-            Play(MyTurnToDraw);
-            Run(1.5f);
-            Tap(Game.tableCards[(int)CardType.Stack]);
-            Play(() => Me.GetCards().Count == 14);
-            Tap(Me.GetCards().Last().gameObject);
-            Do("call " + Table + " InGameUiManager.HandleUiEvents Finish");
-            Do("click " + Popup + "yesButton");
-            Play(() => GamesHost.Session.Find(Table + "/Layer2/SendCard") != null);
+            ShowWithTheCardDrawn();
             Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards");
             Assert.Equal(new[] { "Wrong Show", "80" }, new[] { "Result", "Points" }.Select(MyResult));
             Assert.Equal("Winner", Result(Game.GetMatchDetals().players.Single(p => p != Me).GetPlayerData().userName, "Result"));
@@ -285,10 +278,9 @@ namespace Games.Tests
             return row.Find(column).GetComponent<Text>().text;
         }
 
-        [Fact]
-        public void R6_AShowWithAnInvalidHandCostsEightyPoints()
+        /// <summary>On this player's turn: draws from the stack and shows with the card drawn; the hand goes to the submission screen.</summary>
+        void ShowWithTheCardDrawn()
         {
-            OpenTable("rummy-point-2");
             Play(MyTurnToDraw);
             Run(1.5f);
             Tap(Game.tableCards[(int)CardType.Stack]);
@@ -298,6 +290,13 @@ namespace Games.Tests
             Assert.Equal("Are you sure you wanted to show cards?", Text(Popup + "messageText"));
             Do("click " + Popup + "yesButton");
             Play(() => GamesHost.Session.Find(Table + "/Layer2/SendCard") != null);
+        }
+
+        [Fact]
+        public void R6_AShowWithAnInvalidHandCostsEightyPoints()
+        {
+            OpenTable("rummy-point-2");
+            ShowWithTheCardDrawn();
             Assert.Equal(13, Me.GetCards().Count);
 
             Do("call " + Table + "/Layer2/SendCard CardSubmissionManager.SendCards");
