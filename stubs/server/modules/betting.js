@@ -7,7 +7,7 @@
 // seats him again at his table, leftFromTable frees the seat and tells the table (leaveUser); a dropped
 // socket keeps its seat until the next round starts.
 'use strict';
-const { state: { accounts } } = require('./common');
+const { user } = require('./common');
 
 const COUNTDOWN = 8;     // seconds of betting
 const SEATS = 7;         // the player and six opponents
@@ -23,7 +23,7 @@ const rank = (card) => (card - 1) % 13 + 1;
 
 // A user's wallet: the common API's account of that user id, else one kept here.
 function wallet(userId) {
-  const account = accounts.find((a) => a.userId === userId);
+  const account = user(userId);
   if (account) return account;
   if (!wallets.has(userId)) wallets.set(userId, { mainWallet: 1000, winWallet: 0 });
   return wallets.get(userId);

@@ -132,6 +132,7 @@ function saveImage(req, a, file) {
 // ---- routes -------------------------------------------------------------------------------
 module.exports = {
   state: { clubs, banners, accounts, kyc, coupons, games, credits, payments },
+  user,
   routes: {
     // LoginData { email, password, LoginType, deviceId }: "phone" logins send the mobile number (or
     // email id) and password, others the social id in both. Read by PlayerProfileManager,

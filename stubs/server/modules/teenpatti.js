@@ -100,7 +100,7 @@ const need = (room, p) => room.round.stake * (p.seen ? 2 : 1);
 // A hub player (by user id) plays from the common API's account: stakes come off its main wallet, a pot won goes
 // to its win wallet.
 function pay(p, stake, won = 0) {
-  const a = common.state.accounts.find((x) => String(x.userId) === p.uid);
+  const a = common.user(p.uid);
   if (a) Object.assign(a, { mainWallet: a.mainWallet - stake, winWallet: a.winWallet + won });
 }
 
