@@ -440,6 +440,8 @@ namespace Games.Tests
             Tap(discard.gameObject);
             Do("call " + Table + " InGameUiManager.HandleUiEvents Discard");
             Play(() => Game.GetCurrentTurn() != GlobalGameManager.USER_ID);
+            // The history closes as the turn comes back (SwitchTurn), so it is opened on the player's own turn.
+            Play(MyTurnToDraw);
 
             Do("call " + Table + " InGameUiManager.ToggleScreen OpenCardHistory");
             Play(() => Find(Table + "/Layer1/OpenCardHistory/container/PlayerHistory(Clone)") != null);

@@ -332,12 +332,16 @@ namespace Games.Tests
                 other.WaitFor(Home + "/userNameTxt", "Ravi");
                 other.Do("call " + Home + " HomeScreenManager.OnGameSelect 0");
                 session = Start("teenpatti");
+                string online = "";
+                TestSocketIO.Instance.socket.On("SetActiveUsers", e => online = e.data.str);
                 Run(0.1f);
                 // Asha signs in with Facebook (her account by its email), which lists her friend Ravi.
                 Environment.SetEnvironmentVariable("GAMES_FACEBOOK",
                     "{\"id\":\"fb-asha\",\"name\":\"Asha\",\"email\":\"asha@example.com\",\"friends\":[{\"id\":\"" + friend + "\",\"name\":\"Ravi\"}]}");
                 Do("call TeenPatti FacebookScript.FacebookLogin");
                 RunUntil(() => At(Home) != null);
+                // Ravi shows online once his sign-in has reached the server; Asha opens her friends list then.
+                RunUntil(() => online.Split(',').Contains(friend));
                 Do("call TeenPatti FacebookScript.GetFriendsPlayingThisGame");
                 Do("call " + Home + " HomeScreenManager.OnGameSelect 0");
                 Do("click " + Private + "/Create");
@@ -347,7 +351,9 @@ namespace Games.Tests
                 Assert.Null(At(Private + "/Create_Room_win/playbtn"));
                 Assert.Contains("Room Code= " + code, Console(() => Do("click " + Private + "/Create_Room_win/sharenow")));
 
-                At(Home + "/Friends/ListContainer").transform.GetChild(0).Find("Invite").GetComponent<Button>().OnPointerClick(new PointerEventData());
+                Transform ravi = At(Home + "/Friends/ListContainer").transform.GetChild(0);
+                Assert.Equal(new Color(0, 1, 0, 1), ravi.Find("OnlineStatus/Green").GetComponent<Image>().color);
+                ravi.Find("Invite").GetComponent<Button>().OnPointerClick(new PointerEventData());
                 other.WaitFor(Private + "/ErrorMsgBox/errorTxt", "Asha invites you to a private table of 10: room code " + code);
 
                 other.Do("click " + Private + "/ErrorMsgBox/Close");
