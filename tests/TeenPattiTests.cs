@@ -202,6 +202,15 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void CheckRandomNumberFindsTheNumberAnywhereInTheArray()
+        {
+            GameManager game = new GameObject("Screen").AddComponent<GameManager>();
+            Assert.True(game.checkRandomNumber(new[] { 4, 9, 12 }, 12));
+            Assert.False(game.checkRandomNumber(new[] { 4, 9, 12 }, 7));
+            Assert.False(game.checkRandomNumber(new int[0], 7));
+        }
+
+        [Fact]
         public void BuyingCoinsOpensThePaymentPageAndTheDepositStaysPending()
         {
             Open();

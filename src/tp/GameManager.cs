@@ -48,9 +48,8 @@ namespace tp
             for (int i = 0; i < randNo.Length; i++)
             {
                 if (randNo[i] == no) return true;
-                return false;
             }
-            return true;
+            return false;
         }
 
         void Update()
