@@ -202,6 +202,46 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void ServerThatDoesNotAnswerIsReportedAtSignInAndLeavesTheBootList()
+        {
+            Open();
+            string myIp = TestSocketIO.myIp;
+            var exceptions = new System.Collections.Generic.List<string>();
+            bool bootsReplied = false;
+            Application.LogCallback log = (text, stack, type) =>
+            {
+                bootsReplied |= text.StartsWith("responce boot list");
+                if (type == LogType.Exception) exceptions.Add(text);
+            };
+            Application.logMessageReceived += log;
+            Environment.SetEnvironmentVariable("GAMES_FACEBOOK", "{\"id\":\"fb-down\",\"name\":\"Ravi\",\"email\":\"fb-down@example.com\",\"friends\":[]}");
+            try
+            {
+                TestSocketIO.myIp = "http://127.0.0.1:1";
+                LogInFails("asha@example.com", "asha1234");
+                Assert.Equal("Cannot connect to destination host", TextAt("TeenPatti/Error_Win/ErrorMsg"));
+                Do("call TeenPatti Login_Screen_Management.ErrorMsgClose");
+                Do("call TeenPatti FacebookScript.FacebookLogin");
+                RunUntil(() => At("TeenPatti/Error_Win") != null);
+                Assert.Equal("Cannot connect to destination host", TextAt("TeenPatti/Error_Win/ErrorMsg"));
+                Do("call TeenPatti Login_Screen_Management.ErrorMsgClose");
+
+                TestSocketIO.myIp = myIp;
+                LogIn("asha@example.com", "asha1234");
+                TestSocketIO.myIp = "http://127.0.0.1:1";
+                Do("call " + Home + " HomeScreenManager.OnGameSelect 0");
+                RunUntil(() => bootsReplied);
+                Assert.Empty(exceptions);
+            }
+            finally
+            {
+                TestSocketIO.myIp = myIp;
+                Application.logMessageReceived -= log;
+                Environment.SetEnvironmentVariable("GAMES_FACEBOOK", null);
+            }
+        }
+
+        [Fact]
         public void CheckRandomNumberFindsTheNumberAnywhereInTheArray()
         {
             GameManager game = new GameObject("Screen").AddComponent<GameManager>();

@@ -112,7 +112,7 @@ namespace tp
 
 
 
-            if (result.status)
+            if (result != null && result.status)
             {
                 betAmount = new List<float>();
                 entryFee = new List<float>();

@@ -132,6 +132,7 @@ namespace tp
             if (www.error != null)
             {
                 Debug.Log("Erro: " + www.error);
+                Login_Screen_Management.instance.ShowErrorMessage(www.error);
             }
             else
             {

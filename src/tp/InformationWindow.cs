@@ -22,7 +22,7 @@ namespace tp
         public void set_bets(string data)
         {
             var res = JsonUtility.FromJson<BetCoin.responcebets>(data);
-            if (res.status)
+            if (res != null && res.status)
             {
                 bet = new List<float>();
                 entryFee = new List<float>();

@@ -101,6 +101,7 @@ namespace tp
             if (www.error != null)
             {
                 print("error");
+                ShowErrorMessage(www.error);
             }
             else
             {
