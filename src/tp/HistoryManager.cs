@@ -113,17 +113,18 @@ namespace tp
 
         IEnumerator GETDepositeData()
         {
-            int childs = depositeContent.childCount;
-            for (int i = childs - 1; i >= 0; i--)
-            {
-                Destroy(depositeContent.transform.GetChild(i).gameObject);
-            }
             LoadingPanel.SetActive(true);
 
             UnityWebRequest www = UnityWebRequest.Get(TestSocketIO.Instance.getMyIp + "/api/payment/view");
             www.SetRequestHeader("Authorization", "Bearer " + DataManager.Instance.token);
 
             yield return www.SendWebRequest();
+
+            int childs = depositeContent.childCount;
+            for (int i = childs - 1; i >= 0; i--)
+            {
+                Destroy(depositeContent.transform.GetChild(i).gameObject);
+            }
 
             LoadingPanel.SetActive(false);
 
@@ -176,17 +177,18 @@ namespace tp
 
         IEnumerator GETWithdrawData()
         {
-            int childs = withdrawcontent.childCount;
-            for (int i = childs - 1; i >= 0; i--)
-            {
-                Destroy(withdrawcontent.transform.GetChild(i).gameObject);
-            }
             LoadingPanel.SetActive(true);
 
             UnityWebRequest www = UnityWebRequest.Get(TestSocketIO.Instance.getMyIp + "/api/withdraw");
             www.SetRequestHeader("Authorization", "Bearer " + DataManager.Instance.token);
 
             yield return www.SendWebRequest();
+
+            int childs = withdrawcontent.childCount;
+            for (int i = childs - 1; i >= 0; i--)
+            {
+                Destroy(withdrawcontent.transform.GetChild(i).gameObject);
+            }
 
             LoadingPanel.SetActive(false);
 
