@@ -182,6 +182,8 @@ namespace tp
                 if (w.error != null)
                 {
                     Debug.Log("Erro1111111: " + w.error);
+                    ErrorMsg.SetActive(true);
+                    errorMsg.text = w.error;
                 }
                 else
                 {
