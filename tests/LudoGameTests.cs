@@ -303,6 +303,19 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void LG1_TwoPlayerPlayAfterBrowsingFourPlayerRoomsBooksATwoPlayerRoom()
+        {
+            SignIn("Ketan");
+            string select = Choose("online", "ColorSelection", players: 4);
+            RunUntil(() => TextAt(select + "/entryAmountText") != "");
+            Do("call " + select + " PlayerSelectionScript.OnChangeFourPlayerRoom true");
+            Do("call " + select + " PlayerSelectionScript.OnChangeFourPlayerRoom true");
+            Do("call " + select + " PlayerSelectionScript.ClickOnOnlinePlay 2");
+            Do("call " + select + " PlayerSelectionScript.OnClickOnButton play");
+            Assert.Equal((2, "10.00", "18.00"), (Match().numberOfPlayers, Match().entryAmount, Match().winnigAmount));
+        }
+
+        [Fact]
         public void LG3_ATournamentRoundWonWhenTheOpponentLeaves()
         {
             SignIn("Tara");
@@ -460,6 +473,36 @@ namespace Games.Tests
             Roll(2, "FOUR");
             Assert.Equal(57, Token(2, 0).GetCurrentPos());
             Assert.True(At<Ludo.DiceScript>(Dice(2)).IsDiceRollAvailable());
+        }
+
+        [Fact]
+        public void LG9_AMoveNearTwoOpponentTokensIsLearnedOnceForEachKindOfMove()
+        {
+            SignIn("Sunil");
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
+            RunUntil(() => Shown(Menu + "/Layer1/LocalPlayerSelection(Clone)"));
+            Run(0.6f);
+            Do("call " + Menu + "/Layer1/LocalPlayerSelection(Clone) LocalPlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Game));
+            Settle(false);
+            int[] before = JObject.Parse(PlayerPrefs.GetString("AI_Data"))["actions"].Select(a => (int)a).ToArray();
+            foreach (int token in new[] { 0, 1 })
+            {
+                foreach (int i in Enumerable.Range(0, 4)) Roll(2, "SIX", tap: token);
+                Roll(2, "ONE", tap: token);
+                if (token == 0) Roll(0, "THREE");
+            }
+            Roll(0, "SIX");
+            Roll(0, "TWO");
+            Assert.Equal(("20,20,0,0", "3,0,0,0"), (string.Join(",", Positions(2)), string.Join(",", Positions(0))));
+            Run(0.6f);
+            Do("call " + Game + " InGameUiManager.OnClickOnButton back");
+            Tap(Message + "/yesButton");
+            RunUntil(() => Shown(Menu + "/Layer1/LudoMenu(Clone)"));
+            int[] after = JObject.Parse(PlayerPrefs.GetString("AI_Data"))["actions"].Select(a => (int)a).ToArray();
+            foreach (int action in Enumerable.Range(0, before.Length / 2))
+                Assert.True(after[action * 2] - before[action * 2] <= after[action * 2 + 1] - before[action * 2 + 1], ((Ludo.ActionStates)action).ToString());
         }
 
         [Fact]

@@ -70,6 +70,7 @@ namespace Ludo
                     if (movedToken == movableTokens.movableTokens[j][k])
                     {
                         actionParameters.actions[j,0]+=1;
+                        break;
                     }
                 }
                 if(movableTokens.movableTokens[j].Count>0)
@@ -272,6 +273,8 @@ namespace Ludo
 
             foreach (var token in player.GetAllTokens())
             {
+                globalPosChecked.Clear();
+                myTokenGlobalPosChecked.Clear();
                 winningProbabilityPoint += token.GetCurrentPos();
 
                 if (token.GetCurrentPos() != 0)
