@@ -253,7 +253,7 @@ namespace Ludo
                 currentRoomIndex--;
                 if (currentRoomIndex < 0)
                 {
-                    currentRoomIndex = roomsList[matchDetails.numberOfPlayers - 2].Count - 1;
+                    currentRoomIndex = Math.Max(roomsList[matchDetails.numberOfPlayers - 2].Count - 1, 0);
                 }
             }
 
@@ -277,7 +277,7 @@ namespace Ludo
                 current2RoomIndex--;
                 if (current2RoomIndex < 0)
                 {
-                    current2RoomIndex = roomList2.Count - 1;
+                    current2RoomIndex = Math.Max(roomList2.Count - 1, 0);
                 }
             }
 
@@ -304,7 +304,7 @@ namespace Ludo
                 current3RoomIndex--;
                 if (current3RoomIndex < 0)
                 {
-                    current3RoomIndex = roomList3.Count - 1;
+                    current3RoomIndex = Math.Max(roomList3.Count - 1, 0);
                 }
             }
 
@@ -331,7 +331,7 @@ namespace Ludo
                 current4RoomIndex--;
                 if (current4RoomIndex < 0)
                 {
-                    current4RoomIndex = roomList4.Count - 1;
+                    current4RoomIndex = Math.Max(roomList4.Count - 1, 0);
                 }
             }
 
@@ -343,6 +343,8 @@ namespace Ludo
         public void ClickOnOnlinePlay(int player)
         {
             matchDetails.numberOfPlayers = player;
+            currentRoomIndex = player == 2 ? current2RoomIndex : player == 3 ? current3RoomIndex : current4RoomIndex;
+            UpdateRoomDetails();
         }
 
         private void UpdateRoomDetails()
@@ -389,6 +391,11 @@ namespace Ludo
             if (matchDetails.gameMode != GameMode.OFFLINE_LUDO)
             {
                 matchDetails = GlobalGameManager.instance.GetMatchDetails();
+                if (roomsList[matchDetails.numberOfPlayers - 2].Count < 1)
+                {
+                    MainMenuController.instance.ShowMessage("No rooms found", null, "OK");
+                    return;
+                }
                 Debug.LogError("before parsing");
                 if (roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount >
                     double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
@@ -446,6 +453,11 @@ namespace Ludo
                     if (matchDetails.gameMode != GameMode.OFFLINE_LUDO)
                     {
                         matchDetails = GlobalGameManager.instance.GetMatchDetails();
+                        if (roomsList[matchDetails.numberOfPlayers - 2].Count < 1)
+                        {
+                            MainMenuController.instance.ShowMessage("No rooms found", null, "OK");
+                            return;
+                        }
                         Debug.LogError("before parsing");
                         if (roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount >
                             double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
@@ -563,7 +575,7 @@ namespace Ludo
                 roomsList[i] = roomsList[i].OrderBy(e => e.entryAmount).ToList();
             }
 
-            if (roomsList.Count < 1)
+            if (roomsList.All(rooms => rooms.Count < 1))
             {
                 MainMenuController.instance.ShowMessage("No rooms found", () =>
                 {
