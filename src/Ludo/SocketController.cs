@@ -75,7 +75,10 @@ namespace Ludo
         public void ReConnect()
         {
             Debug.Log("callingreconnect");
-            socketManager = null;
+            if (socketManager != null)
+            {
+                socketManager.Close();
+            }
             SocketOptions socketOptions = new SocketOptions();
             socketOptions.Timeout = new TimeSpan(0, 0, 4);
             socketOptions.Reconnection = false;
@@ -369,9 +372,9 @@ namespace Ludo
             Debug.Log("OnreceiveJoinRequest = " + jsonData + "  Time = " + DateTime.Now);
 
             Join_request_msg_data joinrequest_data = JsonConvert.DeserializeObject<Join_request_msg_data>(jsonData);
-            Debug.Log(InGameManager.instance.gameObject);
+            Debug.Log(InGameManager.instance != null ? InGameManager.instance.gameObject : null);
             Debug.Log(InGameManager.instance);
-            if (InGameManager.instance.gameObject != null)
+            if (InGameManager.instance != null)
             {
                 InGameUiManager.instance.Show_JoinRequest_Message(joinrequest_data.senderUserName + " want to join your table", () =>
                  {
@@ -397,10 +400,7 @@ namespace Ludo
                         tableIdTOJoin = joinrequest_data.tableIdTOJoin.ToString(),
                         senderSocketId = joinrequest_data.senderSocketId
                     });
-                }, () =>
-                {
-                    InGameUiManager.instance.DestroyOldScreen(InGameScreens.JoinRequest_msg);
-                },
+                }, () => { },
                 "Accept", "Reject");
             }
             
@@ -536,7 +536,10 @@ namespace Ludo
 
         private void OnError(Socket socket, Packet packet, params object[] args)
         {
-
+            if (GetSocketState() == SocketState.Connecting)
+            {
+                Invoke(nameof(ReConnect), 3f);
+            }
         }
         private void OnReconnect(Socket socket, Packet packet, params object[] args)
         {
