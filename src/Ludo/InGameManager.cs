@@ -176,7 +176,6 @@ namespace Ludo
             {
                 boardSprites= neonboardSprites;
             }
-            boardSprites= defaultboardSprites;
             board.sprite = boardSprites[(int)matchDetails.userChoosenColor];
 
 

@@ -11,7 +11,7 @@ namespace Ludo
         public GameObject[] screens;
         string roomCode = "R1434434HGL";
         string winningAmount = "80";
-        int entryAmount = 50;
+        double entryAmount = 50;
         MatchDetails matchDetails;
         double commission = 0.1f;
         List<RoomData> roomsList = new List<RoomData>();
@@ -300,7 +300,7 @@ namespace Ludo
                 roomCode = response[0]["tableId"].ToString();
                 GlobalGameManager.instance.roomCode = roomCode;
                 SocketController.instance.SetTableId(roomCode);
-                entryAmount = (int)float.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount);
+                entryAmount = double.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount);
                 commission = GlobalGameManager.instance.commisionFriend;
                 double winning = (entryAmount * GlobalGameManager.instance.GetMatchDetails().numberOfPlayers);
                 winning = (winning - (winning * commission));

@@ -647,6 +647,7 @@ namespace Ludo
 
         private void OnDestroy()
         {
+            SettingsData.OnChatOnEvent -= OnChatEventTrigger;
         }
     }
 
@@ -678,6 +679,8 @@ namespace Ludo
                 return;
             if (profileImage != null)
             {
+                if (image != null)
+                    image.sprite = profileImage;
                 return;
             }
             WebServices.instance.DownloadImage(profileUrl, "facebook", (Sprite downloadedSprite, string imageName) =>
