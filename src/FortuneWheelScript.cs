@@ -360,6 +360,7 @@ public class FortuneWheelScript : MonoBehaviour
 
     private void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.A))
         {
             Debug.LogError(remainigTime);
@@ -368,6 +369,7 @@ public class FortuneWheelScript : MonoBehaviour
             ToggleCountDown(true);
             PlayerPrefs.SetString(PREFS_KEY, remainigTime.ToString());
         }
+#endif
         
     }
 }

@@ -238,6 +238,9 @@ namespace Games.Tests
 
             Do("call " + Menu + " MainMenuController.ToggleScreen FORTUNE_WHEEL");
             RunUntil(() => (Shown(wheel + "/RemainingTime") ?? "").StartsWith("Please come back after 23:"));
+            Do("key A");
+            Run(3f);
+            Assert.StartsWith("Please come back after 23:", Shown(wheel + "/RemainingTime"));
         }
 
         [Fact]
