@@ -594,6 +594,11 @@ public class PlayerProfileManager : MonoBehaviour
 
         yield return requist.SendWebRequest();
         MainMenuController.instance.ToggleScreen(ScreenType.LOADING, false);
+        if (requist.isNetworkError || requist.isHttpError)
+        {
+            MainMenuController.instance.ShowMessage(requist.error, null, "OK");
+            yield break;
+        }
 
         Debug.Log("transaction responce = " + requist.downloadHandler.text);
         withdraw _data = JsonConvert.DeserializeObject<withdraw>(requist.downloadHandler.text);
@@ -1496,6 +1501,11 @@ public class PlayerProfileManager : MonoBehaviour
 
         yield return requist.SendWebRequest();
         MainMenuController.instance.ToggleScreen(ScreenType.LOADING, false);
+        if (requist.isNetworkError || requist.isHttpError)
+        {
+            MainMenuController.instance.ShowMessage(requist.error, null, "OK");
+            yield break;
+        }
 
         Debug.Log("transaction responce = " + requist.downloadHandler.text);
         withdraw _data = JsonConvert.DeserializeObject<withdraw>(requist.downloadHandler.text);
@@ -1690,7 +1700,7 @@ public class PlayerProfileManager : MonoBehaviour
 
     /// <summary>
     /// Posts the profile form to GAME_URLS[9] and waits for the full reply, without progress
-    /// updates. It resets the bar, hides the loading screen and shows the server message.
+    /// updates. It resets the bar, hides the loading screen and shows the server message (or the request's error).
     /// </summary>
     private IEnumerator WaitForFormData_image(WWWForm www_form, RequestType request)
     {
@@ -1700,6 +1710,12 @@ public class PlayerProfileManager : MonoBehaviour
         if (progressBarImage != null)
         {
             progressBarImage.fillAmount = 0;
+        }
+        if (www.isNetworkError || www.isHttpError)
+        {
+            MainMenuController.instance.ToggleScreen(ScreenType.LOADING, false);
+            MainMenuController.instance.ShowMessage(www.error, null, "OK");
+            yield break;
         }
 
 

@@ -30,6 +30,11 @@ public class avatar_controller : MonoBehaviour
         Form.AddField("userid", GlobalGameManager.USER_ID);
         UnityWebRequest Request = UnityWebRequest.Post("https://api.gameserver.example/updateimage", Form);
         yield return Request.SendWebRequest();
+        if (Request.isNetworkError || Request.isHttpError)
+        {
+            MainMenuController.instance.ShowMessage(Request.error, null, "OK");
+            yield break;
+        }
 
         Debug.Log("profile downloadd sended  = " + Request.downloadHandler.text);
         profilerespone profileImageRespone = JsonConvert.DeserializeObject<profilerespone>(Request.downloadHandler.text);

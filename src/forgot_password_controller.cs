@@ -86,6 +86,11 @@ public class forgot_password_controller : MonoBehaviour
         yield return www.SendWebRequest();
 
         MainMenuController.instance.DestroyOldScreens(ScreenType.LOADING);
+        if (www.isNetworkError || www.isHttpError)
+        {
+            MainMenuController.instance.ShowMessage(www.error, null);
+            yield break;
+        }
 
         string data = JsonMapper.ToObject(www.downloadHandler.text)["message"].ToString(); ;
         if (!data.Contains("successfully"))

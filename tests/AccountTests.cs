@@ -38,6 +38,22 @@ namespace Games.Tests
             Run(0.1f);
         }
 
+        /// <summary>Runs the commands with the device offline: requests sent meanwhile fail as connection errors.</summary>
+        void Offline(params string[] commands)
+        {
+            try
+            {
+                Application.internetReachability = NetworkReachability.NotReachable;
+                Do(commands);
+                WaitForMessage("Cannot connect to destination host");
+            }
+            finally
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+            Ok();
+        }
+
         void SignIn(string mobile, string password)
         {
             session = Start("hub");
@@ -197,8 +213,9 @@ namespace Games.Tests
             string code = Regex.Match(inbox, @"OTP is (\d+)").Groups[1].Value;
             Do("type " + forgot + "/EnterOtp/Otp " + code, "call " + forgot + " forgot_password_controller.varify_otp");
             RunUntil(() => GameObject.Find(forgot + "/ChangePassword") != null);
-            Do("type " + forgot + "/ChangePassword/NewPassword kiran44", "type " + forgot + "/ChangePassword/ConfirmPassword kiran44",
-                "call " + forgot + " forgot_password_controller.change_password_click");
+            Do("type " + forgot + "/ChangePassword/NewPassword kiran44", "type " + forgot + "/ChangePassword/ConfirmPassword kiran44");
+            Offline("call " + forgot + " forgot_password_controller.change_password_click");
+            Do("call " + forgot + " forgot_password_controller.change_password_click");
             WaitForMessage("Password changed successfully");
             Ok();
 
@@ -300,6 +317,27 @@ namespace Games.Tests
             Ok("noButton");
             WaitForMessage("WithDraw Request is send Successfully.");
             RunUntil(() => Shown(Screens + "Withdraw/Withdrawable") == "250");
+        }
+
+        [Fact]
+        public void UploadAndWithdrawalsSentOfflineShowTheConnectionError()
+        {
+            SignIn("9876500002", "secret2");
+            OpenProfile(1);
+            Offline("call " + Screens + "Profile/Avatars avatar_controller.click_avatar_image 3");
+            Assert.True(GameObject.Find(Screens + "Profile/Avatars").activeSelf);
+
+            for (int i = 0; i < 3; i++) Do("call " + Profile + " PlayerProfileManager.OnClickOnArrowButtons false");
+            PlayerProfileManager manager = GameObject.Find(Profile).GetComponent<PlayerProfileManager>();
+            RunUntil(() => manager.kycStatus.bankAcNumber != "" && Shown(Screens + "Withdraw/Withdrawable") != "");
+            string withdrawable = Shown(Screens + "Withdraw/Withdrawable");
+            Do("type " + Screens + "Withdraw/Amount 100", "call " + Profile + " PlayerProfileManager.OnClickRedeemAmount");
+            Offline("click " + Message + "/noButton");
+            Do("type " + Screens + "Withdraw/Amount 100", "call " + Profile + " PlayerProfileManager.OnClickRedeemAmount");
+            Ok("yesButton");
+            Do("type " + Screens + "Withdraw/UpiId ravi@bank");
+            Offline("call " + Profile + " PlayerProfileManager.OnSubmitPaytmMobile " + Screens + "Withdraw/UpiId");
+            Assert.Equal(withdrawable, Shown(Screens + "Withdraw/Withdrawable"));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking (UnityWebRequest, handlers), WWW and WWWForm: requests go out through
-// HttpClient with their addresses rewritten by stubs/hosts.json, and finish on the frame loop's thread.
+// HttpClient with their addresses rewritten by stubs/hosts.json, and finish on the frame loop's thread; while
+// Application.internetReachability is NotReachable they fail as a connection error, as on an offline device.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -223,7 +224,8 @@ namespace UnityEngine.Networking
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             if (downloadHandler == null) downloadHandler = new DownloadHandlerBuffer();
-            Task.Run(() => SendAsync()).ContinueWith(t => EngineLoop.Post(() =>
+            bool offline = Application.internetReachability == NetworkReachability.NotReachable;
+            Task.Run(() => offline ? throw new HttpRequestException("Network is unreachable") : SendAsync()).ContinueWith(t => EngineLoop.Post(() =>
             {
                 if (t.IsFaulted)
                 {
