@@ -1303,14 +1303,14 @@ public class PlayerProfileManager : MonoBehaviour
                         playerPersonalDetails.mobileNo = mData["result"]["mobile"].ToString();
                         playerPersonalDetails.countryName = mData["result"]["countryName"].ToString();
                         playerPersonalDetails.socialId = mData["result"]["socialId"].ToString();
-                        // The image URL is taken only from a non-empty userProfile field.
+                        // The image URL is taken from a non-empty userProfile field, else from the social id.
                         if (mData["result"]["userProfile"] != null && mData["result"]["userProfile"].ToString().Length > 0)
                         {
                             playerPersonalDetails.userProfileImageUrl = mData["result"]["userProfile"].ToString();
                         }
                         else if (mData["result"]["socialId"] != null && mData["result"]["socialId"].ToString().Length > 0)
                         {
-                            playerPersonalDetails.userProfileImageUrl = mData["result"]["userProfile"].ToString();
+                            playerPersonalDetails.userProfileImageUrl = GlobalGameManager.instance.GetFacebookImageURL(mData["result"]["socialId"].ToString());
                         }
 
                         if (mData["result"]["referalCode"] != null && mData["result"]["referalCode"].ToString().Length > 0)
