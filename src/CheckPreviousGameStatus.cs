@@ -55,6 +55,7 @@ public class CheckPreviousGameStatus : MonoBehaviour
         if (this != null)
         {
             PlayerPrefsData.SaveData(PrefsKey.TableId, "");
+            socketManager.Close();
             Destroy(this.gameObject);
         }
         
