@@ -688,6 +688,10 @@ public class GlobalGameManager : MonoBehaviour
         UnityWebRequest real_bal_req =
             UnityWebRequest.Get("https://node.cardgame.example/getbannerapi");
         yield return real_bal_req.SendWebRequest();
+        if (real_bal_req.isNetworkError || real_bal_req.isHttpError)
+        {
+            yield break;
+        }
 
         Debug.Log("banner react respponce = " + real_bal_req.downloadHandler.text);
 
@@ -731,6 +735,10 @@ public class GlobalGameManager : MonoBehaviour
         UnityWebRequest club_List_req =
             UnityWebRequest.Post("https://node.cardgame.example/getclubs", formData);
         yield return club_List_req.SendWebRequest();
+        if (club_List_req.isNetworkError || club_List_req.isHttpError)
+        {
+            yield break;
+        }
 
         Debug.Log("club List responce  = " + club_List_req.downloadHandler.text);
 
