@@ -112,8 +112,8 @@ public class CardStrip : MonoBehaviour
         cardGroupType = cardColor;
         transform.position = parentPos;
         middleTransform.localScale = new Vector3(scale, 1, 1);
-        leftTransform.position = new Vector3(leftCardPos, leftTransform.position.y, leftTransform.position.y);
-        rightTransform.position = new Vector3(rightCardPos, rightTransform.position.y, rightTransform.position.y);
+        leftTransform.position = new Vector3(leftCardPos, leftTransform.position.y, leftTransform.position.z);
+        rightTransform.position = new Vector3(rightCardPos, rightTransform.position.y, rightTransform.position.z);
         text.text = "Not Correct";
     }
 }

@@ -11,7 +11,7 @@ public class Client : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.S))
         {//spawn
-            temp_spawn = dummyPrefab = prefabSpawner.SpawnEnemy(dummyPrefab);
+            temp_spawn = prefabSpawner.SpawnEnemy(dummyPrefab);
             temp_spawn.name = i.ToString();
             temp_spawn.transform.parent = parent;
             temp_spawn.transform.localPosition = dummyPrefab.transform.localPosition;

@@ -38,7 +38,7 @@ public class CreateValidDOb : MonoBehaviour
         // remove all remaining ## and ##/ placeholders
         if (placeHolderPos >= 0)
         {
-            mask = mask.Substring(0, placeHolderPos + 1);
+            mask = mask.Substring(0, input.Length > 0 ? placeHolderPos + 1 : 0);
         }
 
         outputText.text = mask;

@@ -381,12 +381,11 @@ public class Utility : MonoBehaviour
     public static bool IsValidPanNo(string enteredText)
     {
 
-        // These patterns are not anchored, so each only needs its run somewhere in the text, such
-        // as any five letters in a row. The length check below then requires exactly ten
-        // characters.
-        System.Text.RegularExpressions.Regex digitLetter = new System.Text.RegularExpressions.Regex(@"[a-zA-Z]{5}");
-        System.Text.RegularExpressions.Regex digitValidateRegex = new System.Text.RegularExpressions.Regex(@"[0-9]{4}");
-        System.Text.RegularExpressions.Regex letterregex = new System.Text.RegularExpressions.Regex(@"[a-zA-Z]{1}");
+        // Each pattern is anchored to its place: five letters first, four digits after them and a
+        // letter last. The length check below then requires exactly ten characters.
+        System.Text.RegularExpressions.Regex digitLetter = new System.Text.RegularExpressions.Regex(@"^[a-zA-Z]{5}");
+        System.Text.RegularExpressions.Regex digitValidateRegex = new System.Text.RegularExpressions.Regex(@"^.{5}[0-9]{4}");
+        System.Text.RegularExpressions.Regex letterregex = new System.Text.RegularExpressions.Regex(@"[a-zA-Z]{1}$");
 
         if (!digitLetter.IsMatch(enteredText))
             return false;
