@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,13 +36,16 @@ public class EmojiScript_teenpatti : MonoBehaviour
             emojiElement.GetComponent<Button>().onClick.AddListener(()=> 
             {
                 OnSelectEmoji(str);
-                if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                foreach (int receiverId in GetReceiverIds())
                 {
-                    SocketController.instance.SendChatMessage(InGameManager.instance.emojiRecieverID, "", "", str);
-                }
-                else
-                {
-                    InGameManager.instance.SendOfflineChat(InGameManager.instance.emojiRecieverID, "", "", str);
+                    if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                    {
+                        SocketController.instance.SendChatMessage(receiverId, "", "", str);
+                    }
+                    else
+                    {
+                        InGameManager.instance.SendOfflineChat(receiverId, "", "", str);
+                    }
                 }
             });
         }
@@ -55,13 +59,16 @@ public class EmojiScript_teenpatti : MonoBehaviour
             emojiElement.GetComponent<Button>().onClick.AddListener(() =>
             {
                 OnSelectEmoji(str);
-                if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                foreach (int receiverId in GetReceiverIds())
                 {
-                    SocketController.instance.SendChatMessage(InGameManager.instance.emojiRecieverID, "", "", str);
-                }
-                else
-                {
-                    InGameManager.instance.SendOfflineChat(InGameManager.instance.emojiRecieverID, "", "", str);
+                    if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
+                    {
+                        SocketController.instance.SendChatMessage(receiverId, "", "", str);
+                    }
+                    else
+                    {
+                        InGameManager.instance.SendOfflineChat(receiverId, "", "", str);
+                    }
                 }
             });
         }
@@ -87,6 +94,15 @@ public class EmojiScript_teenpatti : MonoBehaviour
     {
         Debug.Log("Emoji Selected :::  "+emojiName);
         InGameUiManager.instance.ToggleScreen(InGameScreens.Emoji, false);
+    }
+
+    int[] GetReceiverIds()
+    {
+        if (!isForAll)
+        {
+            return new[] { InGameManager.instance.emojiRecieverID };
+        }
+        return InGameManager.instance.GetMatchDetals().players.Select(p => p.GetPlayerData().userId).Where(id => id != GlobalGameManager.USER_ID).ToArray();
     }
 
     void SetIsForAll(bool value)

@@ -429,6 +429,20 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void R10_AnEmojiForAllReachesEveryOpponent()
+        {
+            OpenTable("rummy-point-6");
+            Play(Dealt);
+            var opponents = Game.GetMatchDetals().players.Where(p => p != Me).ToList();
+            Assert.True(opponents.Count > 1);
+            Do("call " + Table + " InGameManager.OnClickOnPlayer 1");
+            Do("call " + Table + "/Layer1/Emoji EmojiScript_teenpatti.OnClickOnButton forAll");
+            Do("click " + Table + "/Layer1/Emoji/normalContainer/emojiObj(Clone)");
+            var reached = new System.Collections.Generic.HashSet<Player>();
+            Play(() => { reached.UnionWith(opponents.Where(p => p.GetEmojiTransform().gameObject.activeSelf)); return reached.Count == opponents.Count; }, 20);
+        }
+
+        [Fact]
         public void R11_TheDiscardedCardHistoryListsThePlayersDiscards()
         {
             OpenTable("rummy-point-2");
