@@ -754,6 +754,10 @@ public class Dragon_socket_controller : MonoBehaviour
 
     void ReConnect()
     {
+        if (socketManager != null)
+        {
+            socketManager.Close();
+        }
         socketManager = null;
         SocketOptions socketOptions =
             new SocketOptions()

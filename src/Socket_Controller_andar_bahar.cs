@@ -101,6 +101,10 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     private void ReConnect()
     {
 
+        if (socketManager != null)
+        {
+            socketManager.Close();
+        }
         socketManager = null;
         SocketOptions options = new SocketOptions
         {

@@ -773,6 +773,10 @@ public class socket_controller_7updown : MonoBehaviour
 
     private void ReConnect()
     {
+        if (socketManager != null)
+        {
+            socketManager.Close();
+        }
         socketManager = null;
 
         SocketOptions options = new SocketOptions

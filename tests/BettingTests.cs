@@ -209,6 +209,36 @@ namespace Games.Tests
             RunUntil(() => Balance(game.coins_user) > start - staked);
         }
 
+        static SocketState State(string scene)
+        {
+            return scene == "andarbahar" ? Socket_Controller_andar_bahar.instance.GetSocketState()
+                : scene == "dragontiger" ? Dragon_socket_controller.instance.GetSocketState() : socket_controller_7updown.instance.GetSocketState();
+        }
+
+        [Theory]
+        [InlineData("andarbahar")]
+        [InlineData("dragontiger")]
+        [InlineData("sevenupdown")]
+        public void ReconnectingClosesTheAttemptItGivesUpOn(string scene)
+        {
+            session = Start(scene);
+            Join(scene, Game(scene).PlaceBet_time_txt);
+            // A slow network: an attempt that is not up within the reconnect loop's first second is given up for a
+            // new one (an attempt here may be up at once: the connection then drops again).
+            SocketManager first = null;
+            for (int drop = 0; drop < 3 && (first == null || first == Manager(scene)); drop++)
+            {
+                Manager(scene).Close();
+                RunUntil(() => State(scene) == SocketState.ReConnecting);
+                first = Manager(scene);
+                EngineLoop.Step(1.1f);
+                RunUntil(() => State(scene) == SocketState.Game_Running);
+            }
+            Assert.NotSame(first, Manager(scene));
+            EngineLoop.Run(1f, () => false);
+            Assert.False(first.Socket.IsOpen);
+        }
+
         [Fact]
         public void HubOpensSevenUpDownAndItsExitReturnsToTheHub()
         {

@@ -56,6 +56,8 @@ namespace BestHTTP.SocketIO
             {
                 lock (gate)
                 {
+                    // A connection that comes up after its manager was closed is dropped, as BestHTTP drops it.
+                    if (manager.Closed) return;
                     open = true;
                     foreach (var p in offline) Send(p.Key, p.Value);
                     offline.Clear();
@@ -64,6 +66,7 @@ namespace BestHTTP.SocketIO
             };
             client.OnDisconnected += (s, reason) =>
             {
+                if (!open) return;
                 open = false;
                 Raise("disconnect");
             };

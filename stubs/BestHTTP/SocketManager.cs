@@ -25,6 +25,8 @@ namespace BestHTTP.SocketIO
 
         public Socket Socket { get; }
 
+        internal bool Closed { get { return closing.IsCancellationRequested; } }
+
         public SocketManager(Uri uri) : this(uri, new SocketOptions()) { }
 
         public SocketManager(Uri uri, SocketOptions options)
@@ -65,6 +67,10 @@ namespace BestHTTP.SocketIO
                 try
                 {
                     await client.ConnectAsync(closing.Token);
+                    if (Closed)
+                    {
+                        await client.DisconnectAsync();
+                    }
                 }
                 catch (Exception e)
                 {
