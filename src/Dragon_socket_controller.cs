@@ -690,7 +690,10 @@ public class Dragon_socket_controller : MonoBehaviour
         if (GetSocketState() == SocketState.ReConnecting)
         {
             SetSocketState(SocketState.Game_Running);
-            InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
+            if (InGameUiManager.instance != null)
+            {
+                InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
+            }
         }
         JsonData u = JsonMapper.ToObject(newResponseObj.data);
 
@@ -1283,9 +1286,9 @@ public class Dragon_socket_controller : MonoBehaviour
         if (InGameUiManager.instance != null)
         {
             InGameUiManager.instance.ShowMessage("Poor Network connection, Please check your internet connection", null, "OK");
-        }
 
-        InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+            InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+        }
 
         SetSocketState(SocketState.ReConnecting);
 
@@ -1311,7 +1314,7 @@ public class Dragon_socket_controller : MonoBehaviour
             }
         }
 
-        if (socketManager.Socket.IsOpen == false)
+        if (socketManager.Socket.IsOpen == false && InGameUiManager.instance != null)
         {
             InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
             InGameUiManager.instance.ShowMessage("ReConnect Attempt failed, please check your network connection", () =>

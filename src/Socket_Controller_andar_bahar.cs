@@ -421,7 +421,10 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         if (GetSocketState() == SocketState.ReConnecting)
         {
             SetSocketState(SocketState.Game_Running);
-            InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
+            if (InGameUiManager.instance != null)
+            {
+                InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
+            }
         }
         JsonData data = JsonMapper.ToObject(_response.data);
         SetTableId(data[0][0]["tableId"].ToString(), 0);
@@ -1302,10 +1305,10 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         if (InGameUiManager.instance != null)
         {
             InGameUiManager.instance.ShowMessage("Poor Network connection, Please check your internet connection");
-        }
 
-        //Show message Reconnecting
-        InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+            //Show message Reconnecting
+            InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+        }
         SetSocketState(SocketState.ReConnecting);
         ReConnect();
         int WaitTime = 30;
@@ -1325,7 +1328,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
                 ReConnect();
             }
         }
-        if (!socketManager.Socket.IsOpen)
+        if (!socketManager.Socket.IsOpen && InGameUiManager.instance != null)
         {
             //Reconnect FAILED
             //Ask user to retry or go to main menu

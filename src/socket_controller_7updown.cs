@@ -703,7 +703,10 @@ public class socket_controller_7updown : MonoBehaviour
         {
             SetSocketState(SocketState.Game_Running);
 
-            InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage, false);
+            if (InGameUiManager.instance != null)
+            {
+                InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage, false);
+            }
         }
 
         JsonData data2 = JsonMapper.ToObject(response.data);
@@ -1448,9 +1451,9 @@ public class socket_controller_7updown : MonoBehaviour
         if (InGameUiManager.instance != null)
         {
             InGameUiManager.instance.ShowMessage("Poor Network connection, Please check your internet connection", null, "OK");
-        }
 
-        InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+            InGameUiManager.instance.ShowSocketMessage("ReConnecting");
+        }
         SetSocketState(SocketState.ReConnecting);
 
         ReConnect();
@@ -1473,7 +1476,7 @@ public class socket_controller_7updown : MonoBehaviour
             i++;
         }
 
-        if (socketManager.Socket.IsOpen == false)
+        if (socketManager.Socket.IsOpen == false && InGameUiManager.instance != null)
         {
 
             InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage, false);

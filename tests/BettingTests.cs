@@ -239,6 +239,19 @@ namespace Games.Tests
             Assert.False(first.Socket.IsOpen);
         }
 
+        [Theory]
+        [InlineData("andarbahar")]
+        [InlineData("dragontiger")]
+        [InlineData("sevenupdown")]
+        public void DroppedConnectionReconnectsWithoutTheInGameUi(string scene)
+        {
+            session = Start(scene);
+            Join(scene, Game(scene).PlaceBet_time_txt);
+            InGameUiManager.instance = null;
+            Manager(scene).Close();
+            RunUntil(() => State(scene) == SocketState.Game_Running);
+        }
+
         [Fact]
         public void HubOpensSevenUpDownAndItsExitReturnsToTheHub()
         {
