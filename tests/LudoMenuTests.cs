@@ -465,8 +465,12 @@ namespace Games.Tests
             string wheel = L1 + "SpinWheel(Clone)";
             RunUntil(() => Logged("GetSpinPrices response = "));
             Assert.Equal("Spin is available", TextAt(wheel + "/timerText"));
+            UnityEngine.Random.InitState(2);
             Do("call " + wheel + " FortuneWheelScript.OnClickOnButton spin");
             Run(7.5f);
+            Ludo.FortuneWheelScript spin = Ludo.FortuneWheelScript.instance;
+            int slots = spin.allPrize.Count, stoppedAt = (int)Math.Round((360 - spin.wheel.eulerAngles.z) % 360 / (360f / slots)) % slots;
+            Assert.Equal((spin.columnIndex, spin.allPrize[stoppedAt].text), (stoppedAt, "" + spin.amountWin));
             int prize = Ludo.FortuneWheelScript.instance.amountWin;
             Assert.Equal(prize == 0 ? "Better Luck Next Time!" : "YOU WON " + prize + " Coins!", TextAt(wheel + "/message/popup/Text"));
             Assert.StartsWith("Next spin in 23:59:5", TextAt(wheel + "/timerText"));

@@ -12,7 +12,7 @@ namespace Ludo
     public class FortuneWheelScript : MonoBehaviour
     {
         public static FortuneWheelScript instance;
-        private const int TOTAL_COLUMNS_IN_WHEEL = 9;
+        private const int TOTAL_COLUMNS_IN_WHEEL = 12;
 
         public Transform wheel;
         public List<Text> allPrize = new List<Text>();
@@ -48,7 +48,7 @@ namespace Ludo
             isSpinning = true;
             isSpinAvailable = false;
 
-            columnIndex = Random.Range(0, 9);
+            columnIndex = Random.Range(0, TOTAL_COLUMNS_IN_WHEEL);
 
             winPrize = allPrize[columnIndex].text;
             if (winPrize.Contains("Loos"))
