@@ -131,6 +131,12 @@ namespace Ludo
             UnityWebRequest req = UnityWebRequest.Post("https://node.gameserver.example/transferamount", form);
             yield return req.SendWebRequest();
             Debug.Log("responce add coins spin= " + req.downloadHandler.text);
+            if (req.isNetworkError || req.isHttpError)
+            {
+                MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
+                MainMenuController.instance.ShowMessage(req.error, null, "OK");
+                yield break;
+            }
             Debug.LogError("Time Claim  " + System.DateTime.Now);
             MainMenuController.instance.FetchUserData(true, null);
             MainMenuController.instance.ShowScreen(MainMenuScreens.MainMenu);
