@@ -434,6 +434,10 @@ namespace Games.Tests
             Assert.False(At(screen).transform.Find("statusTick").gameObject.activeSelf);
             Do("click " + screen + "/BackButton");
             RunUntil(() => Shown(L1 + "LudoMenu(Clone)"));
+            Press(L1 + "LudoMenu(Clone)", "MenuHandller.OnClickOnButton notification");
+            RunUntil(() => Shown(screen));
+            Run(0.1f);
+            Assert.Equal(("onSprite", "offSprite"), (At(screen + "/vibration").GetComponent<Image>().sprite?.name, At(screen + "/gameChat").GetComponent<Image>().sprite?.name));
         }
 
         [Fact]

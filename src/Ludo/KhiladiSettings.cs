@@ -61,6 +61,22 @@ namespace Ludo
             {
                 notification.sprite = offSprite;
             }
+            if (settingsData.vibration == true)
+            {
+                vibration.sprite = onSprite;
+            }
+            else
+            {
+                vibration.sprite = offSprite;
+            }
+            if (settingsData.gameChat == true)
+            {
+                gameChat.sprite = onSprite;
+            }
+            else
+            {
+                gameChat.sprite = offSprite;
+            }
             statusTick.SetActive(settingsData.OnlineStatus);
             buddyTick.SetActive(settingsData.BuddyRequest);
             friendsTick.SetActive(settingsData.FriendsNotification);
