@@ -68,6 +68,22 @@ namespace Games.Tests
             Run(0.1f);
         }
 
+        /// <summary>The action with the server of GAME_URLS[index] out of reach (the request fails as with no network).</summary>
+        static void Unreachable(int index, Action action)
+        {
+            string url = Ludo.GameConstant.GAME_URLS[index];
+            Ludo.GameConstant.GAME_URLS[index] = "http://127.0.0.1:1/";
+            try { action(); }
+            finally { Ludo.GameConstant.GAME_URLS[index] = url; }
+        }
+        void NoNetwork()
+        {
+            RunUntil(() => Shown(Popup + "/okButton"));
+            Assert.StartsWith("Internet connection not available", TextAt(Popup + "/messageText"));
+            Run(0.6f);
+            Do("click " + Popup + "/okButton");
+        }
+
         static JObject Post(string url, object body)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
@@ -357,9 +373,13 @@ namespace Games.Tests
             Do("call " + board + " LeaderBoard.week_button_click");
             RunUntil(() => Seeded().SequenceEqual(new[] { "Ravi", "Asha" }));
             Assert.Equal(("240", "y_btn"), (Texts(rows, "Amount")[Array.IndexOf(Texts(rows, "Header_"), "Ravi")], At(board + "/week_btn").GetComponent<Image>().sprite.name));
+            Assert.Equal(Enumerable.Range(1, At(rows).transform.childCount).Select(n => "" + n), Texts(rows, "no"));
             Do("call " + board + " LeaderBoard.month_button_click");
             RunUntil(() => Seeded().SequenceEqual(new[] { "Meera", "Ravi", "Asha" }));
             Assert.Equal(Enumerable.Range(1, At(rows).transform.childCount).Select(n => "" + n), Texts(rows, "no"));
+            Unreachable(20, () => { Do("call " + board + " LeaderBoard.day_button_click"); Ok("Server response not found."); });
+            RunUntil(() => Shown(Home));
+            Assert.False(Shown(Menu + "/Layer2/FetchingData(Clone)"));
         }
 
         [Fact]

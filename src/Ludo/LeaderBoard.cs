@@ -66,8 +66,8 @@ namespace Ludo {
             UnityWebRequest req = UnityWebRequest.Get(GameConstant.GAME_URLS[20] + "?duration=" + duration);
             yield return req.SendWebRequest();
             Debug.Log("transaction responce = " + req.downloadHandler.text);
-            LeaderBoardData _data = Newtonsoft.Json.JsonConvert.DeserializeObject<LeaderBoardData>(req.downloadHandler.text);
-            if (_data.success == 1)
+            LeaderBoardData _data = req.isNetworkError || req.isHttpError ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<LeaderBoardData>(req.downloadHandler.text);
+            if (_data != null && _data.success == 1)
             {
                 if (_data.data.Count > 0)
                 {
@@ -80,6 +80,7 @@ namespace Ludo {
             }
             else
             {
+                MainMenuController.instance.DestroyScreen(MainMenuScreens.FetchingData);
                 MainMenuController.instance.ShowMessage("Server response not found.", () =>
                 {
                     MainMenuController.instance.ShowScreen(MainMenuScreens.MainMenu);
@@ -100,6 +101,7 @@ namespace Ludo {
             {
                 Destroy(child.gameObject);
             }
+            int rank = 0;
             for (int i = 0; i < _data.Count; i++)
             {
                 LeaderBoardDetails details = _data[i];
@@ -107,7 +109,7 @@ namespace Ludo {
                 {
                     GameObject obj = Instantiate(playerPrefab, leadreBoardContainer);
                     obj.transform.Find("Amount").GetComponent<Text>().text = (details.winWallet).ToString();
-                    obj.transform.Find("no").GetComponent<Text>().text = (i + 1).ToString();
+                    obj.transform.Find("no").GetComponent<Text>().text = (++rank).ToString();
                     obj.transform.Find("Header_").GetComponent<Text>().text = (details.user_name).ToString();
 
                 }

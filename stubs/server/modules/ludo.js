@@ -11,7 +11,8 @@
 // "SMS to <mobile>: <text>". Social accounts (facebook/google) sign in with their social id.
 // The menu API answers from wallets, KYC records, coupons, referrals, game records (the leaderboard is
 // made from them), payments and tournaments; three players (mobile 9000000001-3, password secret1-3)
-// come seeded with a history. POST /admin/... stands in for the admin panel.
+// come seeded with a history, and a fourth without a name (9000000004) with one win. POST /admin/...
+// stands in for the admin panel.
 'use strict';
 
 const REFER_BONUS = 50; // credited to a referrer when someone signs up with their code
@@ -338,10 +339,11 @@ function seed(userId, name, mobile, password, mainWallet, winWallet, referrer) {
 seed(501, 'Asha', '9000000001', 'secret1', 500, 1500);
 seed(502, 'Ravi', '9000000002', 'secret2', 100, 0, 501);
 seed(503, 'Meera', '9000000003', 'secret3', 50, 0, 501);
+seed(504, '', '9000000004', 'secret4', 0, 0); // signed up without a name
 Object.assign(kycOf(byId(501)), { kyc_status: 'Verified', bank_name: 'State Bank', accno: '123456789012', ifsc: 'SBIN0001234', bank_city: 'Pune',
   acc_holderName: 'Asha Rao', is_bankVerified: 'Verified', panCard_no: 'ABCDE1234F', is_panVerified: 'Verified' });
 for (const [userId, tableId, gameType, betValue, isWin, amount, days] of [[501, 7001, 'Classic', 50, true, 80, 0], [501, 7002, 'Quick', 50, false, 50, 2],
-  [501, 7003, 'Classic', 100, true, 150, 10], [502, 7001, 'Classic', 50, true, 40, 0], [502, 7004, 'Quick', 100, true, 200, 3], [503, 7005, 'Classic', 200, true, 300, 20]]) {
+  [501, 7003, 'Classic', 100, true, 150, 10], [502, 7001, 'Classic', 50, true, 40, 0], [502, 7004, 'Quick', 100, true, 200, 3], [503, 7005, 'Classic', 200, true, 300, 20], [504, 7006, 'Classic', 50, true, 100, 3]]) {
   state.games.push({ userId, tableId, gameType, betValue, isWin, amount, date: ago(days) });
 }
 state.credits.push({ fromUserId: 0, toUserId: 501, referalAmount: 20, referalAmountBy: 'SpinWheel', created: ago(5) },
