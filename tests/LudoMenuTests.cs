@@ -173,6 +173,12 @@ namespace Games.Tests
             RunUntil(() => Shown(Home) && TextAt(Home + "/userNameText") == "Guest");
             Press(Home, "MenuHandller.OnClickOnButton online");
             RunUntil(() => Shown(Login));
+            Do("call " + Menu + " MainMenuController.ShowScreen MainMenu");
+            RunUntil(() => Shown(Home));
+            Press(Home, "MenuHandller.OnClickOnButton Request");
+            RunUntil(() => Shown(Login));
+            Run(0.6f);
+            Assert.Equal((GameScenes.MainMenu, false), (GlobalGameManager.instance.GetSceneName(), GlobalGameManager.instance.Request_show_window));
         }
 
         [Fact]

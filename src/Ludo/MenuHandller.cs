@@ -205,10 +205,10 @@ namespace Ludo
                     {
                         GlobalGameManager.instance.GetMatchDetails().isQuickMode = false;
                         MainMenuController.instance.ShowScreen(MainMenuScreens.ColorSelection);
+                        GlobalGameManager.instance.Request_show_window = true;
+                        GlobalGameManager.instance.GetMatchDetails().isRoomCreator = false;
+                        MainMenuController.instance.LoadInGameScene();
                     }
-                    GlobalGameManager.instance.Request_show_window = true;
-                    GlobalGameManager.instance.GetMatchDetails().isRoomCreator = false;
-                    MainMenuController.instance.LoadInGameScene();
                     break;
                 case "notification":
                     MainMenuController.instance.ShowScreen(MainMenuScreens.Notifications);
