@@ -225,7 +225,7 @@ namespace Ludo
         void AnimateSiddemenu(bool On)
         {
             SideMenuTransform.GetComponent<Image>().enabled = On;
-            SideMenuTransform.gameObject.SetActive(On);
+            SideMenuTransform.gameObject.SetActive(true);
             float v = On ? SdieMenuXPoses[1].x : SdieMenuXPoses[0].x;
             LocalSlideMenu.DOLocalMoveX(v, 0.3f);
             StartCoroutine(EnableSidemenuObject(On));
@@ -261,7 +261,7 @@ namespace Ludo
         }
         IEnumerator EnableSidemenuObject(bool On)
         {
-            yield return 0.3f;
+            yield return new WaitForSeconds(0.3f);
             SideMenuTransform.gameObject.SetActive(On);
         }
         public void UpdateText()
