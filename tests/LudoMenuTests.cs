@@ -298,6 +298,9 @@ namespace Games.Tests
             SignIn(Asha, "secret1");
             int win = (int)Account(Asha, "secret1")["winWallet"];
             string payout = L1 + "PayoutManagement(Clone)", bank = payout + "/BanktransferScreen";
+            Unreachable(8, () => { Open("payout", "PayoutManagement"); NoNetwork(); });
+            Press(payout, "RedeemManager.OnClickOnButton back");
+            RunUntil(() => Shown(Home));
             Open("payout", "PayoutManagement");
             RunUntil(() => !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
             Assert.Equal(Details().coins, TextAt(payout + "/WithdrawalScreen/Balance"));

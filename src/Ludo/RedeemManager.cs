@@ -256,8 +256,6 @@ namespace Ludo
 
             if (requestType == RequestType.GetAdminPercent)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -272,6 +270,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == false)
                 {
@@ -282,8 +282,6 @@ namespace Ludo
 
             if (requestType == RequestType.WithdrawPaytm)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -298,6 +296,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == true)
                 {
@@ -337,8 +337,6 @@ namespace Ludo
             }
             else if (requestType == RequestType.WithdrawBank)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -353,6 +351,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == true)
                 {
@@ -494,6 +494,21 @@ namespace Ludo
             if (requestType == RequestType.GetKycDetails)
             {
                 MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
+
+                if (isShowErrorMessage)
+                {
+                    if (errorMessage.Length > 0)
+                    {
+                        MainMenuController.instance.ShowMessage(errorMessage, null, "OK");
+                        return;
+                    }
+
+                    if (serverResponse.Length <= 0)
+                    {
+                        MainMenuController.instance.ShowMessage("Server response not found.", null, "OK");
+                        return;
+                    }
+                }
 
                 JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
