@@ -372,6 +372,21 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void LA17_ReferralsThatHaveNotPlayedYetAreListed()
+        {
+            string password = NewPlayer("Leela", out string mobile);
+            string code = (string)Account(mobile, password)["referalCode"];
+            foreach (string name in new[] { "Kiran", "Nisha" }) Api("signUp", new { name, mobile = "8" + random.Next(100000000, 999999999), referalCode = code });
+            SignIn(mobile, password);
+            OpenProfileMenu();
+            Press(L1 + "PlayerProfileMenu(Clone)", "PlayerProfileMenuHandller.OnClickOnButton referRecord");
+            string rows = L1 + "RefferRecord(Clone)/refferRecordScreen/historyContainer";
+            RunUntil(() => Shown(rows) && At(rows).transform.childCount == 2);
+            Assert.Equal(new[] { "Kiran", "Nisha" }, Texts(rows, "player"));
+            Assert.Equal(new[] { "1", "2" }, Texts(rows, "no"));
+        }
+
+        [Fact]
         public void LA18_LeaderboardByDayWeekAndMonth()
         {
             SignIn(Meera, "secret3");

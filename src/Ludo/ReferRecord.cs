@@ -95,7 +95,7 @@ namespace Ludo
                     historyElement.transform.Find("matces/status").GetComponent<Text>().text = "Register";
                 }
 
-                if (int.Parse(data["result"][i]["referalAmountPlayGame"].ToString()) > 0)
+                if (data["result"][i]["referalAmountPlayGame"] != null && int.Parse(data["result"][i]["referalAmountPlayGame"].ToString()) > 0)
                 {
                     GameObject historyElement = Instantiate(historyElementPrefabs, historyContainer);
                     historyElement.transform.Find("Amount").GetComponent<Text>().text = "+" + data["result"][i]["referalAmountPlayGame"];

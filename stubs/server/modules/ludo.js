@@ -84,7 +84,7 @@ function signUp(req, res) {
   state.accounts.push(account);
   if (referrer) {
     referrer.referredAmt += REFER_BONUS;
-    state.referrals.push({ referrerId: referrer.userId, userId, registerAmount: REFER_BONUS, playGameAmount: 0 });
+    state.referrals.push({ referrerId: referrer.userId, userId, registerAmount: REFER_BONUS, playGameAmount: null }); // null until they play
   }
   if (social) return res.json({ success: 1, message: 'Registration successful, login to continue', result: result(account) });
   account.otp = digits(4);
