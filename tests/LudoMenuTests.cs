@@ -335,6 +335,7 @@ namespace Games.Tests
             Press(L1 + "PlayerProfileMenu(Clone)", "PlayerProfileMenuHandller.OnClickOnButton transactions");
             string screen = L1 + "TransactionHistory(Clone)", rows = screen + "/historyScreen/historyContainer";
             RunUntil(() => Shown(rows) && At(rows).transform.childCount > 0);
+            Assert.DoesNotContain("", Texts(rows, "Amount"));
             Assert.Subset(Texts(rows, "Header_small").ToHashSet(), new[] { "Game Win", "Game Lost", "Spin Wheel", "Welcome bonus", "Refer and earn", "Added by online payment", "Game Withdrawal" }.ToHashSet());
             int row = Array.IndexOf(Texts(rows, "Amount"), "+80");
             Assert.Equal(("Game Win", "Today"), (Texts(rows, "Header_small")[row], Texts(rows, "Date")[row]));

@@ -275,7 +275,10 @@ namespace Ludo
                             var data = obj.created;
                             go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
                         }   
-                       
+                        else
+                        {
+                            Destroy(go);
+                        }
                     }
                     else
                     {

@@ -349,7 +349,8 @@ for (const [userId, tableId, gameType, betValue, isWin, amount, days] of [[501, 
 state.credits.push({ fromUserId: 0, toUserId: 501, referalAmount: 20, referalAmountBy: 'SpinWheel', created: ago(5) },
   { fromUserId: 0, toUserId: 501, referalAmount: 100, referalAmountBy: 'Referral', created: ago(15) });
 state.payments.push({ userId: 501, type: 'Deposit', amount: 500, status: 'Success', paymentType: 'UPI', orderId: 'A1001', created: ago(25) },
-  { userId: 501, type: 'Withdraw', amount: 200, status: 'Pending', paymentType: 'bank', orderId: 'B1002', created: ago(7) });
+  { userId: 501, type: 'Withdraw', amount: 200, status: 'Pending', paymentType: 'bank', orderId: 'B1002', created: ago(7) },
+  { userId: 501, type: 'Deposit', amount: 300, status: 'Failed', paymentType: 'UPI', orderId: 'A1003', created: ago(4) });
 addTournament({ tournamentTitle: 'Daily Ludo Cup', start: new Date(Date.now() + 2 * 36e5) });
 addTournament({ tournamentTitle: 'Weekend Championship', entryFee: 50, winningPrice: 500, start: new Date(Date.now() - 864e5), currentRound: 3, ended: true,
   players: [['Asha', 3, 'Win'], ['Ravi', 2, 'Loss'], ['Meera', 1, 'Loss'], ['Dev', 1, 'Loss']].map(([name, round, roundStatus], i) => ({ userId: 501 + i, name, round, roundStatus })) });
