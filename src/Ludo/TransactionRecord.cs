@@ -18,6 +18,7 @@ namespace Ludo
         public GameObject viewTransactionScreen;
         public GameObject t_historyScreen;
         public Sprite view_red_sprite;
+        private Sprite view_green_sprite;
 
 
        
@@ -25,6 +26,7 @@ namespace Ludo
         {
             currentHistoryPageIndex = 0;
             viewTransactionScreen.SetActive(false);
+            view_green_sprite = viewTransactionScreen.transform.Find("RechargeHistoryElement/Image").GetComponent<Image>().sprite;
             ToggleHistoryPopUp(true,currentHistoryPageIndex);
         }
         void OnEnable()
@@ -317,6 +319,10 @@ namespace Ludo
             if(color_ == Color.red)
             {
                 viewTransactionScreen.transform.Find("RechargeHistoryElement/Image").GetComponent<Image>().sprite = view_red_sprite;
+            }
+            else
+            {
+                viewTransactionScreen.transform.Find("RechargeHistoryElement/Image").GetComponent<Image>().sprite = view_green_sprite;
             }
             viewTransactionScreen.transform.Find("RechargeHistoryElement/Image/Amount").GetComponent<Text>().text = amount;
             viewTransactionScreen.transform.Find("RechargeHistoryElement/Header_").GetComponent<Text>().text = Header;
