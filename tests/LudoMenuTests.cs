@@ -554,6 +554,13 @@ namespace Games.Tests
                 RunUntil(() => Shown(details) && TextAt(details + "/Heading/Title") == title && !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
                 Run(0.2f);
             }
+            void Refresh()
+            {
+                int times = Regex.Matches(engineLog.ToString(), "GetServerTime response").Count;
+                Do("call " + screen + " TournamentManager.refreshDetails");
+                RunUntil(() => Regex.Matches(engineLog.ToString(), "GetServerTime response").Count > times && !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
+                Run(0.3f);
+            }
             void Button(string label, string message)
             {
                 RunUntil(() => TextAt(details + "/tournamentButton/Text") == label);
@@ -568,8 +575,10 @@ namespace Games.Tests
             Assert.StartsWith("Remaining Time : 00:59:5", TextAt(details + "/tournamentRemainingTimeText"));
             Button("Register", "Registration Success");
             Assert.Equal("40", Details().coins);
+            Refresh();
             Button("UnRegister", "Successfully Unregistered");
             Assert.Equal("50", Details().coins);
+            Refresh();
             Button("Register", "Registration Success");
 
             Do("call " + screen + " TournamentManager.OnClickOnBackButton");

@@ -627,6 +627,7 @@ namespace Ludo
 					break;
 				case RequestType.GetRegisteredTournamentLists:
 					LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(serverResponse);
+					registeredTournamentsId.Clear();
 					if (jsonData["success"].ToString() == "1")
 					{
 						for (int i = 0; i < jsonData["result"].Count; i++)
