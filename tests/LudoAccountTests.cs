@@ -279,6 +279,32 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void LA7_TakingOverAtAppStartWithoutNetworkSaysSo()
+        {
+            StartLudo();
+            string mobile = NewMobile();
+            EnterOtp(OtpIn(Register("Yash", mobile)));
+            RunUntil(AtHome);
+            session.Quit();
+            EngineLoop.Reset();
+            Post("updateDevice", new { email = mobile, LoginType = "phone", deviceId = "PHONE-2" });
+            session = Start("ludo");
+            RunUntil(() => Shown(Popup + "/yesButton"));
+            string url = Ludo.GameConstant.GAME_URLS[5];
+            Ludo.GameConstant.GAME_URLS[5] = "http://127.0.0.1:1/";
+            try
+            {
+                Tap(Popup + "/yesButton");
+                RunUntil(() => Shown(Popup + "/okButton"));
+                Assert.StartsWith("Internet connection not available", TextAt(Popup + "/messageText"));
+            }
+            finally
+            {
+                Ludo.GameConstant.GAME_URLS[5] = url;
+            }
+        }
+
+        [Fact]
         public void LA8_AppStartRestoresTheSessionCreditsTheReferralAndKeepsTheMaintenanceGate()
         {
             StartLudo();

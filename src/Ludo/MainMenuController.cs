@@ -616,6 +616,20 @@ namespace Ludo
             {
                 DestroyScreen(MainMenuScreens.LoadingScreen);
 
+                if (isShowErrorMessage)
+                {
+                    if (errorMessage.Length > 0)
+                    {
+                        ShowMessage(errorMessage, null);
+                        return;
+                    }
+                    else if (serverResponse.Length <= 0)
+                    {
+                        ShowMessage("Something went wrong on server");
+                        return;
+                    }
+                }
+
                 JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 string message = jsonData["message"].ToString();
