@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -602,6 +603,28 @@ namespace Games.Tests
             Ludo.MatchDetails match = GlobalGameManager.instance.GetMatchDetails();
             Assert.Equal((cup, 4, "10", "36", 1, Ludo.BoardColors.BLUE), (match.roomId, match.numberOfPlayers, match.entryAmount, match.winnigAmount, match.currentTournamentRound, match.userChoosenColor));
             Assert.InRange(float.Parse(match.remainingTime), 110f, 125f);
+        }
+
+        [Fact]
+        public void LA25_ADecimalBalanceReadsTheSameWhereCommaIsTheDecimalSeparator()
+        {
+            string password = NewPlayer("Anu", out string mobile);
+            string userId = Account(mobile, password)["userId"].ToString();
+            Api("getCoupons", new { userId, couponCode = "LUDO50" });
+            const string tournamentUrl = "http://203.0.113.10:3003/";
+            string cup = (string)Post(tournamentUrl + "admin/tournament", new { tournamentTitle = "Anu Cup", entryFee = 10.5, startsIn = 3600 })["result"]["tournamentId"];
+            Post(tournamentUrl + "tournamentRegistration", new { userId, tournamentId = cup });
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                SignIn(mobile, password);
+                Assert.Equal(("39.5", "39.5"), (Details().coins, TextAt(Home + "/currentBalanceText")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

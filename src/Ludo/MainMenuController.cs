@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Firebase.Messaging;
 using UnityEngine.SceneManagement;
@@ -515,7 +516,7 @@ namespace Ludo
 
                         if (jsonData["result"]["referredAmt"] != null && jsonData["result"]["referredAmt"].ToString().Length > 0)
                         {
-                            refferAmount = float.Parse(jsonData["result"]["referredAmt"].ToString());
+                            refferAmount = float.Parse(jsonData["result"]["referredAmt"].ToString(), CultureInfo.InvariantCulture);
                         }
 
                         if (jsonData["result"]["lastSpinDate"] != null && jsonData["result"]["lastSpinDate"].ToString().Length > 0)
@@ -534,7 +535,7 @@ namespace Ludo
                             GlobalGameManager.instance.spintimeset = true;
                         }
 
-                        playerGameDetails.coins = "" + (float.Parse(playerGameDetails.mainWallet) + float.Parse(playerGameDetails.winWallet));
+                        playerGameDetails.coins = (float.Parse(playerGameDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerGameDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
 
                         UpdateBalanceEvent?.Invoke(playerGameDetails.coins);
                         if (isUpdateCoinsOnly)
@@ -682,10 +683,10 @@ namespace Ludo
 
                     if (jsonData["result"]["referredAmt"] != null && jsonData["result"]["referredAmt"].ToString().Length > 0)
                     {
-                        refferAmount = float.Parse(jsonData["result"]["referredAmt"].ToString());
+                        refferAmount = float.Parse(jsonData["result"]["referredAmt"].ToString(), CultureInfo.InvariantCulture);
                     }
 
-                    playerGameDetails.coins = "" + (float.Parse(playerGameDetails.mainWallet) + float.Parse(playerGameDetails.winWallet));
+                    playerGameDetails.coins = (float.Parse(playerGameDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerGameDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
 
                     GlobalGameManager.instance.SetPlayerPersonalDetails(playerGameDetails);
                     UpdateAllTexts();
@@ -753,8 +754,8 @@ namespace Ludo
                     JsonData jsonData = JsonMapper.ToObject(serverResponse);
                     if(int.Parse(jsonData["success"].ToString()) == 1)
                     {
-                        playerGameDetails.coins = "" + (refferAmount + float.Parse(playerGameDetails.coins));
-                        playerGameDetails.mainWallet = "" + (refferAmount + float.Parse(playerGameDetails.mainWallet));
+                        playerGameDetails.coins = (refferAmount + float.Parse(playerGameDetails.coins, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+                        playerGameDetails.mainWallet = (refferAmount + float.Parse(playerGameDetails.mainWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
 
                         GlobalGameManager.instance.SetPlayerPersonalDetails(playerGameDetails);
                         UpdateAllTexts();

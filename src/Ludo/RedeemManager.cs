@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
+using System.Globalization;
 
 namespace Ludo
 {
@@ -49,7 +50,7 @@ namespace Ludo
             redeemMinimumAmount = 100f;
             redeemPaytmMinimumAmount = 50;
 
-            totalRedeemableWallet = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins);
+            totalRedeemableWallet = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture);
 
             showScreen(RedeemScreens.WithdrawalScreen);
 

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using System;
+using System.Globalization;
 using LitJson;
 
 namespace Ludo
@@ -453,7 +454,7 @@ namespace Ludo
                             {
                                 playerPersonalDetails.winWallet = "000";
                             }
-                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet) + float.Parse(playerPersonalDetails.winWallet)) + "";
+                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerPersonalDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                             if (data["message"].ToString()== "OTP is sent on your mobile number, Please verify OTP")
                             {
                                 playerPersonalDetails.isMobileVerified = false;
@@ -591,10 +592,10 @@ namespace Ludo
                             }
                             if (data["result"]["referredAmt"] != null && data["result"]["referredAmt"].ToString().Length > 0)
                             {
-                                refferAmount = float.Parse(data["result"]["referredAmt"].ToString());
+                                refferAmount = float.Parse(data["result"]["referredAmt"].ToString(), CultureInfo.InvariantCulture);
                             }
 
-                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet) + float.Parse(playerPersonalDetails.winWallet)) + "";
+                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerPersonalDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                             if (refferAmount > 0)
                             {
                                 UserIdData data1 = new UserIdData();
@@ -732,9 +733,9 @@ namespace Ludo
                             {
                                 playerPersonalDetails.winWallet = "000";
                             }
-                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet) + float.Parse(playerPersonalDetails.winWallet)) + "";
+                            playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerPersonalDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                             if (data["result"]["referredAmt"] != null && data["result"]["referredAmt"].ToString().Length > 0) { 
-                                refferAmount = float.Parse(data["result"]["referredAmt"].ToString());
+                                refferAmount = float.Parse(data["result"]["referredAmt"].ToString(), CultureInfo.InvariantCulture);
                             }
                             if (refferAmount > 0)
                             {
@@ -760,8 +761,8 @@ namespace Ludo
                 case RequestType.UpdateReferBalance:
                     if (int.Parse(JsonMapper.ToObject(serverResponse)["success"].ToString()) == 1)
                     {
-                        playerPersonalDetails.coins = (refferAmount + float.Parse(playerPersonalDetails.coins)) + "";
-                        playerPersonalDetails.mainWallet = (refferAmount + float.Parse(playerPersonalDetails.mainWallet)) + "";
+                        playerPersonalDetails.coins = (refferAmount + float.Parse(playerPersonalDetails.coins, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+                        playerPersonalDetails.mainWallet = (refferAmount + float.Parse(playerPersonalDetails.mainWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                         GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
                         MainMenuController.instance.UpdateAllTexts();
                     }

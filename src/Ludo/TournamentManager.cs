@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -76,12 +77,12 @@ namespace Ludo
 						tournamentData.tournamentId = data["getData"][i]["tournamentId"].ToString();
 						tournamentData.title = data["getData"][i]["tournamentTitle"].ToString();
 						tournamentData.desc = data["getData"][i]["tournamentDescription"].ToString();
-						tournamentData.entryFee = float.Parse(data["getData"][i]["entryFee"].ToString());
-						tournamentData.winningPrice = float.Parse(data["getData"][i]["winningPrice"].ToString());
+						tournamentData.entryFee = float.Parse(data["getData"][i]["entryFee"].ToString(), CultureInfo.InvariantCulture);
+						tournamentData.winningPrice = float.Parse(data["getData"][i]["winningPrice"].ToString(), CultureInfo.InvariantCulture);
 						tournamentData.playerLimitInRoom = int.Parse(data["getData"][i]["playerLimitInRoom"].ToString());
 						tournamentData.maxRegistrationLimitInTournament = int.Parse(data["getData"][i]["playerLimitInTournament"].ToString());
 						tournamentData.totalRegisteredUsers = int.Parse(data["getData"][i]["registerPlayerCount"].ToString());
-						tournamentData.commission = float.Parse(data["getData"][i]["commision"].ToString());
+						tournamentData.commission = float.Parse(data["getData"][i]["commision"].ToString(), CultureInfo.InvariantCulture);
 						tournamentData.tokenMoveTime = int.Parse(data["getData"][i]["tokenMoveTime"].ToString());
 						tournamentData.rollDiceTime = int.Parse(data["getData"][i]["rollDiceTime"].ToString());
 						tournamentData.roundNo = int.Parse(data["getData"][i]["currentRound"].ToString());
@@ -213,7 +214,7 @@ namespace Ludo
 			switch (tournamentButtonText.text)
 			{
 				case "Register":
-					if (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins) < currentTournament.entryFee)
+					if (float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture) < currentTournament.entryFee)
 					{
 						MainMenuController.instance.ShowMessage("You don't have sufficient balance to Register");
 					}
@@ -225,7 +226,7 @@ namespace Ludo
 					}
 					break;
 				case "UnRegister":
-					float coins = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins);
+					float coins = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture);
 
 					string tournamenUnRegistertJson = "{\"userId\":\"" + GlobalGameManager.instance.GetPlayerPersonalDetails().userId + "\", \"tournamentId\":\"" + currentTournament.tournamentId + "\"    }";
 					MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);

@@ -9,6 +9,7 @@
  * casts between the two.
  */
 using System;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -208,7 +209,7 @@ namespace Ludo
                     // winWallet is stored as a decimal string. Parsing it as float and casting to
                     // int drops the fraction, so "150.75" shows 150, and the "000" default from
                     // the login reply reads as 0.
-                    var withdrawableAmount = (int)float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().winWallet);
+                    var withdrawableAmount = (int)float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().winWallet, CultureInfo.InvariantCulture);
                     screen.transform.Find("CurrentBalance").GetComponent<Text>().text = "Withdrawable Amount : " + withdrawableAmount;
                     // With 80 withdrawable the player sees the insufficient-balance text. With 250
                     // the text offers a range from 100 to 250.
