@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -66,6 +67,22 @@ namespace Games.Tests
             Press(Home, "MenuHandller.OnClickOnButton " + eventName);
             RunUntil(() => Shown(L1 + screen + "(Clone)"));
             Run(0.1f);
+        }
+
+        /// <summary>The action with the server of GAME_URLS[index] out of reach (the request fails as with no network).</summary>
+        static void Unreachable(int index, Action action)
+        {
+            string url = Ludo.GameConstant.GAME_URLS[index];
+            Ludo.GameConstant.GAME_URLS[index] = "http://127.0.0.1:1/";
+            try { action(); }
+            finally { Ludo.GameConstant.GAME_URLS[index] = url; }
+        }
+        void NoNetwork()
+        {
+            RunUntil(() => Shown(Popup + "/okButton"));
+            Assert.StartsWith("Internet connection not available", TextAt(Popup + "/messageText"));
+            Run(0.6f);
+            Do("click " + Popup + "/okButton");
         }
 
         static JObject Post(string url, object body)
@@ -157,6 +174,12 @@ namespace Games.Tests
             RunUntil(() => Shown(Home) && TextAt(Home + "/userNameText") == "Guest");
             Press(Home, "MenuHandller.OnClickOnButton online");
             RunUntil(() => Shown(Login));
+            Do("call " + Menu + " MainMenuController.ShowScreen MainMenu");
+            RunUntil(() => Shown(Home));
+            Press(Home, "MenuHandller.OnClickOnButton Request");
+            RunUntil(() => Shown(Login));
+            Run(0.6f);
+            Assert.Equal((GameScenes.MainMenu, false), (GlobalGameManager.instance.GetSceneName(), GlobalGameManager.instance.Request_show_window));
         }
 
         [Fact]
@@ -276,6 +299,9 @@ namespace Games.Tests
             SignIn(Asha, "secret1");
             int win = (int)Account(Asha, "secret1")["winWallet"];
             string payout = L1 + "PayoutManagement(Clone)", bank = payout + "/BanktransferScreen";
+            Unreachable(8, () => { Open("payout", "PayoutManagement"); NoNetwork(); });
+            Press(payout, "RedeemManager.OnClickOnButton back");
+            RunUntil(() => Shown(Home));
             Open("payout", "PayoutManagement");
             RunUntil(() => !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
             Assert.Equal(Details().coins, TextAt(payout + "/WithdrawalScreen/Balance"));
@@ -310,6 +336,7 @@ namespace Games.Tests
             Press(L1 + "PlayerProfileMenu(Clone)", "PlayerProfileMenuHandller.OnClickOnButton transactions");
             string screen = L1 + "TransactionHistory(Clone)", rows = screen + "/historyScreen/historyContainer";
             RunUntil(() => Shown(rows) && At(rows).transform.childCount > 0);
+            Assert.DoesNotContain("", Texts(rows, "Amount"));
             Assert.Subset(Texts(rows, "Header_small").ToHashSet(), new[] { "Game Win", "Game Lost", "Spin Wheel", "Welcome bonus", "Refer and earn", "Added by online payment", "Game Withdrawal" }.ToHashSet());
             int row = Array.IndexOf(Texts(rows, "Amount"), "+80");
             Assert.Equal(("Game Win", "Today"), (Texts(rows, "Header_small")[row], Texts(rows, "Date")[row]));
@@ -347,6 +374,21 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void LA17_ReferralsThatHaveNotPlayedYetAreListed()
+        {
+            string password = NewPlayer("Leela", out string mobile);
+            string code = (string)Account(mobile, password)["referalCode"];
+            foreach (string name in new[] { "Kiran", "Nisha" }) Api("signUp", new { name, mobile = "8" + random.Next(100000000, 999999999), referalCode = code });
+            SignIn(mobile, password);
+            OpenProfileMenu();
+            Press(L1 + "PlayerProfileMenu(Clone)", "PlayerProfileMenuHandller.OnClickOnButton referRecord");
+            string rows = L1 + "RefferRecord(Clone)/refferRecordScreen/historyContainer";
+            RunUntil(() => Shown(rows) && At(rows).transform.childCount == 2);
+            Assert.Equal(new[] { "Kiran", "Nisha" }, Texts(rows, "player"));
+            Assert.Equal(new[] { "1", "2" }, Texts(rows, "no"));
+        }
+
+        [Fact]
         public void LA18_LeaderboardByDayWeekAndMonth()
         {
             SignIn(Meera, "secret3");
@@ -357,9 +399,13 @@ namespace Games.Tests
             Do("call " + board + " LeaderBoard.week_button_click");
             RunUntil(() => Seeded().SequenceEqual(new[] { "Ravi", "Asha" }));
             Assert.Equal(("240", "y_btn"), (Texts(rows, "Amount")[Array.IndexOf(Texts(rows, "Header_"), "Ravi")], At(board + "/week_btn").GetComponent<Image>().sprite.name));
+            Assert.Equal(Enumerable.Range(1, At(rows).transform.childCount).Select(n => "" + n), Texts(rows, "no"));
             Do("call " + board + " LeaderBoard.month_button_click");
             RunUntil(() => Seeded().SequenceEqual(new[] { "Meera", "Ravi", "Asha" }));
             Assert.Equal(Enumerable.Range(1, At(rows).transform.childCount).Select(n => "" + n), Texts(rows, "no"));
+            Unreachable(20, () => { Do("call " + board + " LeaderBoard.day_button_click"); Ok("Server response not found."); });
+            RunUntil(() => Shown(Home));
+            Assert.False(Shown(Menu + "/Layer2/FetchingData(Clone)"));
         }
 
         [Fact]
@@ -434,6 +480,10 @@ namespace Games.Tests
             Assert.False(At(screen).transform.Find("statusTick").gameObject.activeSelf);
             Do("click " + screen + "/BackButton");
             RunUntil(() => Shown(L1 + "LudoMenu(Clone)"));
+            Press(L1 + "LudoMenu(Clone)", "MenuHandller.OnClickOnButton notification");
+            RunUntil(() => Shown(screen));
+            Run(0.1f);
+            Assert.Equal(("onSprite", "offSprite"), (At(screen + "/vibration").GetComponent<Image>().sprite?.name, At(screen + "/gameChat").GetComponent<Image>().sprite?.name));
         }
 
         [Fact]
@@ -465,8 +515,12 @@ namespace Games.Tests
             string wheel = L1 + "SpinWheel(Clone)";
             RunUntil(() => Logged("GetSpinPrices response = "));
             Assert.Equal("Spin is available", TextAt(wheel + "/timerText"));
+            UnityEngine.Random.InitState(2);
             Do("call " + wheel + " FortuneWheelScript.OnClickOnButton spin");
             Run(7.5f);
+            Ludo.FortuneWheelScript spin = Ludo.FortuneWheelScript.instance;
+            int slots = spin.allPrize.Count, stoppedAt = (int)Math.Round((360 - spin.wheel.eulerAngles.z) % 360 / (360f / slots)) % slots;
+            Assert.Equal((spin.columnIndex, spin.allPrize[stoppedAt].text), (stoppedAt, "" + spin.amountWin));
             int prize = Ludo.FortuneWheelScript.instance.amountWin;
             Assert.Equal(prize == 0 ? "Better Luck Next Time!" : "YOU WON " + prize + " Coins!", TextAt(wheel + "/message/popup/Text"));
             Assert.StartsWith("Next spin in 23:59:5", TextAt(wheel + "/timerText"));
@@ -501,6 +555,13 @@ namespace Games.Tests
                 RunUntil(() => Shown(details) && TextAt(details + "/Heading/Title") == title && !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
                 Run(0.2f);
             }
+            void Refresh()
+            {
+                int times = Regex.Matches(engineLog.ToString(), "GetServerTime response").Count;
+                Do("call " + screen + " TournamentManager.refreshDetails");
+                RunUntil(() => Regex.Matches(engineLog.ToString(), "GetServerTime response").Count > times && !Shown(Menu + "/Layer4/LoadingScreen(Clone)"));
+                Run(0.3f);
+            }
             void Button(string label, string message)
             {
                 RunUntil(() => TextAt(details + "/tournamentButton/Text") == label);
@@ -515,8 +576,10 @@ namespace Games.Tests
             Assert.StartsWith("Remaining Time : 00:59:5", TextAt(details + "/tournamentRemainingTimeText"));
             Button("Register", "Registration Success");
             Assert.Equal("40", Details().coins);
+            Refresh();
             Button("UnRegister", "Successfully Unregistered");
             Assert.Equal("50", Details().coins);
+            Refresh();
             Button("Register", "Registration Success");
 
             Do("call " + screen + " TournamentManager.OnClickOnBackButton");
@@ -540,6 +603,28 @@ namespace Games.Tests
             Ludo.MatchDetails match = GlobalGameManager.instance.GetMatchDetails();
             Assert.Equal((cup, 4, "10", "36", 1, Ludo.BoardColors.BLUE), (match.roomId, match.numberOfPlayers, match.entryAmount, match.winnigAmount, match.currentTournamentRound, match.userChoosenColor));
             Assert.InRange(float.Parse(match.remainingTime), 110f, 125f);
+        }
+
+        [Fact]
+        public void LA25_ADecimalBalanceReadsTheSameWhereCommaIsTheDecimalSeparator()
+        {
+            string password = NewPlayer("Anu", out string mobile);
+            string userId = Account(mobile, password)["userId"].ToString();
+            Api("getCoupons", new { userId, couponCode = "LUDO50" });
+            const string tournamentUrl = "http://203.0.113.10:3003/";
+            string cup = (string)Post(tournamentUrl + "admin/tournament", new { tournamentTitle = "Anu Cup", entryFee = 10.5, startsIn = 3600 })["result"]["tournamentId"];
+            Post(tournamentUrl + "tournamentRegistration", new { userId, tournamentId = cup });
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                SignIn(mobile, password);
+                Assert.Equal(("39.5", "39.5"), (Details().coins, TextAt(Home + "/currentBalanceText")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Ludo
     public class FortuneWheelScript : MonoBehaviour
     {
         public static FortuneWheelScript instance;
-        private const int TOTAL_COLUMNS_IN_WHEEL = 9;
+        private const int TOTAL_COLUMNS_IN_WHEEL = 12;
 
         public Transform wheel;
         public List<Text> allPrize = new List<Text>();
@@ -48,7 +48,7 @@ namespace Ludo
             isSpinning = true;
             isSpinAvailable = false;
 
-            columnIndex = Random.Range(0, 9);
+            columnIndex = Random.Range(0, TOTAL_COLUMNS_IN_WHEEL);
 
             winPrize = allPrize[columnIndex].text;
             if (winPrize.Contains("Loos"))
@@ -131,6 +131,12 @@ namespace Ludo
             UnityWebRequest req = UnityWebRequest.Post("https://node.gameserver.example/transferamount", form);
             yield return req.SendWebRequest();
             Debug.Log("responce add coins spin= " + req.downloadHandler.text);
+            if (req.isNetworkError || req.isHttpError)
+            {
+                MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
+                MainMenuController.instance.ShowMessage(req.error, null, "OK");
+                yield break;
+            }
             Debug.LogError("Time Claim  " + System.DateTime.Now);
             MainMenuController.instance.FetchUserData(true, null);
             MainMenuController.instance.ShowScreen(MainMenuScreens.MainMenu);

@@ -205,10 +205,10 @@ namespace Ludo
                     {
                         GlobalGameManager.instance.GetMatchDetails().isQuickMode = false;
                         MainMenuController.instance.ShowScreen(MainMenuScreens.ColorSelection);
+                        GlobalGameManager.instance.Request_show_window = true;
+                        GlobalGameManager.instance.GetMatchDetails().isRoomCreator = false;
+                        MainMenuController.instance.LoadInGameScene();
                     }
-                    GlobalGameManager.instance.Request_show_window = true;
-                    GlobalGameManager.instance.GetMatchDetails().isRoomCreator = false;
-                    MainMenuController.instance.LoadInGameScene();
                     break;
                 case "notification":
                     MainMenuController.instance.ShowScreen(MainMenuScreens.Notifications);
@@ -225,7 +225,7 @@ namespace Ludo
         void AnimateSiddemenu(bool On)
         {
             SideMenuTransform.GetComponent<Image>().enabled = On;
-            SideMenuTransform.gameObject.SetActive(On);
+            SideMenuTransform.gameObject.SetActive(true);
             float v = On ? SdieMenuXPoses[1].x : SdieMenuXPoses[0].x;
             LocalSlideMenu.DOLocalMoveX(v, 0.3f);
             StartCoroutine(EnableSidemenuObject(On));
@@ -261,7 +261,7 @@ namespace Ludo
         }
         IEnumerator EnableSidemenuObject(bool On)
         {
-            yield return 0.3f;
+            yield return new WaitForSeconds(0.3f);
             SideMenuTransform.gameObject.SetActive(On);
         }
         public void UpdateText()

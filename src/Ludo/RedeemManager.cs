@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
+using System.Globalization;
 
 namespace Ludo
 {
@@ -49,7 +50,7 @@ namespace Ludo
             redeemMinimumAmount = 100f;
             redeemPaytmMinimumAmount = 50;
 
-            totalRedeemableWallet = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins);
+            totalRedeemableWallet = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture);
 
             showScreen(RedeemScreens.WithdrawalScreen);
 
@@ -256,8 +257,6 @@ namespace Ludo
 
             if (requestType == RequestType.GetAdminPercent)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -272,6 +271,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == false)
                 {
@@ -282,8 +283,6 @@ namespace Ludo
 
             if (requestType == RequestType.WithdrawPaytm)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -298,6 +297,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == true)
                 {
@@ -337,8 +338,6 @@ namespace Ludo
             }
             else if (requestType == RequestType.WithdrawBank)
             {
-                JsonData jsonData = JsonMapper.ToObject(serverResponse);
-
                 if (isShowErrorMessage)
                 {
                     if (errorMessage.Length > 0)
@@ -353,6 +352,8 @@ namespace Ludo
                         return;
                     }
                 }
+
+                JsonData jsonData = JsonMapper.ToObject(serverResponse);
 
                 if (jsonData["status"].Equals(true) == true)
                 {
@@ -494,6 +495,21 @@ namespace Ludo
             if (requestType == RequestType.GetKycDetails)
             {
                 MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
+
+                if (isShowErrorMessage)
+                {
+                    if (errorMessage.Length > 0)
+                    {
+                        MainMenuController.instance.ShowMessage(errorMessage, null, "OK");
+                        return;
+                    }
+
+                    if (serverResponse.Length <= 0)
+                    {
+                        MainMenuController.instance.ShowMessage("Server response not found.", null, "OK");
+                        return;
+                    }
+                }
 
                 JsonData jsonData = JsonMapper.ToObject(serverResponse);
 

@@ -11,7 +11,8 @@
 // "SMS to <mobile>: <text>". Social accounts (facebook/google) sign in with their social id.
 // The menu API answers from wallets, KYC records, coupons, referrals, game records (the leaderboard is
 // made from them), payments and tournaments; three players (mobile 9000000001-3, password secret1-3)
-// come seeded with a history. POST /admin/... stands in for the admin panel.
+// come seeded with a history, and a fourth without a name (9000000004) with one win. POST /admin/...
+// stands in for the admin panel.
 'use strict';
 
 const REFER_BONUS = 50; // credited to a referrer when someone signs up with their code
@@ -83,7 +84,7 @@ function signUp(req, res) {
   state.accounts.push(account);
   if (referrer) {
     referrer.referredAmt += REFER_BONUS;
-    state.referrals.push({ referrerId: referrer.userId, userId, registerAmount: REFER_BONUS, playGameAmount: 0 });
+    state.referrals.push({ referrerId: referrer.userId, userId, registerAmount: REFER_BONUS, playGameAmount: null }); // null until they play
   }
   if (social) return res.json({ success: 1, message: 'Registration successful, login to continue', result: result(account) });
   account.otp = digits(4);
@@ -338,16 +339,18 @@ function seed(userId, name, mobile, password, mainWallet, winWallet, referrer) {
 seed(501, 'Asha', '9000000001', 'secret1', 500, 1500);
 seed(502, 'Ravi', '9000000002', 'secret2', 100, 0, 501);
 seed(503, 'Meera', '9000000003', 'secret3', 50, 0, 501);
+seed(504, '', '9000000004', 'secret4', 0, 0); // signed up without a name
 Object.assign(kycOf(byId(501)), { kyc_status: 'Verified', bank_name: 'State Bank', accno: '123456789012', ifsc: 'SBIN0001234', bank_city: 'Pune',
   acc_holderName: 'Asha Rao', is_bankVerified: 'Verified', panCard_no: 'ABCDE1234F', is_panVerified: 'Verified' });
 for (const [userId, tableId, gameType, betValue, isWin, amount, days] of [[501, 7001, 'Classic', 50, true, 80, 0], [501, 7002, 'Quick', 50, false, 50, 2],
-  [501, 7003, 'Classic', 100, true, 150, 10], [502, 7001, 'Classic', 50, true, 40, 0], [502, 7004, 'Quick', 100, true, 200, 3], [503, 7005, 'Classic', 200, true, 300, 20]]) {
+  [501, 7003, 'Classic', 100, true, 150, 10], [502, 7001, 'Classic', 50, true, 40, 0], [502, 7004, 'Quick', 100, true, 200, 3], [503, 7005, 'Classic', 200, true, 300, 20], [504, 7006, 'Classic', 50, true, 100, 3]]) {
   state.games.push({ userId, tableId, gameType, betValue, isWin, amount, date: ago(days) });
 }
 state.credits.push({ fromUserId: 0, toUserId: 501, referalAmount: 20, referalAmountBy: 'SpinWheel', created: ago(5) },
   { fromUserId: 0, toUserId: 501, referalAmount: 100, referalAmountBy: 'Referral', created: ago(15) });
 state.payments.push({ userId: 501, type: 'Deposit', amount: 500, status: 'Success', paymentType: 'UPI', orderId: 'A1001', created: ago(25) },
-  { userId: 501, type: 'Withdraw', amount: 200, status: 'Pending', paymentType: 'bank', orderId: 'B1002', created: ago(7) });
+  { userId: 501, type: 'Withdraw', amount: 200, status: 'Pending', paymentType: 'bank', orderId: 'B1002', created: ago(7) },
+  { userId: 501, type: 'Deposit', amount: 300, status: 'Failed', paymentType: 'UPI', orderId: 'A1003', created: ago(4) });
 addTournament({ tournamentTitle: 'Daily Ludo Cup', start: new Date(Date.now() + 2 * 36e5) });
 addTournament({ tournamentTitle: 'Weekend Championship', entryFee: 50, winningPrice: 500, start: new Date(Date.now() - 864e5), currentRound: 3, ended: true,
   players: [['Asha', 3, 'Win'], ['Ravi', 2, 'Loss'], ['Meera', 1, 'Loss'], ['Dev', 1, 'Loss']].map(([name, round, roundStatus], i) => ({ userId: 501 + i, name, round, roundStatus })) });
