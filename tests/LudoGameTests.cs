@@ -231,6 +231,18 @@ namespace Games.Tests
             for (int i = 0; i < 400 && (i == 0 || !Settled()); i++) Run(0.1f);
         }
 
+        /// <summary>Opens a pass-and-play game for two from the home screen and lets the board settle.</summary>
+        void StartLocalGame()
+        {
+            Run(0.6f);
+            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
+            RunUntil(() => Shown(Menu + "/Layer1/LocalPlayerSelection(Clone)"));
+            Run(0.6f);
+            Do("call " + Menu + "/Layer1/LocalPlayerSelection(Clone) LocalPlayerSelectionScript.OnClickOnButton play");
+            RunUntil(() => Shown(Game));
+            Settle(false);
+        }
+
         /// <summary>Rolls the given face for the seat whose turn it is (the dice's own roll with its number chosen), then taps a token if asked.</summary>
         void Roll(int seat, string face, int tap = -1, bool online = false)
         {
@@ -437,13 +449,7 @@ namespace Games.Tests
         public void LG9_TheRulesSixToLeaveTheYardKillsSafeSquaresExactHomeAndExtraTurns()
         {
             SignIn("Zara");
-            Run(0.6f);
-            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
-            RunUntil(() => Shown(Menu + "/Layer1/LocalPlayerSelection(Clone)"));
-            Run(0.6f);
-            Do("call " + Menu + "/Layer1/LocalPlayerSelection(Clone) LocalPlayerSelectionScript.OnClickOnButton play");
-            RunUntil(() => Shown(Game));
-            Settle(false);
+            StartLocalGame();
             Roll(2, "THREE");
             Assert.Equal(new[] { 0, 0, 0, 0 }, Positions(2));
             Roll(0, "SIX");
@@ -479,13 +485,7 @@ namespace Games.Tests
         public void LG9_AMoveNearTwoOpponentTokensIsLearnedOnceForEachKindOfMove()
         {
             SignIn("Sunil");
-            Run(0.6f);
-            Do("call " + Home + " MenuHandller.OnClickOnButton localplayer");
-            RunUntil(() => Shown(Menu + "/Layer1/LocalPlayerSelection(Clone)"));
-            Run(0.6f);
-            Do("call " + Menu + "/Layer1/LocalPlayerSelection(Clone) LocalPlayerSelectionScript.OnClickOnButton play");
-            RunUntil(() => Shown(Game));
-            Settle(false);
+            StartLocalGame();
             int[] before = JObject.Parse(PlayerPrefs.GetString("AI_Data"))["actions"].Select(a => (int)a).ToArray();
             foreach (int token in new[] { 0, 1 })
             {
