@@ -1,4 +1,5 @@
 using LitJson;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -171,7 +172,7 @@ namespace Ludo
                 case "play_room_code":
                     {
                         
-                        if (entryAmount > double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
+                        if (entryAmount > double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture))
                         {
                           InGameUiManager.instance.ShowMessage("You dont have sufficient balance to play, please recharge your account.", null);
                             return;
@@ -200,7 +201,7 @@ namespace Ludo
                 
                 case "play_details":
                     {
-                        if (entryAmount > double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
+                        if (entryAmount > double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture))
                         {
                             InGameUiManager.instance.ShowMessage("You dont have sufficient balance to play, please recharge your account.", null);
                             return;
@@ -300,7 +301,7 @@ namespace Ludo
                 roomCode = response[0]["tableId"].ToString();
                 GlobalGameManager.instance.roomCode = roomCode;
                 SocketController.instance.SetTableId(roomCode);
-                entryAmount = double.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount);
+                entryAmount = double.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount, CultureInfo.InvariantCulture);
                 commission = GlobalGameManager.instance.commisionFriend;
                 double winning = (entryAmount * GlobalGameManager.instance.GetMatchDetails().numberOfPlayers);
                 winning = (winning - (winning * commission));
@@ -351,8 +352,8 @@ namespace Ludo
                                     RoomData roomData = new RoomData();
                                     roomData.roomId = response["result"][i]["roomId"].ToString();
                                     roomData.roomName = response["result"][i]["roomTitle"].ToString();
-                                    roomData.entryAmount = double.Parse(response["result"][i]["entryFee"].ToString());
-                                    roomData.commission = double.Parse(response["result"][i]["commision"].ToString());
+                                    roomData.entryAmount = double.Parse(response["result"][i]["entryFee"].ToString(), CultureInfo.InvariantCulture);
+                                    roomData.commission = double.Parse(response["result"][i]["commision"].ToString(), CultureInfo.InvariantCulture);
                                     double tempWinning = roomData.entryAmount * matchDetails.numberOfPlayers;
                                     roomData.winningAmount = tempWinning - ((tempWinning) * roomData.commission/100);
                                     this.roomsList.Add(roomData);
