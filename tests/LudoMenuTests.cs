@@ -91,7 +91,7 @@ namespace Games.Tests
             return JObject.Parse(http.PostAsync(HostMap.Rewrite(url), content).Result.Content.ReadAsStringAsync().Result);
         }
         static JObject Api(string path, object body) { return Post("https://node.cardgameserver.example/" + path, body); }
-        static JToken Account(string mobile, string password) { return Api("login", new { email = mobile, password, LoginType = "phone", deviceId = "DEMOID" })["result"]; }
+        static JToken Account(string mobile, string password) { return Api("login", new { email = mobile, password, LoginType = "phone", deviceId = SystemInfo.deviceUniqueIdentifier })["result"]; }
 
         string SmsAfter(string mobile, Action action)
         {

@@ -906,7 +906,7 @@ namespace Ludo
                 loginData.email = personalDetails.socialId;
             }
             loginData.password = personalDetails.password;
-            loginData.deviceId = "DEMOID";
+            loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
             loginData.LoginType = "" + personalDetails.loginType;
 
             string request = JsonMapper.ToJson(loginData);

@@ -384,7 +384,7 @@ namespace Ludo
                 loginData.email = player.socialId;
             }
             loginData.password = player.password;
-            loginData.deviceId = "DEMOID";
+            loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
             loginData.LoginType = "" + GlobalGameManager.instance.GetPlayerPersonalDetails().loginType;
 
             string jsonData = JsonMapper.ToJson(loginData);
@@ -577,7 +577,7 @@ namespace Ludo
                                     }
                                     updateDeviceData.LoginType = "" + playerGameDetails.loginType;
                                     updateDeviceData.password = playerGameDetails.password;
-                                    updateDeviceData.deviceId = "DEMOID";
+                                    updateDeviceData.deviceId = SystemInfo.deviceUniqueIdentifier;
                                     updateDeviceData.deviceName = SystemInfo.deviceName.Replace("'", " ");
                                     updateDeviceData.deviceOs = SystemInfo.operatingSystem;
                                     updateDeviceData.deviceRam = SystemInfo.systemMemorySize.ToString();

@@ -316,7 +316,7 @@ namespace Ludo
                             data.email = personalDetails.socialId;
                         }
                         data.password = personalDetails.password;
-                        data.deviceId = "DEMOID";
+                        data.deviceId = SystemInfo.deviceUniqueIdentifier;
                         data.LoginType = "" + GlobalGameManager.instance.GetPlayerPersonalDetails().loginType;
 
                         string sendData = JsonMapper.ToJson(data);
@@ -371,7 +371,7 @@ namespace Ludo
                             data.email = personalDetails.socialId;
                         }
                         data.password = personalDetails.password;
-                        data.deviceId = "DEMOID";
+                        data.deviceId = SystemInfo.deviceUniqueIdentifier;
                         data.LoginType = "" + GlobalGameManager.instance.GetPlayerPersonalDetails().loginType;
 
                         string sendData = JsonMapper.ToJson(data);

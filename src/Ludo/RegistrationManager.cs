@@ -200,7 +200,7 @@ namespace Ludo
                 registerViaEmailId.registrationType = loginType + "";
                 registerViaEmailId.socialId = playerPersonalDetails.socialId;
                 registerViaEmailId.referalCode = referalData;
-                registerViaEmailId.deviceId = "DEMOID";
+                registerViaEmailId.deviceId = SystemInfo.deviceUniqueIdentifier;
                 registerViaEmailId.deviceName = SystemInfo.deviceName.Replace("'", " ");
                 registerViaEmailId.deviceOs = SystemInfo.operatingSystem;
                 registerViaEmailId.deviceRam = SystemInfo.systemMemorySize.ToString();
@@ -219,7 +219,7 @@ namespace Ludo
                 loginData.email = playerPersonalDetails.socialId;
                 loginData.password = playerPersonalDetails.socialId;
                 loginData.LoginType = loginType + "";
-                loginData.deviceId = "DEMOID";
+                loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
                 GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
                 MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
                 WebServices.instance.SendRequest(RequestType.Login, JsonMapper.ToJson(loginData), true, true, OnServerResponseFound);
@@ -640,7 +640,7 @@ namespace Ludo
                                         deviceIddata.email = playerPersonalDetails.socialId;
                                     }
                                     deviceIddata.LoginType = playerPersonalDetails.loginType + "";
-                                    deviceIddata.deviceId = "DEMOID";
+                                    deviceIddata.deviceId = SystemInfo.deviceUniqueIdentifier;
                                     deviceIddata.deviceName = SystemInfo.deviceName.Replace("'", " ");
                                     deviceIddata.deviceOs = SystemInfo.operatingSystem;
                                     deviceIddata.deviceRam = SystemInfo.systemMemorySize.ToString();
@@ -667,7 +667,7 @@ namespace Ludo
                                 loginData.email = GlobalGameManager.instance.GetPlayerPersonalDetails().socialId;
                                 loginData.password = GlobalGameManager.instance.GetPlayerPersonalDetails().socialId;
                                 loginData.LoginType = GlobalGameManager.instance.GetPlayerPersonalDetails().loginType + "";
-                                loginData.deviceId = "DEMOID";
+                                loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
                                 MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
                                 WebServices.instance.SendRequest(RequestType.Login, JsonMapper.ToJson(loginData), true, true, OnServerResponseFound);
                             }
@@ -804,7 +804,7 @@ namespace Ludo
                                 loginData.email = playerDetails.socialId;
                             }
                             loginData.password = playerDetails.password;
-                            loginData.deviceId = "DEMOID";
+                            loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
                             loginData.LoginType = playerDetails.loginType + "";
                             string url = JsonMapper.ToJson(loginData);
                             WebServices.instance.SendRequest(RequestType.Login, url, true, true, OnServerResponseFound);
@@ -907,7 +907,7 @@ namespace Ludo
                             registrationData.name = g.transform.Find("Bg/Name").GetComponent<InputField>().text;
                             registrationData.mobile = g.transform.Find("Bg/Mobile").GetComponent<InputField>().text;
                             registrationData.referalCode = g.transform.Find("Bg/Refferal").GetComponent<InputField>().text;
-                            registrationData.deviceId = "DEMOID";
+                            registrationData.deviceId = SystemInfo.deviceUniqueIdentifier;
                             registrationData.deviceName = SystemInfo.deviceName.Replace("'", " ");
                             registrationData.deviceOs = SystemInfo.operatingSystem;
                             registrationData.deviceRam = SystemInfo.systemMemorySize.ToString();
@@ -943,7 +943,7 @@ namespace Ludo
                             loginData.email = g.transform.Find("Bg/Mobile").GetComponent<InputField>().text;
                             loginData.password = g.transform.Find("Bg/Password").GetComponent<InputField>().text;
                             loginData.LoginType = "phone";
-                            loginData.deviceId = "DEMOID";
+                            loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
                             if (isTermsl == false)
                             {
                                 MainMenuController.instance.ShowMessage("Please accept Terms and Conditions", null);

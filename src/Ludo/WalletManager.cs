@@ -118,7 +118,7 @@ namespace Ludo
             // mobile-wallet toggle scales it back to one.
             mobilenumberInputField.transform.localScale = Vector3.zero;
             data.password = playerData.password;
-            data.deviceId = "DEMOID";
+            data.deviceId = SystemInfo.deviceUniqueIdentifier;
             data.LoginType = GlobalGameManager.instance.GetPlayerPersonalDetails().loginType.ToString();
             string json = JsonMapper.ToJson(data);
             // The reply comes back to OnServerResponseFound as RequestType.Login, and the loading
@@ -412,7 +412,7 @@ namespace Ludo
             else { data.email = playerData.socialId; }
 
             data.password = playerData.password;
-            data.deviceId = "DEMOID";
+            data.deviceId = SystemInfo.deviceUniqueIdentifier;
             data.LoginType = GlobalGameManager.instance.GetPlayerPersonalDetails().loginType.ToString();
             string json = JsonMapper.ToJson(data);
             MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
