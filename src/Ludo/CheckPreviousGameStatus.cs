@@ -12,6 +12,7 @@ using BestHTTP.JSON;
 
 using BestHTTP.SocketIO.Events;
 using System;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 
@@ -131,7 +132,7 @@ namespace Ludo
             {
                 // Deducts the remembered entry fee and truncates the result. Coins "150" with
                 // lastMatchCoins 20 gives "130", and 150.7 also gives "130".
-                float coins = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins);
+                float coins = float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture);
                 coins -= lastMatchCoins;
                 GlobalGameManager.instance.GetPlayerPersonalDetails().coins = "" + (int)coins;
                 MainMenuController.instance.UpdateAllTexts();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
@@ -398,7 +399,7 @@ namespace Ludo
                 }
                 Debug.LogError("before parsing");
                 if (roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount >
-                    double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
+                    double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture))
                 {
                     MainMenuController.instance.ShowMessage(
                         "You don't have sufficient balance please add balance to continue",
@@ -460,7 +461,7 @@ namespace Ludo
                         }
                         Debug.LogError("before parsing");
                         if (roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount >
-                            double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins))
+                            double.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().coins, CultureInfo.InvariantCulture))
                         {
                             MainMenuController.instance.ShowMessage(
                                 "You don't have sufficient balance please add balance to continue",
@@ -542,7 +543,7 @@ namespace Ludo
       if (data["result"][i]["isPrivate"].ToString().Contains("Yes")==true)
       {
           friendRoom = data["result"][i]["roomId"].ToString();
-          GlobalGameManager.instance.commisionFriend = double.Parse(data["result"][i]["commision"].ToString()) / 100;
+          GlobalGameManager.instance.commisionFriend = double.Parse(data["result"][i]["commision"].ToString(), CultureInfo.InvariantCulture) / 100;
       }
   }
             for (int i = 0; i < data["result"].Count; i++)
@@ -552,7 +553,7 @@ namespace Ludo
                     RoomData roomData = new RoomData();
                     roomData.roomId = data["result"][i]["roomId"].ToString();
                     roomData.roomName = data["result"][i]["roomTitle"].ToString();
-                    roomData.entryAmount = double.Parse(data["result"][i]["entryFee"].ToString());
+                    roomData.entryAmount = double.Parse(data["result"][i]["entryFee"].ToString(), CultureInfo.InvariantCulture);
 
                     if (matchDetails.gameMode == GameMode.PlAY_WITH_FRIENDS)
                     {
@@ -560,7 +561,7 @@ namespace Ludo
                     }
                     else
                     {
-                        roomData.commission = double.Parse(data["result"][i]["commision"].ToString());
+                        roomData.commission = double.Parse(data["result"][i]["commision"].ToString(), CultureInfo.InvariantCulture);
                     }
                     double noOfPlayers = roomData.entryAmount * (double) matchDetails.numberOfPlayers;
 
