@@ -301,6 +301,8 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
+            // What the host's taps destroyed between frames goes before this frame's replies, as a tap's Destroy ends with its own frame.
+            RunDestroys();
             frame++;
             Time.Advance(deltaTime);
             while (posted.TryDequeue(out Action a))
@@ -329,6 +331,11 @@ namespace UnityEngine
             CallAll("LateUpdate");
             Physics2D.Simulate();
             RunCoroutines(true);
+            RunDestroys();
+        }
+
+        static void RunDestroys()
+        {
             foreach (var d in destroyQueue.ToList())
                 if (d.Value <= Time.time)
                 {
