@@ -45,7 +45,7 @@ namespace Ludo
             if (tableId.Length > 0)
             {
                 isIgnorePreviousGame = false;
-                lastMatchCoins = float.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount);
+                lastMatchCoins = float.Parse(GlobalGameManager.instance.GetMatchDetails().entryAmount, CultureInfo.InvariantCulture);
             }
             else
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -182,7 +183,7 @@ namespace Ludo
 				    break;
 			    case "trophy":
 				    MatchDetails currentMatch = GlobalGameManager.instance.GetMatchDetails();
-				    string details = "bet:" + (double.Parse(currentMatch.entryAmount) * currentMatch.numberOfPlayers) +
+				    string details = "bet:" + (double.Parse(currentMatch.entryAmount, CultureInfo.InvariantCulture) * currentMatch.numberOfPlayers) +
 				                     " prize:" +
 				                     currentMatch.winnigAmount;
 				    StartCoroutine(ShowPopUp(trophyPopUp, details));

@@ -420,7 +420,7 @@ namespace Ludo
                 }
 
                 matchDetails.entryAmount = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount
-                    .ToString("0.00");
+                    .ToString("0.00", CultureInfo.InvariantCulture);
                 matchDetails.winnigAmount = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].winningAmount
                     .ToString("0.00");
                 matchDetails.isQuickMode = isQuickMode;
@@ -482,7 +482,7 @@ namespace Ludo
                         }
 
                         matchDetails.entryAmount = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex]
-                            .entryAmount.ToString("0.00");
+                            .entryAmount.ToString("0.00", CultureInfo.InvariantCulture);
                         matchDetails.winnigAmount = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex]
                             .winningAmount.ToString("0.00");
                         matchDetails.isQuickMode = isQuickMode;
