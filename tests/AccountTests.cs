@@ -371,6 +371,8 @@ namespace Games.Tests
             Run(0.1f);
             Do("call " + Profile + " PlayerProfileManager.OnClickOnArrowButtons false", "type " + Screens + "Profile/BirthDate 12031990");
             Assert.Equal("12/03/1990", Shown(Screens + "Profile/BirthDate/Text"));
+            Do("type " + Screens + "Profile/BirthDate");
+            Assert.Equal("", Shown(Screens + "Profile/BirthDate/Text"));
 
             DateManager dates = GameObject.Find(Screens + "Profile/DateOfBirth").GetComponent<DateManager>();
             dates.yearField.value = dates.yearField.options.FindIndex(o => int.Parse(o.text) % 4 == 1);

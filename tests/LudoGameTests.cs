@@ -179,9 +179,9 @@ namespace Games.Tests
         }
 
         /// <summary>A rival's private table, waiting for players: its code.</summary>
-        static string PrivateTable(Rival rival)
+        static string PrivateTable(Rival rival, string betValue = "10")
         {
-            rival.Emit("createPrivateRoom", "players", "2", "gameMode", "Classic", "betValue", "10", "roomId", "19", "playerType", "Real", "isFree", "No");
+            rival.Emit("createPrivateRoom", "players", "2", "gameMode", "Classic", "betValue", betValue, "roomId", "19", "playerType", "Real", "isFree", "No");
             RunUntil(() => rival.Last("getPrivateRoomDetails") != null);
             string code = (string)rival.Last("getPrivateRoomDetails")["tableId"];
             rival.Emit("joinPrivateRoom", "userId", rival.UserId, "tableId", code);
@@ -401,7 +401,7 @@ namespace Games.Tests
         {
             SignIn("Anil");
             Rival rival = NewRival(Account("Diya"));
-            string code = PrivateTable(rival);
+            string code = PrivateTable(rival, "10.5");
             Do("call " + FriendsSelection() + " PlayerSelectionScript.OnClickOnButton joinRoom");
             RunUntil(() => Shown(Friends + "JoinRoom"));
             Run(0.6f);
@@ -414,7 +414,7 @@ namespace Games.Tests
             Do("type " + Friends + "JoinRoom/RoomCode " + code);
             Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton submit_room_code");
             RunUntil(() => Shown(Friends + "RoomDetails"));
-            Assert.Equal(("10", "19.00", "500"), (TextAt(Friends + "RoomDetails/Entry/Text"), TextAt(Friends + "RoomDetails/Winning/Text"), TextAt(Friends + "RoomDetails/Coin/Text")));
+            Assert.Equal(("10.5", "19.95", "500"), (TextAt(Friends + "RoomDetails/Entry/Text"), TextAt(Friends + "RoomDetails/Winning/Text"), TextAt(Friends + "RoomDetails/Coin/Text")));
             Run(0.6f);
             Do("call " + FriendsScreen + " PlayWithFriendsModeManager.OnClickOnButton play_details");
             RunUntil(() => Playing("Diya"));
@@ -699,9 +699,12 @@ namespace Games.Tests
             Run(0.6f);
             Do("type " + names + "Player1 Asha");
             Do("type " + names + "Player2 Ravi");
+            PlayerPrefs.SetInt("themeNumber", 1);
             Do("call " + select + " LocalPlayerSelectionScript.OnClickOnButton play");
             RunUntil(() => Shown(Game));
             Run(1f);
+            Ludo.InGameManager game = UnityEngine.Object.FindObjectOfType<Ludo.InGameManager>();
+            Assert.Contains(game.board.sprite, game.neonboardSprites);
             Assert.Equal(("Asha", "Ravi"), (TextAt(Game + "/Canvas/Player0/UserName"), TextAt(Game + "/Canvas/Player2/UserName")));
             Assert.False(Shown(Game + "/SocketController"));
             PlayToTheEnd(0, 2);

@@ -149,6 +149,12 @@ namespace Games.Tests
             Run(0.4f);
             Assert.True(At(Home + "/SideMenuTransform").GetComponent<Image>().enabled);
             Assert.Equal(0f, At(Home + "/LocalSlideMenu").transform.localPosition.x);
+            GameObject sideMenu = At(Home + "/SideMenuTransform");
+            Press(Home, "MenuHandller.OnClickOnButton SideMenu");
+            Run(0.1f);
+            Assert.True(sideMenu.activeSelf);
+            Run(0.3f);
+            Assert.False(sideMenu.activeSelf);
 
             Open("quick_play", "ColorSelection");
             Assert.Equal((GameMode.ONLINE, true), (GlobalGameManager.instance.GetMatchDetails().gameMode, GlobalGameManager.instance.GetMatchDetails().isQuickMode));
@@ -343,6 +349,14 @@ namespace Games.Tests
             At(rows).transform.GetChild(row).GetComponent<Button>().onClick.Invoke();
             Assert.Equal(("+80", "Game Win", "Asha"), (TextAt(screen + "/viewTransactionScreen/RechargeHistoryElement/Image/Amount"),
                 TextAt(screen + "/viewTransactionScreen/RechargeHistoryElement/Header_small"), TextAt(screen + "/viewTransactionScreen/RechargeHistoryElement_profile/Header_")));
+            Image background = At(screen + "/viewTransactionScreen/RechargeHistoryElement/Image").GetComponent<Image>();
+            Sprite credit = background.sprite;
+            Press(screen, "TransactionRecord.OnClickOnButton closeView");
+            At(rows).transform.GetChild(Array.FindIndex(Texts(rows, "Amount"), amount => amount.StartsWith("-"))).GetComponent<Button>().onClick.Invoke();
+            Assert.Same(At(screen).GetComponent<Ludo.TransactionRecord>().view_red_sprite, background.sprite);
+            Press(screen, "TransactionRecord.OnClickOnButton closeView");
+            At(rows).transform.GetChild(row).GetComponent<Button>().onClick.Invoke();
+            Assert.Same(credit, background.sprite);
         }
 
         [Fact]
@@ -524,7 +538,18 @@ namespace Games.Tests
             int prize = Ludo.FortuneWheelScript.instance.amountWin;
             Assert.Equal(prize == 0 ? "Better Luck Next Time!" : "YOU WON " + prize + " Coins!", TextAt(wheel + "/message/popup/Text"));
             Assert.StartsWith("Next spin in 23:59:5", TextAt(wheel + "/timerText"));
-            Do("call " + wheel + " FortuneWheelScript.OnClickOnButton ok");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                Do("call " + wheel + " FortuneWheelScript.OnClickOnButton ok");
+                Ok("Cannot connect to destination host");
+                Assert.True(Shown(wheel + "/message/popup"));
+            }
+            finally
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+            Press(wheel, "FortuneWheelScript.OnClickOnButton ok");
             RunUntil(() => Shown(Home) && Details().mainWallet == "" + prize);
             Assert.Equal(prize, (int)Account(mobile, password)["mainWallet"]);
 

@@ -289,6 +289,11 @@ namespace Games.Tests
             RunUntil(() => At(history + "/panelwithdraw/withdrawcontent").transform.childCount == 2);
             Text[] status = At(history + "/panelwithdraw/withdrawcontent").GetComponentsInChildren<Text>().Where(t => t.name == "Col7").ToArray();
             Assert.Equal(new[] { ("pending", Color.yellow), ("cancel", Color.red) }, status.Select(t => (t.text, t.color)));
+
+            Do("call " + history + " HistoryManager.PanelButtonClick 2");
+            Do("call " + history + " HistoryManager.PanelButtonClick 2");
+            EngineLoop.Run(2f);
+            Assert.Equal(2, At(history + "/panelwithdraw/withdrawcontent").transform.childCount);
         }
 
         [Fact]
@@ -312,7 +317,12 @@ namespace Games.Tests
             Do("call " + Home + "/Profile ProfileUpdate.UpdateData");
             Assert.Equal("Password and Confirm password must be same", TextAt(Home + "/Profile/errorMsg"));
             Do("call " + Home + "/Profile ProfileUpdate.closeErrorPanel");
+            Do("type " + Home + "/Profile/oldpass_txt secret99");
             Do("type " + Home + "/Profile/confirm_txt secret34");
+            Do("call " + Home + "/Profile ProfileUpdate.UpdateData");
+            RunUntil(() => TextAt(Home + "/Profile/errorMsg") == "HTTP/1.1 401 Unauthorized");
+            Do("call " + Home + "/Profile ProfileUpdate.closeErrorPanel");
+            Do("type " + Home + "/Profile/oldpass_txt secret12");
             Do("call " + Home + "/Profile ProfileUpdate.UpdateData");
             RunUntil(() => At(Home + "/Profile/EditPanel") == null);
         }
