@@ -3,8 +3,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using BestHTTP.SocketIO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -556,6 +558,21 @@ namespace Games.Tests
             MyTurn(rival);
             rival.Play(1, 6);
             RunUntil(() => Token(2, 1).GetCurrentPos() == 1);
+
+            // An attempt that is not up within the reconnect loop's first second is given up for a new one.
+            FieldInfo manager = typeof(Ludo.SocketController).GetField("socketManager", BindingFlags.Instance | BindingFlags.NonPublic);
+            SocketManager first = null;
+            for (int drop = 0; drop < 3 && (first == null || first == manager.GetValue(Ludo.SocketController.instance)); drop++)
+            {
+                ((SocketManager)manager.GetValue(Ludo.SocketController.instance)).Close();
+                RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.ReConnecting);
+                first = (SocketManager)manager.GetValue(Ludo.SocketController.instance);
+                EngineLoop.Step(1.1f);
+                RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.Game_Running, 20);
+            }
+            Assert.NotSame(first, manager.GetValue(Ludo.SocketController.instance));
+            EngineLoop.Run(1f);
+            Assert.False(first.Socket.IsOpen);
         }
 
         [Fact]
