@@ -560,17 +560,18 @@ namespace Games.Tests
             RunUntil(() => Token(2, 1).GetCurrentPos() == 1);
 
             // An attempt that is not up within the reconnect loop's first second is given up for a new one.
-            FieldInfo manager = typeof(Ludo.SocketController).GetField("socketManager", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo field = typeof(Ludo.SocketController).GetField("socketManager", BindingFlags.Instance | BindingFlags.NonPublic);
+            SocketManager Manager() => (SocketManager)field.GetValue(Ludo.SocketController.instance);
             SocketManager first = null;
-            for (int drop = 0; drop < 3 && (first == null || first == manager.GetValue(Ludo.SocketController.instance)); drop++)
+            for (int drop = 0; drop < 3 && (first == null || first == Manager()); drop++)
             {
-                ((SocketManager)manager.GetValue(Ludo.SocketController.instance)).Close();
+                Manager().Close();
                 RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.ReConnecting);
-                first = (SocketManager)manager.GetValue(Ludo.SocketController.instance);
+                first = Manager();
                 EngineLoop.Step(1.1f);
                 RunUntil(() => Ludo.SocketController.instance.GetSocketState() == SocketState.Game_Running, 20);
             }
-            Assert.NotSame(first, manager.GetValue(Ludo.SocketController.instance));
+            Assert.NotSame(first, Manager());
             EngineLoop.Run(1f);
             Assert.False(first.Socket.IsOpen);
         }
