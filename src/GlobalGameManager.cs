@@ -238,7 +238,7 @@ public class GlobalGameManager : MonoBehaviour
         // The 1.5 baseline is a 3:2 screen, where both adjustments are zero. At 1920x1080 the
         // difference is 1.5 - 1.778 = -0.278, giving a camera change of about -0.825 and
         // cameraPosAdjustAmount of about -0.40. At 4:3 it is +0.167, giving +0.495 and +0.24.
-        float aspectRtioDifference = (1.5f - (float)Screen.width / (float)Screen.height);
+        float aspectRtioDifference = (1.5f - (float)Screen.width / Screen.height);
         float cameraAdjust = maxCameraAdjust * aspectRtioDifference;
         cameraPosAdjustAmount = maxCameraAdjustAmount * aspectRtioDifference;
         Camera.main.orthographicSize = Camera.main.orthographicSize + cameraAdjust;
@@ -268,8 +268,7 @@ public class GlobalGameManager : MonoBehaviour
 
     public string GetDeviceId()
     {
-        string deviceId = "aabbccdd";
-        return deviceId;
+        return "aabbccdd";
     }
 
     public string GetFacebookImageURL(string socialID)
@@ -685,27 +684,27 @@ public class GlobalGameManager : MonoBehaviour
     public IEnumerator showbanners()
     {
         instance.banner_imageList = new List<Sprite>();
-        UnityWebRequest real_bal_req =
+        UnityWebRequest bannerRequest =
             UnityWebRequest.Get("https://node.cardgame.example/getbannerapi");
-        yield return real_bal_req.SendWebRequest();
-        if (real_bal_req.isNetworkError || real_bal_req.isHttpError)
+        yield return bannerRequest.SendWebRequest();
+        if (bannerRequest.isNetworkError || bannerRequest.isHttpError)
         {
             yield break;
         }
 
-        Debug.Log("banner react respponce = " + real_bal_req.downloadHandler.text);
+        Debug.Log("banner react respponce = " + bannerRequest.downloadHandler.text);
 
-        Banner_responce bal_responce = 
-            JsonConvert.DeserializeObject<Banner_responce>(real_bal_req.downloadHandler.text);
+        Banner_responce bannerResponse = 
+            JsonConvert.DeserializeObject<Banner_responce>(bannerRequest.downloadHandler.text);
 
 
         // With a false status the list stays empty and all_banner keeps its earlier value.
-        if (bal_responce.status) { 
+        if (bannerResponse.status) { 
 
 
-            all_banner = bal_responce.result.Count;
+            all_banner = bannerResponse.result.Count;
 
-            foreach (var item in bal_responce.result)
+            foreach (var item in bannerResponse.result)
             {
                 WebServices.instance.DownloadImage_banner(item.banner_image, "facebook", (downloadedSprite, imageName) =>
                 {
