@@ -16,28 +16,28 @@ public class avatar_controller : MonoBehaviour
         public string data;
         public string msg;
     }
-    private System.Collections.IEnumerator sendiageprofile(Sprite profile)
+    private System.Collections.IEnumerator SendProfileImage(Sprite profile)
     {
-        var Form = new WWWForm();
+        var form = new WWWForm();
 
-        Texture2D _t = profile.texture;
-        Debug.Log("readable : " + _t.isReadable);
-        var _t2 = duplicateTexture(_t);
-        _t2.EncodeToJPG();
+        Texture2D profileTexture = profile.texture;
+        Debug.Log("readable : " + profileTexture.isReadable);
+        var readableTexture = duplicateTexture(profileTexture);
+        readableTexture.EncodeToJPG();
        
-        var _d = _t2.EncodeToPNG();
-        Form.AddBinaryData("file", _d);
-        Form.AddField("userid", GlobalGameManager.USER_ID);
-        UnityWebRequest Request = UnityWebRequest.Post("https://api.gameserver.example/updateimage", Form);
-        yield return Request.SendWebRequest();
-        if (Request.isNetworkError || Request.isHttpError)
+        var pngBytes = readableTexture.EncodeToPNG();
+        form.AddBinaryData("file", pngBytes);
+        form.AddField("userid", GlobalGameManager.USER_ID);
+        UnityWebRequest request = UnityWebRequest.Post("https://api.gameserver.example/updateimage", form);
+        yield return request.SendWebRequest();
+        if (request.isNetworkError || request.isHttpError)
         {
-            MainMenuController.instance.ShowMessage(Request.error, null, "OK");
+            MainMenuController.instance.ShowMessage(request.error, null, "OK");
             yield break;
         }
 
-        Debug.Log("profile downloadd sended  = " + Request.downloadHandler.text);
-        profilerespone profileImageRespone = JsonConvert.DeserializeObject<profilerespone>(Request.downloadHandler.text);
+        Debug.Log("profile downloadd sended  = " + request.downloadHandler.text);
+        profilerespone profileImageRespone = JsonConvert.DeserializeObject<profilerespone>(request.downloadHandler.text);
         Debug.Log(profileImageRespone.msg);
         Debug.Log(profileImageRespone.data);
 
@@ -63,16 +63,16 @@ public class avatar_controller : MonoBehaviour
     {   
         if (sprite.rect.width != sprite.texture.width)
         {
-            Texture2D newText = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
+            Texture2D newTexture = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
             
                 Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x,
                                                              (int)sprite.textureRect.y,
                                                              (int)sprite.textureRect.width,
                                                              (int)sprite.textureRect.height);
-                newText.SetPixels(newColors);
+                newTexture.SetPixels(newColors);
          
-            newText.Apply();
-            return newText;
+            newTexture.Apply();
+            return newTexture;
 
         }
         else
@@ -90,12 +90,12 @@ public class avatar_controller : MonoBehaviour
         Graphics.Blit(source, renderTex);
         RenderTexture previous = RenderTexture.active;
         RenderTexture.active = renderTex;
-        Texture2D readableText = new Texture2D(source.width, source.height);
-        readableText.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
-        readableText.Apply();
+        Texture2D readableTexture = new Texture2D(source.width, source.height);
+        readableTexture.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
+        readableTexture.Apply();
         RenderTexture.active = previous;
         RenderTexture.ReleaseTemporary(renderTex);
-        return readableText;
+        return readableTexture;
     }
 
     void Start()
@@ -106,7 +106,7 @@ public class avatar_controller : MonoBehaviour
 
     public void click_avatar_image(int image)
     {
-        StartCoroutine(sendiageprofile(avatar_sprites[image]));
+        StartCoroutine(SendProfileImage(avatar_sprites[image]));
     }
     // Update is called once per frame
     void Update()
