@@ -24,8 +24,8 @@ class PermissionCommand : ICommand
 
 class Receiver
 {
-    public bool CheckPermission(Func<bool> a)
+    public bool CheckPermission(Func<bool> permissionCheck)
     {
-        return a();
+        return permissionCheck();
     }
 }

@@ -46,9 +46,9 @@ class Invoker
     {
         bool allIsAuthorized = true;
 
-        foreach (var i in requests)
+        foreach (var request in requests)
         {
-            allIsAuthorized = !i.IsAuthorized() ? false : allIsAuthorized;
+            allIsAuthorized = !request.IsAuthorized() ? false : allIsAuthorized;
         }
 
         return allIsAuthorized;
