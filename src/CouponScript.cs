@@ -16,9 +16,9 @@ public class CouponScript : MonoBehaviour
         claimCouponData.userId = GlobalGameManager.USER_ID + "";
         claimCouponData.couponCode = couponField.text;
         couponField.text = "";
-        string encryptedData = JsonMapper.ToJson(claimCouponData);
+        string requestJson = JsonMapper.ToJson(claimCouponData);
         MainMenuController.instance.ToggleScreen(ScreenType.LOADING, true, true);
-        WebServices.instance.SendRequest(RequestType.ClaimCoupon, encryptedData, true, true, OnServerResponseFound);
+        WebServices.instance.SendRequest(RequestType.ClaimCoupon, requestJson, true, true, OnServerResponseFound);
     }
 
     public void OnClickOnClose()

@@ -92,15 +92,15 @@ public class forgot_password_controller : MonoBehaviour
             yield break;
         }
 
-        string data = JsonMapper.ToObject(www.downloadHandler.text)["message"].ToString(); ;
-        if (!data.Contains("successfully"))
+        string message = JsonMapper.ToObject(www.downloadHandler.text)["message"].ToString();
+        if (!message.Contains("successfully"))
         {
             MainMenuController.instance.DestroyOldScreens(ScreenType.LOADING);
-            MainMenuController.instance.ShowMessage(data, null);
+            MainMenuController.instance.ShowMessage(message, null);
         }
         else
         {
-            MainMenuController.instance.ShowMessage(data, () => {
+            MainMenuController.instance.ShowMessage(message, () => {
                 RegistationController.instance.HandleEvents(RegistrationButtonEvents.ClOSE_POPUP, RegistrationScreens.FORGOT_PASSWORD);
             });
 
@@ -120,10 +120,10 @@ public class forgot_password_controller : MonoBehaviour
         data.mobile = mobile_no;
         data.otp = Otp_input.text;
 
-        string outPutData = JsonMapper.ToJson(data);
+        string requestJson = JsonMapper.ToJson(data);
 
         MainMenuController.instance.ToggleScreen(ScreenType.LOADING, true);
-        WebServices.instance.SendRequest(RequestType.OTP_Verification, outPutData, true, true, OnServerResponseFound);
+        WebServices.instance.SendRequest(RequestType.OTP_Verification, requestJson, true, true, OnServerResponseFound);
     }
 
     public void OnServerResponseFound(RequestType requestCode, string serverResponse, bool isShowErrorMessage, string errorMessage)
@@ -151,11 +151,11 @@ public class forgot_password_controller : MonoBehaviour
         if (requestCode == RequestType.OTP_Verification)
         {
             MainMenuController.instance.DestroyOldScreens(ScreenType.LOADING);
-            string data = JsonMapper.ToObject(serverResponse)["message"].ToString();
-            if (!data.Contains("successfully"))
+            string message = JsonMapper.ToObject(serverResponse)["message"].ToString();
+            if (!message.Contains("successfully"))
             {
                 MainMenuController.instance.DestroyOldScreens(ScreenType.LOADING);
-                MainMenuController.instance.ShowMessage(data, null);
+                MainMenuController.instance.ShowMessage(message, null);
             }
             else
             {
