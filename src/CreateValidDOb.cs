@@ -6,8 +6,8 @@ public class CreateValidDOb : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        InputField txt = this.GetComponent<InputField>();
-        txt.onValueChanged.AddListener(OnValueChanged);
+        InputField inputField = this.GetComponent<InputField>();
+        inputField.onValueChanged.AddListener(OnValueChanged);
     }
     public void OnValueChanged(string input)
     {

@@ -11,13 +11,13 @@ public class DateManager : MonoBehaviour
     List<string> yearOptions = new List<string>();
     void Start()
     {
-        List<String> temp_monthOption = new List<string>();
+        List<String> monthOptions = new List<string>();
         for (int j = 1; j <= 28; j++)
         {
             dateOptions.Add(j + "");
             if (j <= 12)
             {
-                temp_monthOption.Add(j + "");
+                monthOptions.Add(j + "");
             }
         }
 
@@ -31,7 +31,7 @@ public class DateManager : MonoBehaviour
         monthField.ClearOptions();
 
         yearField.AddOptions(yearOptions);
-        monthField.AddOptions(temp_monthOption);
+        monthField.AddOptions(monthOptions);
         yearField.value = 0;
         monthField.value = 0;
         LoadData();
@@ -82,9 +82,9 @@ public class DateManager : MonoBehaviour
 
     void LoadData()
     {
-        int remainingDate = GetTotalDateCount(monthField.value, int.Parse(yearOptions[yearField.value]));
+        int daysInMonth = GetTotalDateCount(monthField.value, int.Parse(yearOptions[yearField.value]));
         List<string> totalDates = new List<string>(dateOptions);
-        for (int i = dateOptions.Count + 1; i <= remainingDate; i++)
+        for (int i = dateOptions.Count + 1; i <= daysInMonth; i++)
         {
             totalDates.Add(i + "");
         }
