@@ -283,9 +283,9 @@ public class FortuneWheelScript : MonoBehaviour
         string prize = wheel.GetChild(columnIndex).Find("Text").GetComponent<Text>().text;
         wheel.rotation = inititalWheelRotation;
 
-        float quaternion = (24 * columnIndex) + (360 * numberOfRounds);
+        float rotationAngle = (24 * columnIndex) + (360 * numberOfRounds);
         
-        wheel.DORotate(Vector3.forward * quaternion, duration, RotateMode.LocalAxisAdd).OnComplete(() =>
+        wheel.DORotate(Vector3.forward * rotationAngle, duration, RotateMode.LocalAxisAdd).OnComplete(() =>
         {
             isSpinning = false;
             remainigTime = new TimeSpan(24, 0, 0);
