@@ -171,7 +171,7 @@ public class MainMenuController : MonoBehaviour
     {
         PlayerPersonalDetails playerDetails = GlobalGameManager.instance.GetPlayerPersonalDetails();
         userNameText.text = playerDetails.userName;
-        coinsText.text = playerDetails.gamePoints[0];
+        coinsText.text = playerDetails.gamePoints[(int)GamePoints.TotalCoins];
     }
 
     public void UpdateUserProfile()
@@ -222,8 +222,8 @@ public class MainMenuController : MonoBehaviour
         PlayerPersonalDetails playerDetails = GlobalGameManager.instance.GetPlayerPersonalDetails();
         playerDetails.mainWallet = data["result"]["mainWallet"].ToString();
         playerDetails.winWallet = data["result"]["winWallet"].ToString();
-        playerDetails.gamePoints[1] = Utility.DeleteDecimals(playerDetails.mainWallet);
-        playerDetails.gamePoints[0] = (float.Parse(playerDetails.mainWallet) + float.Parse(playerDetails.winWallet)).ToString();
+        playerDetails.gamePoints[(int)GamePoints.MainWallet] = Utility.DeleteDecimals(playerDetails.mainWallet);
+        playerDetails.gamePoints[(int)GamePoints.TotalCoins] = (float.Parse(playerDetails.mainWallet) + float.Parse(playerDetails.winWallet)).ToString();
         GlobalGameManager.instance.SetPlayerPersonalDetails(playerDetails);
         UpdateAllText();
     }

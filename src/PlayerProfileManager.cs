@@ -334,7 +334,7 @@ public class PlayerProfileManager : MonoBehaviour
             // OK.
             string jsonstring = JsonMapper.ToJson(data);
             MainMenuController.instance.ToggleScreen(ScreenType.LOADING, true);
-            Debug.Log(GameConstants.GAME_URLS[19]);
+            Debug.Log(GameConstants.GAME_URLS[(int)RequestType.SetKycDetails]);
             WebServices.instance.SendRequest(RequestType.SetKycDetails, jsonstring, true, true, OnServerResponseFound);
 
         }
@@ -540,13 +540,13 @@ public class PlayerProfileManager : MonoBehaviour
                 Debug.LogError("image is null ");
             }
             Debug.LogError("image byte code " + bytes);
-            Debug.LogError("URL " + GameConstants.GAME_URLS[9]);
+            Debug.LogError("URL " + GameConstants.GAME_URLS[(int)RequestType.UpdateUserProfile]);
             datainfo.AddBinaryData("profileImage", bytes);
 
         }
 
         Debug.LogError("form data " + datainfo.data);
-        var temp = new WWW(GameConstants.GAME_URLS[9], datainfo);
+        new WWW(GameConstants.GAME_URLS[(int)RequestType.UpdateUserProfile], datainfo);
 
         MainMenuController.instance.ToggleScreen(ScreenType.LOADING, true);
 
@@ -1323,21 +1323,21 @@ public class PlayerProfileManager : MonoBehaviour
                             // gamePoints slots set from mainWallet: [1] and [3] keep it, while [0]
                             // and [5] are overwritten further down with the combined total and the
                             // winnings.
-                            playerPersonalDetails.gamePoints[1] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
+                            playerPersonalDetails.gamePoints[(int)GamePoints.MainWallet] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
                         }
                         else
                         {
-                            playerPersonalDetails.gamePoints[1] = "000";
+                            playerPersonalDetails.gamePoints[(int)GamePoints.MainWallet] = "000";
                         }
 
 
                         if (mData["result"]["mainWallet"] != null && mData["result"]["mainWallet"].ToString().Length > 0)
                         {
-                            playerPersonalDetails.gamePoints[0] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
+                            playerPersonalDetails.gamePoints[(int)GamePoints.TotalCoins] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
                         }
                         else
                         {
-                            playerPersonalDetails.gamePoints[0] = "000";
+                            playerPersonalDetails.gamePoints[(int)GamePoints.TotalCoins] = "000";
                         }
 
 
@@ -1369,21 +1369,21 @@ public class PlayerProfileManager : MonoBehaviour
 
                         if (mData["result"]["mainWallet"] != null && mData["result"]["mainWallet"].ToString().Length > 0)
                         {
-                            playerPersonalDetails.gamePoints[3] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
+                            playerPersonalDetails.gamePoints[(int)GamePoints.DepositWallet] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
                         }
                         else
                         {
-                            playerPersonalDetails.gamePoints[3] = "0";
+                            playerPersonalDetails.gamePoints[(int)GamePoints.DepositWallet] = "0";
                         }
 
 
                         if (mData["result"]["mainWallet"] != null && mData["result"]["mainWallet"].ToString().Length > 0)
                         {
-                            playerPersonalDetails.gamePoints[5] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
+                            playerPersonalDetails.gamePoints[(int)GamePoints.WinWallet] = Utility.DeleteDecimals(mData["result"]["mainWallet"].ToString());
                         }
                         else
                         {
-                            playerPersonalDetails.gamePoints[5] = "0";
+                            playerPersonalDetails.gamePoints[(int)GamePoints.WinWallet] = "0";
                         }
 
                         if (mData["result"]["mainWallet"] != null && mData["result"]["mainWallet"].ToString().Length > 0)
@@ -1406,8 +1406,8 @@ public class PlayerProfileManager : MonoBehaviour
 
                         // Slot 0 becomes main plus winnings: main "120" and win "30" give "150".
                         // Slot 5 holds the winnings alone, and totalCoinSpentText shows it below.
-                        playerPersonalDetails.gamePoints[0] = (float.Parse(playerPersonalDetails.mainWallet) + float.Parse(playerPersonalDetails.winWallet)).ToString();
-                        playerPersonalDetails.gamePoints[5] = playerPersonalDetails.winWallet;
+                        playerPersonalDetails.gamePoints[(int)GamePoints.TotalCoins] = (float.Parse(playerPersonalDetails.mainWallet) + float.Parse(playerPersonalDetails.winWallet)).ToString();
+                        playerPersonalDetails.gamePoints[(int)GamePoints.WinWallet] = playerPersonalDetails.winWallet;
 
 
 
@@ -1422,7 +1422,7 @@ public class PlayerProfileManager : MonoBehaviour
                             {
 
                                 coinsText.text = Utility.ConvertAmountText(playerPersonalDetails.gamePoints[i] ?? "");
-                                coinsText_profile.text = Utility.ConvertAmountText(playerPersonalDetails.gamePoints[0] ?? "");
+                                coinsText_profile.text = Utility.ConvertAmountText(playerPersonalDetails.gamePoints[(int)GamePoints.TotalCoins] ?? "");
                                 coinTextInRedeemScreen.text = Utility.ConvertAmountText(playerPersonalDetails.gamePoints[i] ?? "");
                             }
                             gamePointsText[i].text = Utility.ConvertAmountText(playerPersonalDetails.gamePoints[i] ?? "");
@@ -1441,7 +1441,7 @@ public class PlayerProfileManager : MonoBehaviour
                         mobileNoInputField.text = playerPersonalDetails.mobileNo;
                         countrySelectionDropDown.captionText.text = playerPersonalDetails.countryName;
 
-                        totalCoinSpentText.text = playerPersonalDetails.gamePoints[5];
+                        totalCoinSpentText.text = playerPersonalDetails.gamePoints[(int)GamePoints.WinWallet];
 
                         // The updated details are stored globally before UpdateAllText so the main
                         // menu reads the new values. The profile image download and the KYC
@@ -1704,7 +1704,7 @@ public class PlayerProfileManager : MonoBehaviour
     /// </summary>
     private IEnumerator WaitForFormData_image(WWWForm www_form, RequestType request)
     {
-        UnityWebRequest www = UnityWebRequest.Post(GameConstants.GAME_URLS[9], www_form);
+        UnityWebRequest www = UnityWebRequest.Post(GameConstants.GAME_URLS[(int)RequestType.UpdateUserProfile], www_form);
 
         yield return www.SendWebRequest();
         if (progressBarImage != null)
