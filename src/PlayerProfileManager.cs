@@ -644,11 +644,11 @@ public class PlayerProfileManager : MonoBehaviour
         }
         // float.Parse throws a FormatException on text that is not a number, and nothing here
         // catches it.
-        float redeemAmountInt = float.Parse(redeemInputField.text);
-        Debug.LogError("redeemAmountInt = " + redeemAmountInt);
+        float redeemAmount = float.Parse(redeemInputField.text);
+        Debug.LogError("redeemAmountInt = " + redeemAmount);
         // Caps the request at the withdrawable amount: with the label at "250", entering 300 is
         // refused and entering 100 goes on to the method choice.
-        if (redeemAmountInt > float.Parse(withdrawableText.text))
+        if (redeemAmount > float.Parse(withdrawableText.text))
         {
             MainMenuController.instance.ShowMessage("You do not have enough redeemable balance.", null, "OK");
         }
@@ -660,11 +660,11 @@ public class PlayerProfileManager : MonoBehaviour
             // screen.
             MainMenuController.instance.ShowMessage("Please choose your withdraw method.", () =>
             {
-                EnterPaytmNumber(true, redeemAmountInt);
+                EnterPaytmNumber(true, redeemAmount);
             }, () =>
             {
                 Debug.LogError("bankdetails account no = " + kycStatus.bankAcNumber);
-                StartCoroutine(send_withdraw_request_bank(redeemAmountInt.ToString()));
+                StartCoroutine(send_withdraw_request_bank(redeemAmount.ToString()));
                 MainMenuController.instance.ToggleScreen(ScreenType.LOADING, true);
             }, "UPI Transfer", "Bank Transfer");
         }
