@@ -91,9 +91,9 @@ public class CardStrip : MonoBehaviour
         }
     }
 
-    public void SetStrip(Vector3 parentPos, float scale, float leftCardPos, float rightCardPos, CardsGroupType cardColor)
+    public void SetStrip(Vector3 parentPos, float scale, float leftCardPos, float rightCardPos, CardsGroupType groupType)
     {
-        switch (cardColor)
+        switch (groupType)
         {
             case CardsGroupType.SET:
                 cardGroupOrder = 2;
@@ -109,7 +109,7 @@ public class CardStrip : MonoBehaviour
                 break;
         }
 
-        cardGroupType = cardColor;
+        cardGroupType = groupType;
         transform.position = parentPos;
         middleTransform.localScale = new Vector3(scale, 1, 1);
         leftTransform.position = new Vector3(leftCardPos, leftTransform.position.y, leftTransform.position.z);
