@@ -88,8 +88,7 @@ public class InGameManager : MonoBehaviour
             }
         }
 
-        int p =AIBrainScript.CalculateCardPoints(cards).totalCardGroupPoint;
-        submitedData.point = p;
+        submitedData.point = AIBrainScript.CalculateCardPoints(cards).totalCardGroupPoint;
         if (GetCurrentTurn() == GlobalGameManager.USER_ID)
         {
             if (submitedData.point > 0)
@@ -149,10 +148,10 @@ public class InGameManager : MonoBehaviour
         }
         if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
         {
-            Player p = GetPlayerObject(GlobalGameManager.USER_ID);
-            if (p != null)
+            Player myPlayer = GetPlayerObject(GlobalGameManager.USER_ID);
+            if (myPlayer != null)
             {
-                if (p.GetPlayerAction() == PlayerAction.PickCard)
+                if (myPlayer.GetPlayerAction() == PlayerAction.PickCard)
                 {
                     return true;
                 }
@@ -510,13 +509,13 @@ public class InGameManager : MonoBehaviour
         DragHandller.instance.ToggleDragging(false);
         InGameUiManager.instance.ShowTableId(Utility.GetRoomId(SocketController.instance.GetTableId(),true),false);
 
-        UpdateSessionTableData d1 = new UpdateSessionTableData()
+        UpdateSessionTableData sessionTableData = new UpdateSessionTableData()
         {
             lastGameTableId = new string[]{SocketController.instance.GetTableId()},
             userId = GlobalGameManager.USER_ID.ToString()
         };
 
-        WebServices.instance.SendRequest(RequestType.UpdateSessionTables,JsonMapper.ToJson(d1),true,true,OnServerResponseFound);
+        WebServices.instance.SendRequest(RequestType.UpdateSessionTables,JsonMapper.ToJson(sessionTableData),true,true,OnServerResponseFound);
     }
 
     public bool IsMeShowedFirstCard()
@@ -1062,9 +1061,9 @@ public class InGameManager : MonoBehaviour
 
     public void OnRematchDetailsFound(string serverResponse)
     {
-        JsonData rematchDat = JsonMapper.ToObject(serverResponse);
+        JsonData rematchData = JsonMapper.ToObject(serverResponse);
 
-        if (rematchDat[0].Count > 1) // means some one want rematch
+        if (rematchData[0].Count > 1) // means some one want rematch
         {
             isRestartMatch = true;
         }
@@ -1208,8 +1207,7 @@ public class InGameManager : MonoBehaviour
                             if ((int)float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]) ==
                                 (int)float.Parse(playerDetails.gamePoints[0]))
                             {
-                                float f = float.Parse(playerDetails.gamePoints[0]);
-                                playerDetails.gamePoints[0] = f.ToString("0.00");
+                                playerDetails.gamePoints[0] = float.Parse(playerDetails.gamePoints[0]).ToString("0.00");
                             }
                         }
                     }
@@ -1255,9 +1253,9 @@ public class InGameManager : MonoBehaviour
         if (data.Count > 0 && data[0][0]["isStart"].Equals(true))
         {
             List<AllPlayersCard> playersNewRoundData = new List<AllPlayersCard>();
-            List<int> playerIdsT = new List<int>();
+            List<int> activePlayerIds = new List<int>();
             int finalPlayerTurnId = 0;
-            int num = 5;
+            int cardLayer = 5;
             if (data[0].Count > 0)
             {
                 int roundCount = int.Parse(data[0][0]["matchRound"].ToString());
@@ -1301,7 +1299,7 @@ public class InGameManager : MonoBehaviour
                 cardData.isOut = data[0][i]["isGameBlock"].Equals(true);
                 if (cardData.isLeft == false && cardData.isOut == false)
                 {
-                    playerIdsT.Add(cardData.playerData.userId);
+                    activePlayerIds.Add(cardData.playerData.userId);
                 }
 
                 if (data[0][i]["isturn"].Equals(true))
@@ -1329,7 +1327,7 @@ public class InGameManager : MonoBehaviour
                             data[0][i]["cards"][j]["cardTitle"].ToString(),
                             data[0][i]["cards"][j]["cardType"].ToString(),
                             data[0][i]["cards"][j]["cardValue"].ToString(), cardsPrefab, cardsAnimationStartPos,
-                            allCardsParent, num ++,false,true);
+                            allCardsParent, cardLayer ++,false,true);
                         if (card == null)
                         {
                             Debug.LogError(
@@ -1357,7 +1355,7 @@ public class InGameManager : MonoBehaviour
             Init(playersNewRoundData, finalPlayerTurnId);
 
             playersNewRoundData = null;
-            playerIdsT = null;
+            activePlayerIds = null;
         }
 
         yield return new WaitForSeconds(0.1f);
@@ -1714,9 +1712,9 @@ public class InGameManager : MonoBehaviour
             playerIdWhosTurn = GetNextPlayersId(playerIdWhosTurn);
         }
 
-        foreach (Player v in matchData.players)
+        foreach (Player player in matchData.players)
         {
-            v.ResetTurn();
+            player.ResetTurn();
         }
 
 
@@ -1953,25 +1951,25 @@ public class InGameManager : MonoBehaviour
 
                 for (int i = 0; i < root[0]["cards"].Count; i++)
                 {
-                    Card c = CardsManager.SpawnCard(root[0]["cards"][i]["cardId"].ToString(),
+                    Card card = CardsManager.SpawnCard(root[0]["cards"][i]["cardId"].ToString(),
                         root[0]["cards"][i]["cardIndex"].ToString(), root[0]["cards"][i]["cardTitle"].ToString(),
                         root[0]["cards"][i]["cardType"].ToString(), root[0]["cards"][i]["cardValue"].ToString(), cardsPrefab, null,
                         allCardsParent,0,false,false);
                     if (i <= 2)
                     {
-                        cardGroups[0].Add(c);
+                        cardGroups[0].Add(card);
                     }
                     else if (i <= 6)
                     {
-                        cardGroups[1].Add(c);
+                        cardGroups[1].Add(card);
                     }
                     else if (i > 9)
                     {
-                        cardGroups[3].Add(c);
+                        cardGroups[3].Add(card);
                     }
                     else
                     {
-                        cardGroups[2].Add(c);
+                        cardGroups[2].Add(card);
                     }
 
                     yield return new WaitForEndOfFrame();
@@ -2002,7 +2000,7 @@ public class InGameManager : MonoBehaviour
 
                     for (int i = 0; i < root[0]["reserverBotWrongCards"].Count; i++)
                     {
-                        Card c = CardsManager.SpawnCard(root[0]["reserverBotWrongCards"][i]["cardId"].ToString(),
+                        Card card = CardsManager.SpawnCard(root[0]["reserverBotWrongCards"][i]["cardId"].ToString(),
                             root[0]["reserverBotWrongCards"][i]["cardIndex"].ToString(),
                             root[0]["reserverBotWrongCards"][i]["cardTitle"].ToString(),
                             root[0]["reserverBotWrongCards"][i]["cardType"].ToString(),
@@ -2011,19 +2009,19 @@ public class InGameManager : MonoBehaviour
 
                         if (i <= 2)
                         {
-                            cardGroups[0].Add(c);
+                            cardGroups[0].Add(card);
                         }
                         else if (i <= 6)
                         {
-                            cardGroups[1].Add(c);
+                            cardGroups[1].Add(card);
                         }
                         else if (i > 9)
                         {
-                            cardGroups[3].Add(c);
+                            cardGroups[3].Add(card);
                         }
                         else
                         {
-                            cardGroups[2].Add(c);
+                            cardGroups[2].Add(card);
                         }
 
                         yield return new WaitForEndOfFrame();
@@ -2382,16 +2380,16 @@ public class InGameManager : MonoBehaviour
         CardData cardToShow;
         Player playerObject = GetPlayerObject(playerId);
 
-        bool isDiscardedCardHighRankJoker = false;
+        bool isShowCard = false;
         if (cardPickedFrom != CardType.DiscardedCard)
         {
             cardToShow = stackCardData;
-            isDiscardedCardHighRankJoker = false;
+            isShowCard = false;
         }
         else
         {
             cardToShow = discardedCardData;
-            isDiscardedCardHighRankJoker = true;
+            isShowCard = true;
             if (playerObject == null)
             {
                 Debug.LogError(
@@ -2409,7 +2407,7 @@ public class InGameManager : MonoBehaviour
             }
             else
             {
-                Card discardedCard = CardsManager.SpawnCard(cardsPrefab,GetTableCards(cardPickedFrom).transform, cardToShow, allCardsParent, 100,isDiscardedCardHighRankJoker);
+                Card discardedCard = CardsManager.SpawnCard(cardsPrefab,GetTableCards(cardPickedFrom).transform, cardToShow, allCardsParent, 100,isShowCard);
                 Debug.LogError("allCardsParent" + allCardsParent);
                 if (discardedCard == null)
                 {
@@ -2437,7 +2435,7 @@ public class InGameManager : MonoBehaviour
             }
             else
             {
-                Card card = CardsManager.SpawnCard(cardsPrefab, playerObject.GetCardSpawnTransform(), cardToShow, allCardsParent, 100, isDiscardedCardHighRankJoker);
+                Card card = CardsManager.SpawnCard(cardsPrefab, playerObject.GetCardSpawnTransform(), cardToShow, allCardsParent, 100, isShowCard);
                 if (card == null)
                 {
                     Debug.LogError(
@@ -2726,24 +2724,24 @@ public class InGameManager : MonoBehaviour
             yield return new WaitForSeconds(0.3f);
             
             cardsDeck.transform.DOMove(tableCards[0].transform.position, 0.3f);
-            Transform tr = tableCards[tableCards.Length - 1].transform;
+            Transform wildJokerSlot = tableCards[tableCards.Length - 1].transform;
             yield return new WaitForSeconds(0.4f);
-            Card card1 = CardsManager.SpawnCard(cardsPrefab, cardsDeck.transform,CardsManager.GetWildJokerCard(),allCardsParent,10,false,true);
-            card1.GetComponent<BoxCollider2D>().enabled = false;
-            card1.transform.localScale = tr.localScale;
-            card1.transform.Rotate(0,-180,0);
+            Card wildJokerCard = CardsManager.SpawnCard(cardsPrefab, cardsDeck.transform,CardsManager.GetWildJokerCard(),allCardsParent,10,false,true);
+            wildJokerCard.GetComponent<BoxCollider2D>().enabled = false;
+            wildJokerCard.transform.localScale = wildJokerSlot.localScale;
+            wildJokerCard.transform.Rotate(0,-180,0);
             Vector3 targetPos = cardsDeck.transform.position;
             targetPos.x = -4;
-            card1.gameObject.transform.DOMove(targetPos, 0.3f);
-            card1.transform.DORotate(new Vector3(0, 180, 0), 0.3f,RotateMode.Fast);
+            wildJokerCard.gameObject.transform.DOMove(targetPos, 0.3f);
+            wildJokerCard.transform.DORotate(new Vector3(0, 180, 0), 0.3f,RotateMode.Fast);
             yield return new WaitForSeconds(0.4f);
-            card1.transform.DOMove(tr.position, 0.3f);
-            card1.transform.DORotateQuaternion(tr.rotation, 0.3f);
+            wildJokerCard.transform.DOMove(wildJokerSlot.position, 0.3f);
+            wildJokerCard.transform.DORotateQuaternion(wildJokerSlot.rotation, 0.3f);
             yield return new WaitForSeconds(0.15f);
-            card1.ShowCardPicture(false);
+            wildJokerCard.ShowCardPicture(false);
             yield return new WaitForSeconds(0.15f);
             
-            Destroy(card1.gameObject);
+            Destroy(wildJokerCard.gameObject);
             Destroy(card.gameObject);
 
             GetMyPlayerObject().UnlockJokerCards();
