@@ -63,7 +63,7 @@ public class InGameManager : MonoBehaviour
     public Sprite[] emojiSprites;
     public SendCardData CalculateCardPointsForSubmission(bool isSendDropEvent, bool isSendToServer = true)
     {
-        SendCardData submitedData = new SendCardData {cardGroup = new ResultStatus {result = ""}, point = 80};
+        SendCardData submitedData = new SendCardData {cardGroup = new ResultStatus {result = ""}, point = GameConstants.MAX_CARDS_POINT};
         List<ServerCardObject> submitedCards = new List<ServerCardObject>();
         Sprite[] spriteArray = new Sprite[GetMyPlayerObject().GetCards().Count];
         int index = 0;
@@ -93,7 +93,7 @@ public class InGameManager : MonoBehaviour
         {
             if (submitedData.point > 0)
             {
-                submitedData.point = 80;
+                submitedData.point = GameConstants.MAX_CARDS_POINT;
             }
         }
         else
@@ -1340,9 +1340,9 @@ public class InGameManager : MonoBehaviour
                     }
                 }
 
-                if (cardData.cardData.Count < 13)
+                if (cardData.cardData.Count < GameConstants.CARDS_COUNT_FOR_PLAYERS)
                 {
-                    for (int j = cardData.cardData.Count; j < 13; j++)
+                    for (int j = cardData.cardData.Count; j < GameConstants.CARDS_COUNT_FOR_PLAYERS; j++)
                     {
                         cardData.cardData.Add(null);
                     }
@@ -1728,11 +1728,11 @@ public class InGameManager : MonoBehaviour
         {
             if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
             {
-                Timer.instance.SetTimerText(playerObject.GetTimerText(), playerObject.GetTimerBar(), 45);
+                Timer.instance.SetTimerText(playerObject.GetTimerText(), playerObject.GetTimerBar(), GameConstants.TURN_TIMER);
             }
             else
             {
-                Timer.instance.ToggleTimer(true, 45, playerObject.GetTimerText(), playerObject.GetTimerBar(),
+                Timer.instance.ToggleTimer(true, GameConstants.TURN_TIMER, playerObject.GetTimerText(), playerObject.GetTimerBar(),
                     OnTurnTimeEnded);
             }
 
@@ -2690,11 +2690,11 @@ public class InGameManager : MonoBehaviour
         {
             if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
             {
-                Timer.instance.SetTimerText(playerObject.GetTimerText(), playerObject.GetTimerBar(), 45);
+                Timer.instance.SetTimerText(playerObject.GetTimerText(), playerObject.GetTimerBar(), GameConstants.TURN_TIMER);
             }
             else
             {
-                Timer.instance.ToggleTimer(true, 45, playerObject.GetTimerText(), playerObject.GetTimerBar(),
+                Timer.instance.ToggleTimer(true, GameConstants.TURN_TIMER, playerObject.GetTimerText(), playerObject.GetTimerBar(),
                     OnTurnTimeEnded);
             }
 
