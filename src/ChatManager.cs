@@ -20,25 +20,25 @@ public class ChatManager : MonoBehaviour
 
     public static void OnChatDataFound(string serverResponse)
     {
-        JsonData ServerResponse = JsonMapper.ToObject(serverResponse);
-        ChatData ReceivedMessage = new ChatData
+        JsonData responseData = JsonMapper.ToObject(serverResponse);
+        ChatData receivedMessage = new ChatData
         {
-            senderId = int.Parse(ServerResponse[0]["from"].ToString()),
-            message = ServerResponse[0]["desc"].ToString(),
-            title = ServerResponse[0]["title"].ToString()
+            senderId = int.Parse(responseData[0]["from"].ToString()),
+            message = responseData[0]["desc"].ToString(),
+            title = responseData[0]["title"].ToString()
         };
 
-        if (ServerResponse[0].ContainsKey("emojiIndex") && ServerResponse[0]["emojiIndex"] != null && ServerResponse[0]["emojiIndex"].ToString() != "")
+        if (responseData[0].ContainsKey("emojiIndex") && responseData[0]["emojiIndex"] != null && responseData[0]["emojiIndex"].ToString() != "")
         {
-            SendEmoji(ServerResponse[0]["from"].ToString(), ServerResponse[0]["to"].ToString(), ServerResponse[0]["emojiIndex"].ToString(),false);
+            SendEmoji(responseData[0]["from"].ToString(), responseData[0]["to"].ToString(), responseData[0]["emojiIndex"].ToString(),false);
         }
         else
         {
-            if (ReceivedMessage.senderId != GlobalGameManager.USER_ID)
+            if (receivedMessage.senderId != GlobalGameManager.USER_ID)
             {
-                if (ReceivedMessage.title.Contains("drop"))
+                if (receivedMessage.title.Contains("drop"))
                 {
-                    Player playerObject = InGameManager.instance.GetPlayerObject(ReceivedMessage.senderId);
+                    Player playerObject = InGameManager.instance.GetPlayerObject(receivedMessage.senderId);
                     if(playerObject == null)
                     {
                         Debug.LogError("Null reference exception found player object is null in chatManager");
@@ -48,7 +48,7 @@ public class ChatManager : MonoBehaviour
                     return;
                 }
 
-                chatHistoryData.Add(ReceivedMessage);
+                chatHistoryData.Add(receivedMessage);
                 if (ChatUiManager.instance != null)
                 {
                     ChatUiManager.instance.UpdateData(chatHistoryData);

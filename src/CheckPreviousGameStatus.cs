@@ -63,10 +63,10 @@ public class CheckPreviousGameStatus : MonoBehaviour
 
     private void OnServerConnect(Socket socket, Packet packet, params object[] args)
     {
-        ReconnectData myData = new ReconnectData();
-        myData.userId = GlobalGameManager.USER_ID + "";
-        myData.tableId = PlayerPrefsData.GetString(PrefsKey.TableId);
-        object data = Json.Decode(JsonMapper.ToJson(myData));
+        ReconnectData reconnectData = new ReconnectData();
+        reconnectData.userId = GlobalGameManager.USER_ID + "";
+        reconnectData.tableId = PlayerPrefsData.GetString(PrefsKey.TableId);
+        object data = Json.Decode(JsonMapper.ToJson(reconnectData));
         Debug.LogError("Sending Reconnect request on main menu ");
         socketManager.Socket.Emit("userReconnect", new object[] { data });
 

@@ -60,12 +60,12 @@ public class PlayerPrefsData : MonoBehaviour
         if (progressData.Length <= 0)
             progressData = GetString(PrefsKey.PlayerProgressData);
 
-        int gameType = Enum.GetNames(typeof(GameType)).Length;
-        playerProgressData.totalMatches = new int[gameType];
-        playerProgressData.winMatches = new int[gameType];
+        int gameTypeCount = Enum.GetNames(typeof(GameType)).Length;
+        playerProgressData.totalMatches = new int[gameTypeCount];
+        playerProgressData.winMatches = new int[gameTypeCount];
         if (progressData.Length <= 0)
         {
-            for (int i = 0; i < gameType; i++)
+            for (int i = 0; i < gameTypeCount; i++)
             {
                 int totalMatches = 0;
                 int winMatches = 0;

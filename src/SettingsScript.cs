@@ -28,10 +28,10 @@ public class SettingsScript : MonoBehaviour
         {
             Button btn = transform.Find("Black_BG/" + settingsNames[i] + "/ToggleButton").gameObject.GetComponent<Button>();
             int index = i;
-            Image imgSprite = btn.gameObject.GetComponent<Image>();
+            Image buttonImage = btn.gameObject.GetComponent<Image>();
             btn.onClick.AddListener(() =>
             {
-                OnClickOnSettings(index, imgSprite);
+                OnClickOnSettings(index, buttonImage);
             }
             );
 
@@ -41,11 +41,11 @@ public class SettingsScript : MonoBehaviour
             }
             else if (!settingData.settings[i])
             {
-                imgSprite.sprite = offSprite;
+                buttonImage.sprite = offSprite;
             }
             else
             {
-                imgSprite.sprite = onSprite;
+                buttonImage.sprite = onSprite;
             }
             
         }

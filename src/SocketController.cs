@@ -200,7 +200,7 @@ public class SocketController : MonoBehaviour
     void SendGameJoinRequest()
     {
         RoomData roomDetails = GlobalGameManager.instance.GetRoomDetails();
-        JoiningRequestData dodleData = new JoiningRequestData
+        JoiningRequestData joinRoomData = new JoiningRequestData
         {
             userId = "" + GlobalGameManager.USER_ID,
             userName = GlobalGameManager.instance.GetPlayerPersonalDetails().userName,
@@ -211,22 +211,22 @@ public class SocketController : MonoBehaviour
         };
         if (roomDetails.gameType == GameType.POINT)
         {
-            dodleData.gameType = "Point";
+            joinRoomData.gameType = "Point";
         }
         else if (roomDetails.gameType == GameType.POOL)
         {
-            dodleData.gameType = "Pool";
+            joinRoomData.gameType = "Pool";
         }
         else
         {
-            dodleData.gameType = "Bestof";
+            joinRoomData.gameType = "Bestof";
         }
-        AddRequest("joinRoom", dodleData);
+        AddRequest("joinRoom", joinRoomData);
     }
 
     public void SendCardGetRequest(ServerCardObject cardObject, CardType cardType)
     {
-        CardGetData _data = new CardGetData
+        CardGetData cardGetData = new CardGetData
         {
             getcard = cardObject,
             userId = "" + GlobalGameManager.USER_ID,
@@ -234,13 +234,13 @@ public class SocketController : MonoBehaviour
         };
         if (cardType == CardType.DiscardedCard)
         {
-            _data.cardThrow = "openCard";
+            cardGetData.cardThrow = "openCard";
         }
         else if (cardType == CardType.Stack)
         {
-            _data.cardThrow = "nextcard";
+            cardGetData.cardThrow = "nextcard";
         }
-        AddRequest("getCard", _data);
+        AddRequest("getCard", cardGetData);
     }
 
     public void SendCardDropRequest(ServerCardObject cardObject, SendCardData cardData)
@@ -249,7 +249,7 @@ public class SocketController : MonoBehaviour
         {
             cardData.point = 2;
         }
-        CardDropData dodleData = new CardDropData
+        CardDropData cardDropData = new CardDropData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId,
@@ -258,7 +258,7 @@ public class SocketController : MonoBehaviour
             userCards = cardData.cards,
             cardGroup = cardData.cardGroup
         };
-        AddRequest("dropCard", dodleData);
+        AddRequest("dropCard", cardDropData);
     }
 
     public void SendShowCardRequest()

@@ -83,14 +83,14 @@ public class Utility : MonoBehaviour
         // active here. The previous one is restored afterwards so that later rendering is not
         // redirected.
         RenderTexture.active = renderTex;
-        Texture2D readableText = new Texture2D(source.width, source.height);
-        readableText.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
-        readableText.Apply();
+        Texture2D readableTexture = new Texture2D(source.width, source.height);
+        readableTexture.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
+        readableTexture.Apply();
         RenderTexture.active = previous;
         // Temporary render textures come from a shared pool and must be released, or each call
         // would hold one.
         RenderTexture.ReleaseTemporary(renderTex);
-        return readableText;
+        return readableTexture;
     }
 
     public static string EncodeData(string dataToEncode, int encodingKey)
