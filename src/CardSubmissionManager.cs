@@ -78,14 +78,14 @@ public class CardSubmissionManager : MonoBehaviour
 
     public void ShowRemainingTime(int remainingTime)
     {
-        if (remainingTime <= 5)
+        if (remainingTime <= GameConstants.CARD_SUBMIT_BUFFER_TIME)
         {
             remainingTime = 0;
             AutoSubmitAllCards();
         }
         else
         {
-            remainingTime = remainingTime - 5;
+            remainingTime = remainingTime - GameConstants.CARD_SUBMIT_BUFFER_TIME;
         }
         if (this.remainingTimeText == null)
         {

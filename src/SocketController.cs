@@ -167,7 +167,7 @@ public class SocketController : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(3);
+            yield return new WaitForSeconds(GameConstants.INTERNET_CHECK_INTERVAL);
             if (GetSocketState() == SocketState.Game_Running)
             {
                 if (!WebServices.instance.IsInternetAvailable())
