@@ -590,7 +590,7 @@ public class InGameManager : MonoBehaviour
 
         if (index < 0 || index >= cardsList.Count)
         {
-            card.Move(cardInitialPos, 0.3f);
+            card.Move(cardInitialPos, GameConstants.CARD_MOVE_ANIMATION_DURATION);
             card.SetLayer(cardInitialLayer);
         }
         else
@@ -651,7 +651,7 @@ public class InGameManager : MonoBehaviour
 
         if (index < 0 || index >= cardsList.Count)
         {
-            card.Move(cardInitialPos, 0.3f);
+            card.Move(cardInitialPos, GameConstants.CARD_MOVE_ANIMATION_DURATION);
             card.SetLayer(cardInitialLayer);
         }
         else
