@@ -167,15 +167,15 @@ namespace Ludo
 
         private IEnumerator WaitAndDestroySplash()
         {
-            yield return new WaitForSeconds(2.0f);
+            yield return new WaitForSeconds(GameConstant.SPLASH_SCREEN_DELAY);
             DestroyScreen(MainMenuScreens.Splash);
-            yield return new WaitForSeconds(0.2f);
+            yield return new WaitForSeconds(GameConstant.NEXT_SCREEN_COME_DELAY);
             OnSplashScreenDestroy();
         }
 
         private IEnumerator WaitAndShowScreen(MainMenuScreens screenName, object[] otherParameters)
         {
-            yield return new WaitForSeconds(0.2f);
+            yield return new WaitForSeconds(GameConstant.NEXT_SCREEN_COME_DELAY);
             ShowScreen(screenName, otherParameters);
         }
 
@@ -799,7 +799,7 @@ namespace Ludo
             bool isNetworkFound = false;
             while(!isNetworkFound)
             {
-                yield return new WaitForSeconds(2.0f);
+                yield return new WaitForSeconds(GameConstant.NETWORK_CHECK_DELAY);
 
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {

@@ -51,7 +51,7 @@ namespace Ludo
         #endregion
         IEnumerator WaitAndShowScreen(RegistrationScreens screenName)
         {
-            yield return new WaitForSeconds(0.2f);
+            yield return new WaitForSeconds(GameConstant.NEXT_SCREEN_COME_DELAY);
             ShowScreen(screenName);
         }
 
