@@ -244,7 +244,7 @@ namespace Ludo
 					Debug.LogError("winnigAmount    " + (int)winAmtWithoutCommission + "  float winAmt   " + winAmtWithoutCommission);
 					matchDetails.isQuickMode = currentTournament.isQuickMode;
 					matchDetails.currentTournamentRound = currentTournament.roundNo;
-					matchDetails.remainingTime = (remainingTime.TotalSeconds + 120).ToString();
+					matchDetails.remainingTime = (remainingTime.TotalSeconds + MAX_TIME_TO_JOIN_TOURNAMENT).ToString();
 					GlobalGameManager.instance.SetMatchDetails(matchDetails);
 
 					ToggleTournamentTime(false);

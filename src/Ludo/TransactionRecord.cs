@@ -76,7 +76,7 @@ namespace Ludo
             Debug.Log("transaction data api call satrt");
             WWWForm form = new WWWForm();
             form.AddField("userId", GlobalGameManager.instance.GetPlayerPersonalDetails().userId);
-            var requist = UnityEngine.Networking.UnityWebRequest.Post(GameConstant.GAME_URLS[10],form);
+            var requist = UnityEngine.Networking.UnityWebRequest.Post(GameConstant.GAME_URLS[(int)RequestType.GetTransactionHistoryData],form);
             yield return requist.SendWebRequest();
             Debug.Log("transaction responce = " + requist.downloadHandler.text);
             Transaction_data transaction_responce = JsonConvert.DeserializeObject<Transaction_data>(requist.downloadHandler.text);
