@@ -107,7 +107,6 @@ namespace Ludo
                     updateSpinData.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
                     updateSpinData.userName = GlobalGameManager.instance.GetPlayerPersonalDetails().userName == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userName;
                     updateSpinData.coins = "" + (amountWin);
-                    string serializedData = JsonMapper.ToJson(updateSpinData);
                     MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
 
                     StartCoroutine(addcoin(amountWin));

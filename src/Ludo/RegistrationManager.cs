@@ -806,8 +806,7 @@ namespace Ludo
                             loginData.password = playerDetails.password;
                             loginData.deviceId = SystemInfo.deviceUniqueIdentifier;
                             loginData.LoginType = playerDetails.loginType + "";
-                            string url = JsonMapper.ToJson(loginData);
-                            WebServices.instance.SendRequest(RequestType.Login, url, true, true, OnServerResponseFound);
+                            WebServices.instance.SendRequest(RequestType.Login, JsonMapper.ToJson(loginData), true, true, OnServerResponseFound);
                             GlobalGameManager.instance.SetPlayerPersonalDetails(playerDetails);
                             MainMenuController.instance.DownloadUserProfilePicture();
                         }

@@ -146,7 +146,6 @@ namespace Ludo
                 else
                 {
                     go.transform.Find("Status").GetComponent<Text>().text = "Failed";
-                    string status = data["result"][i]["transactionStatus"].ToString();
                 }
             }
         }
@@ -181,7 +180,6 @@ namespace Ludo
                             go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Game Lost";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                            var data = obj.created;
                             go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
                         }
                         else
@@ -274,7 +272,6 @@ namespace Ludo
                             go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Added by online payment";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                            var data = obj.created;
                             go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
                         }   
                         else
@@ -289,7 +286,6 @@ namespace Ludo
                         go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                         go.transform.Find("Header_small").GetComponent<Text>().text = "Game Withdrawal";
                         go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                        var data = obj.created;
                         go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
                     }
                 }
@@ -300,7 +296,6 @@ namespace Ludo
                     go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                     go.transform.Find("Header_small").GetComponent<Text>().text = "Game Withdrawal";
                     go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                    var data = obj.created;
                     go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
 
 

@@ -562,7 +562,6 @@ namespace Ludo
                 {
                     MainMenuController.instance.ShowMessage("Withdraw request is sent, amount will be credited to your account within 2 or 3 working days"
                          , null, "OK");
-                    var data1 = new LoginData();
                     // Refreshes balances through a new login and also asks MainMenuController to
                     // fetch user data, then hides all screens and closes the wallet.
                     FetchUserData();
@@ -654,7 +653,6 @@ namespace Ludo
                 discountAmount = int.Parse(data["discount"].ToString());
                 isCoupan = true;
                 MainMenuController.instance.ShowMessage("You got " + discountAmount + " rupees coupon. Check your main wallet.", null, "OK");
-                var data1 = new LoginData();
                 FetchUserData();
                     
             }
