@@ -19,7 +19,7 @@ namespace Ludo
         public GameObject bannerview;
 
 
-        private bool isSdemMenuOn = false;
+        private bool isSideMenuOn = false;
         [SerializeField]
         private Transform SideMenuTransform;
         [SerializeField]
@@ -218,16 +218,16 @@ namespace Ludo
 
         void ToggleSidemenu()
         {
-            isSdemMenuOn = !isSdemMenuOn;
-            AnimateSiddemenu(isSdemMenuOn);
+            isSideMenuOn = !isSideMenuOn;
+            AnimateSideMenu(isSideMenuOn);
         }
 
-        void AnimateSiddemenu(bool On)
+        void AnimateSideMenu(bool On)
         {
             SideMenuTransform.GetComponent<Image>().enabled = On;
             SideMenuTransform.gameObject.SetActive(true);
-            float v = On ? SdieMenuXPoses[1].x : SdieMenuXPoses[0].x;
-            LocalSlideMenu.DOLocalMoveX(v, 0.3f);
+            float targetX = On ? SdieMenuXPoses[1].x : SdieMenuXPoses[0].x;
+            LocalSlideMenu.DOLocalMoveX(targetX, 0.3f);
             StartCoroutine(EnableSidemenuObject(On));
         }
         public IEnumerator online_click_btn()
