@@ -37,7 +37,7 @@ namespace Ludo
             // from playerGameDetails.
             float[] level = System.Array.ConvertAll(Utility.GetUserLevel(playerProgressData), v => (float)v);
             AddElementData(level);
-            SpawnAALLElement();
+            SpawnAllElements();
         }
 
         public void logout()
@@ -69,7 +69,7 @@ namespace Ludo
         /// <summary>
         /// Clearing first keeps a second call from leaving old rows next to the new ones.
         /// </summary>
-        void SpawnAALLElement()
+        void SpawnAllElements()
         {
             ClearContainer();
             SpawnElement();
@@ -81,12 +81,12 @@ namespace Ludo
             {
                 // base.SpawnElement is called explicitly because this class declares its own
                 // parameterless SpawnElement, which hides the base one.
-                GameObject temp = base.SpawnElement();
+                GameObject element = base.SpawnElement();
 
                 // Each spawned element must have children named "ID" and "value" that carry Text
                 // components.
-                temp.transform.Find("ID").GetComponent<Text>().text = profileElementData[i].id;
-                temp.transform.Find("value").GetComponent<Text>().text = profileElementData[i].value;
+                element.transform.Find("ID").GetComponent<Text>().text = profileElementData[i].id;
+                element.transform.Find("value").GetComponent<Text>().text = profileElementData[i].value;
             }
         }
 
