@@ -21,10 +21,10 @@ namespace Ludo {
 			currentScene = GlobalGameManager.instance.GetSceneName ();
 			settingsData = GlobalGameManager.instance.GetSettingsData ();
 			UpdateData ();
-			int normal = PlayerPrefs.GetInt ("themeNumber");
-			int normal2 = PlayerPrefs.GetInt ("tokennumber");
-			OnSelectedBoard (normal);
-			OnSelectedToken (normal2);
+			int themeNumber = PlayerPrefs.GetInt ("themeNumber");
+			int tokenNumber = PlayerPrefs.GetInt ("tokennumber");
+			OnSelectedBoard (themeNumber);
+			OnSelectedToken (tokenNumber);
 		}
 
 		public void OnSelectedBoard(int themeNumber){
