@@ -92,9 +92,9 @@ namespace Ludo
 
         void SpawnScreen(RegistrationScreens screenName)
         {
-            GameObject g = Instantiate(screens[((int)screenName)], layer);
-            g.GetComponent<ScreenScript>().ToggleScreen(true);
-            AssignButtonListners(screenName, g);
+            GameObject spawnedScreen = Instantiate(screens[((int)screenName)], layer);
+            spawnedScreen.GetComponent<ScreenScript>().ToggleScreen(true);
+            AssignButtonListners(screenName, spawnedScreen);
         }
 
         int CheckPreviousScreenStatus(RegistrationScreens screenName)
@@ -376,8 +376,8 @@ namespace Ludo
         public void OnClickOnForgotPassword(string mobile)
         {
             MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
-            string url = "{\"mobile\":\"" + mobile + "\"}";
-            WebServices.instance.SendRequest(RequestType.ForgotPassword, url, true, true, OnServerResponseFound);
+            string requestData = "{\"mobile\":\"" + mobile + "\"}";
+            WebServices.instance.SendRequest(RequestType.ForgotPassword, requestData, true, true, OnServerResponseFound);
         }
 
 
@@ -576,15 +576,15 @@ namespace Ludo
                                 
                                                 Debug.LogError("last spin save  =" + data["result"]["lastSpinDate"].ToString());
 
-                                                string valuestatussa = data["result"]["lastSpinDate"].ToString();
-                                                if (valuestatussa == "" || valuestatussa == "0000-00-00 00:00:00")
+                                                string lastSpinDate = data["result"]["lastSpinDate"].ToString();
+                                                if (lastSpinDate == "" || lastSpinDate == "0000-00-00 00:00:00")
                                                 {
-                                                    valuestatussa = "2019-05-13T14:45:26.074Z";
-                                                    GlobalGameManager.instance.lastSpinDatatime = Convert.ToDateTime(valuestatussa);
+                                                    lastSpinDate = "2019-05-13T14:45:26.074Z";
+                                                    GlobalGameManager.instance.lastSpinDatatime = Convert.ToDateTime(lastSpinDate);
                                                 }
                                                 else
                                                 {
-                                                    GlobalGameManager.instance.lastSpinDatatime = Convert.ToDateTime(valuestatussa);
+                                                    GlobalGameManager.instance.lastSpinDatatime = Convert.ToDateTime(lastSpinDate);
                                                 }
                                                 GlobalGameManager.instance.spintimeset = true;
                                                 GlobalGameManager.instance.currentSpinDatatime = System.DateTime.Now;
@@ -598,9 +598,9 @@ namespace Ludo
                             playerPersonalDetails.coins = (float.Parse(playerPersonalDetails.mainWallet, CultureInfo.InvariantCulture) + float.Parse(playerPersonalDetails.winWallet, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
                             if (refferAmount > 0)
                             {
-                                UserIdData data1 = new UserIdData();
-                                data1.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
-                                WebServices.instance.SendRequest(RequestType.UpdateReferBalance, JsonMapper.ToJson(data1), true, true, OnServerResponseFound);
+                                UserIdData userIdData = new UserIdData();
+                                userIdData.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
+                                WebServices.instance.SendRequest(RequestType.UpdateReferBalance, JsonMapper.ToJson(userIdData), true, true, OnServerResponseFound);
                             }
                             if (GlobalGameManager.instance.loginviaclick == true)
                             {
@@ -739,9 +739,9 @@ namespace Ludo
                             }
                             if (refferAmount > 0)
                             {
-                                UserIdData data1 = new UserIdData();
-                                data1.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
-                                WebServices.instance.SendRequest(RequestType.UpdateReferBalance, JsonMapper.ToJson(data1), true, true, OnServerResponseFound);
+                                UserIdData userIdData = new UserIdData();
+                                userIdData.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId == null ? "" : GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
+                                WebServices.instance.SendRequest(RequestType.UpdateReferBalance, JsonMapper.ToJson(userIdData), true, true, OnServerResponseFound);
                             }
                             ShowScreen(RegistrationScreens.OTP_Verification);
                             GlobalGameManager.instance.loginviaclick = false;
@@ -826,8 +826,8 @@ namespace Ludo
                         {
                             MainMenuController.instance.ShowMessage("OTP is sent on your mobile number, Please verify OTP");
                             string mobile = playerPersonalDetails.mobileNo;
-                            string url = "{\"mobile\":\"" + mobile + "\"}";
-                            WebServices.instance.SendRequest(RequestType.ResendOtp, url, true, true, OnServerResponseFound);
+                            string requestData = "{\"mobile\":\"" + mobile + "\"}";
+                            WebServices.instance.SendRequest(RequestType.ResendOtp, requestData, true, true, OnServerResponseFound);
                         }
                         else
                         {
@@ -860,11 +860,11 @@ namespace Ludo
             }
         }
 
-        IEnumerator sendotp(string v1, string v2)
+        IEnumerator sendotp(string userId, string mobile)
         {
             WWWForm form = new WWWForm();
-            form.AddField("userId", v1);
-            form.AddField("mobile", v2);
+            form.AddField("userId", userId);
+            form.AddField("mobile", mobile);
             UnityWebRequest request = UnityWebRequest.Post("https://node.api.example/sendotp", form);
             yield return request.SendWebRequest();
             Debug.Log("OTP Reponec Login == " + request.downloadHandler.text);
@@ -1093,13 +1093,13 @@ namespace Ludo
         IEnumerator resend_otp_api(string mobile)
         {
             Debug.Log("resnde otp call start");
-            WWWForm woforma = new WWWForm();
-            woforma.AddField("mobile", mobile);
-            UnityWebRequest www = UnityWebRequest.Post("https://node.api.example/resendOtp", woforma);
-            yield return www.SendWebRequest();
-            Debug.Log("resend otp Api responce " + www.downloadHandler.text);
+            WWWForm form = new WWWForm();
+            form.AddField("mobile", mobile);
+            UnityWebRequest request = UnityWebRequest.Post("https://node.api.example/resendOtp", form);
+            yield return request.SendWebRequest();
+            Debug.Log("resend otp Api responce " + request.downloadHandler.text);
             MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
-            JsonData data = JsonMapper.ToObject(www.downloadHandler.text);
+            JsonData data = JsonMapper.ToObject(request.downloadHandler.text);
             string message = data["message"].ToString();
             if (int.Parse(data["success"].ToString()) == 1 && message == "OTP is sent on your mobile number, Please verify OTP")
             {
