@@ -83,11 +83,11 @@ namespace Ludo
         {
             if (kycDetails == null || kycDetails.userId == "")
             {
-                UserIdData jsonData1 = new UserIdData();
-                jsonData1.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
+                UserIdData userIdData = new UserIdData();
+                userIdData.userId = GlobalGameManager.instance.GetPlayerPersonalDetails().userId;
 
                 MainMenuController.instance.ShowScreen(MainMenuScreens.LoadingScreen);
-                WebServices.instance.SendRequest(RequestType.GetKycDetails, JsonMapper.ToJson(jsonData1), true, true, OnServerResponseFound);
+                WebServices.instance.SendRequest(RequestType.GetKycDetails, JsonMapper.ToJson(userIdData), true, true, OnServerResponseFound);
             }
         }
 
