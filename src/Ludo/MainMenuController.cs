@@ -191,13 +191,13 @@ namespace Ludo
         {
             ToggleButtonLock(true);
 
-            int val = CheckPreviousScreenStatus(screenName);
-            if (val == 2)
+            int previousScreenStatus = CheckPreviousScreenStatus(screenName);
+            if (previousScreenStatus == 2)
             {
                 // New screen is already opened
                 return;
             }
-            else if (val == 1)
+            else if (previousScreenStatus == 1)
             {
                 StartCoroutine(WaitAndShowScreen(screenName, otherParameters));
                 return;
@@ -247,7 +247,7 @@ namespace Ludo
         private int CheckPreviousScreenStatus(MainMenuScreens screenName)
         {
             ScreenLayers layer = GetScreenLayer(screenName);
-            int val = 0;
+            int status = 0;
             bool isNewScreenFound = false;
             for (int i = 0; i < screenLayers[(int)layer].childCount; i++)
             {
@@ -261,9 +261,9 @@ namespace Ludo
                 {
                     isNewScreenFound = true;
                 }
-                val = 1;
+                status = 1;
             }
-            return ((isNewScreenFound) ? 2 : val);
+            return ((isNewScreenFound) ? 2 : status);
         }
 
         public void DestroyScreen(MainMenuScreens screenName)
