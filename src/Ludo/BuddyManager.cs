@@ -20,15 +20,15 @@ namespace Ludo
 
         /// <summary>
         /// Resets every image to ButtonBg[0], then gives the chosen one ButtonBg[1]. ButtonBg needs
-        /// at least two sprites, and INdex must be a valid ButtonImages index.
+        /// at least two sprites, and index must be a valid ButtonImages index.
         /// </summary>
-        public void OnClickChangeButtonBg(int INdex)
+        public void OnClickChangeButtonBg(int index)
         {
             for (int i = 0; i < ButtonImages.Length; i++)
             {
                 ButtonImages[i].sprite = ButtonBg[0];
             }
-            ButtonImages[INdex].sprite = ButtonBg[1];
+            ButtonImages[index].sprite = ButtonBg[1];
         }
     }
     public class BuddyManager : MonoBehaviour
@@ -44,8 +44,8 @@ namespace Ludo
 
         private void Start()
         {
-            FbButton.onClick.AddListener(() => { InitSTore(BuddyList); _buttonManager.OnClickChangeButtonBg(0); });
-            BuddyButton.onClick.AddListener(() => { InitSTore(BuddyList); _buttonManager.OnClickChangeButtonBg(1); });
+            FbButton.onClick.AddListener(() => { SpawnBuddyList(BuddyList); _buttonManager.OnClickChangeButtonBg(0); });
+            BuddyButton.onClick.AddListener(() => { SpawnBuddyList(BuddyList); _buttonManager.OnClickChangeButtonBg(1); });
             // Invoke runs the listener just added, so the list is built and the buddy tab
             // highlighted before any user input.
             BuddyButton.onClick.Invoke();
@@ -65,16 +65,16 @@ namespace Ludo
                 Destroy(Container.GetChild(i).gameObject);
             }
         }
-        void InitSTore(List<BuddyData> storeList)
+        void SpawnBuddyList(List<BuddyData> buddyList)
         {
             ClearContainer();
-            for (int i = 0; i < storeList.Count; i++)
+            for (int i = 0; i < buddyList.Count; i++)
             {
-                GameObject GM = Instantiate(BuddyPrefab, Container);
-                BuddyData DT = storeList[i];
+                GameObject row = Instantiate(BuddyPrefab, Container);
+                BuddyData buddy = buddyList[i];
                 // Rows alternate backgrounds: even indexes are transparent and odd ones are white.
-                GM.GetComponent<Image>().color = (i % 2 == 0) ? Color.clear : Color.white;
-                InitiatPrefab(GM, DT);
+                row.GetComponent<Image>().color = (i % 2 == 0) ? Color.clear : Color.white;
+                InitiatPrefab(row, buddy);
             }
         }
         void InitiatPrefab(GameObject gm, BuddyData dt)

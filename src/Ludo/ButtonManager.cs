@@ -10,14 +10,14 @@ namespace Ludo
         public Text HeaderText;
         public Sprite[] ButtonBg;
         public Image[] ButtonImages;
-        public void OnClickChangeButtonBg(int INdex)
+        public void OnClickChangeButtonBg(int index)
         {
             for (int i = 0; i < ButtonImages.Length; i++)
             {
                 ButtonImages[i].sprite = ButtonBg[0];
             }
-            HeaderText.text = INdex == 0 ? "GOLD STORE" : "GEM STORE";
-            ButtonImages[INdex].sprite = ButtonBg[1];
+            HeaderText.text = index == 0 ? "GOLD STORE" : "GEM STORE";
+            ButtonImages[index].sprite = ButtonBg[1];
         }
     }
 }
