@@ -75,23 +75,23 @@ namespace Ludo
             for (int i = 0; i < historyData.result.Count; i++)
             {
                 GameRecord gameRecord = historyData.result[i];
-                GameObject obj = Instantiate(historyElementPrefabs, historyContainer);
+                GameObject historyElement = Instantiate(historyElementPrefabs, historyContainer);
                 DateTime dt = Convert.ToDateTime(gameRecord.dateAndTime);
                 string amount =GetSign(gameRecord.isWin) + gameRecord.winOrLossAmount;
-                obj.transform.Find("Date").GetComponent<Text>().text = dt.Day + "/" + dt.Month + "/" + dt.Year + "   "+dt.Hour+":"+dt.Minute+":"+dt.Second;
+                historyElement.transform.Find("Date").GetComponent<Text>().text = dt.Day + "/" + dt.Month + "/" + dt.Year + "   "+dt.Hour+":"+dt.Minute+":"+dt.Second;
                 if (gameRecord.isWin == "Win")
                 {
-                    obj.transform.Find("Amount").GetComponent<Text>().text = amount;
-                    obj.transform.Find("Amount").GetComponent<Text>().color = Color.green;
+                    historyElement.transform.Find("Amount").GetComponent<Text>().text = amount;
+                    historyElement.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                 }
                 else
                 {
-                    obj.transform.Find("Amount").GetComponent<Text>().text = amount;
-                    obj.transform.Find("Amount").GetComponent<Text>().color = Color.red;
+                    historyElement.transform.Find("Amount").GetComponent<Text>().text = amount;
+                    historyElement.transform.Find("Amount").GetComponent<Text>().color = Color.red;
                 }
-                obj.transform.Find("gameType").GetComponent<Text>().text =gameRecord.gameType;
-                obj.transform.Find("betValue").GetComponent<Text>().text = "" + gameRecord.betValue;
-                obj.transform.Find("tableId").GetComponent<Text>().text = "" + gameRecord.tableId;
+                historyElement.transform.Find("gameType").GetComponent<Text>().text =gameRecord.gameType;
+                historyElement.transform.Find("betValue").GetComponent<Text>().text = "" + gameRecord.betValue;
+                historyElement.transform.Find("tableId").GetComponent<Text>().text = "" + gameRecord.tableId;
             }
         }
         void onView(string type, string status, string amount, string transactionAmount, string winAmount) {
