@@ -71,7 +71,7 @@ namespace Ludo {
             {
                 if (_data.data.Count > 0)
                 {
-                    SpawnHistoryData_(_data.data);                  
+                    SpawnLeaderBoardRows(_data.data);                  
                 }
                 else
                 {
@@ -89,7 +89,7 @@ namespace Ludo {
         }
 
 
-        void SpawnHistoryData_(List<LeaderBoardDetails> _data)
+        void SpawnLeaderBoardRows(List<LeaderBoardDetails> _data)
         {
 
             _data = _data.GroupBy(x => x.userId)
@@ -107,10 +107,10 @@ namespace Ludo {
                 LeaderBoardDetails details = _data[i];
                 if (details.user_name != null && details.winWallet > 0 && details.user_name != "")
                 {
-                    GameObject obj = Instantiate(playerPrefab, leadreBoardContainer);
-                    obj.transform.Find("Amount").GetComponent<Text>().text = (details.winWallet).ToString();
-                    obj.transform.Find("no").GetComponent<Text>().text = (++rank).ToString();
-                    obj.transform.Find("Header_").GetComponent<Text>().text = (details.user_name).ToString();
+                    GameObject playerRow = Instantiate(playerPrefab, leadreBoardContainer);
+                    playerRow.transform.Find("Amount").GetComponent<Text>().text = (details.winWallet).ToString();
+                    playerRow.transform.Find("no").GetComponent<Text>().text = (++rank).ToString();
+                    playerRow.transform.Find("Header_").GetComponent<Text>().text = (details.user_name).ToString();
 
                 }
             }
