@@ -539,10 +539,10 @@ namespace Ludo
 				}
 			}
 
-			RoundWinners match = new RoundWinners();
-			match.roundNo = roundNo;
-			match.winners.Add(winnerName);
-			tournamentWinners.roundWinners.Add(match);
+			RoundWinners newRound = new RoundWinners();
+			newRound.roundNo = roundNo;
+			newRound.winners.Add(winnerName);
+			tournamentWinners.roundWinners.Add(newRound);
 		}
 
 		void UpdateWinnersList(int roundNo)
@@ -687,10 +687,10 @@ namespace Ludo
 					break;
 				case RequestType.GetTournamentWinnersList:
 					MainMenuController.instance.DestroyScreen(MainMenuScreens.LoadingScreen);
-					LitJson.JsonData _jsonData = LitJson.JsonMapper.ToObject(serverResponse);
-					if (_jsonData["success"].ToString() == "1")
+					LitJson.JsonData winnersJsonData = LitJson.JsonMapper.ToObject(serverResponse);
+					if (winnersJsonData["success"].ToString() == "1")
 					{
-						ShowWinnersList(_jsonData);
+						ShowWinnersList(winnersJsonData);
 					}
 					else
 					{
