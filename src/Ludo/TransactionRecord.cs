@@ -88,7 +88,7 @@ namespace Ludo
                     {
                         t_list.Reverse();
                     }
-                    SpawnHistoryData_(transaction_responce.data);
+                    SpawnTransactionRows(transaction_responce.data);
 
                 }
                 else
@@ -149,7 +149,7 @@ namespace Ludo
                 }
             }
         }
-        void SpawnHistoryData_(List<List<transaction>> _data)
+        void SpawnTransactionRows(List<List<transaction>> _data)
         {
             Debug.Log("transaction lenth  =  "+ _data.Count);
             List<transaction> all_data  = new List<transaction>();
@@ -166,32 +166,32 @@ namespace Ludo
 
             for (int i = 0; i < all_data.Count; i++)
             {
-                transaction obj = all_data[i];
+                transaction entry = all_data[i];
                 GameObject go = Instantiate(historyElementPrefabs, historyContainer);
-                if (obj.isWin != null )
+                if (entry.isWin != null )
                 {
-                    if (obj.betvalue != 0)
+                    if (entry.betvalue != 0)
                     {
-                        Debug.Log("Win datat = " + JsonConvert.SerializeObject(obj));
-                        if (obj.isWin == "Loss")
+                        Debug.Log("Win datat = " + JsonConvert.SerializeObject(entry));
+                        if (entry.isWin == "Loss")
                         {
-                            go.transform.Find("Amount").GetComponent<Text>().text = "-"+obj.betvalue;
+                            go.transform.Find("Amount").GetComponent<Text>().text = "-"+entry.betvalue;
                             go.transform.Find("Amount").GetComponent<Text>().color = Color.red;
                             go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Game Lost";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                            go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                            go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                         }
                         else
                         {
-                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + obj.betvalue;
+                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + entry.betvalue;
                             go.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                             go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Game Win";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                            if (obj.created != default)
+                            if (entry.created != default)
                             {
-                                go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                                go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                             }
                         }
                     }
@@ -200,20 +200,20 @@ namespace Ludo
                         Destroy(go);
                     }
                 }
-                else if(obj.fromUserId != null )
+                else if(entry.fromUserId != null )
                 {
-                    if(obj.referalAmountBy == "SpinWheel")
+                    if(entry.referalAmountBy == "SpinWheel")
                     {
-                        if (obj.referalAmount != 0)
+                        if (entry.referalAmount != 0)
                         {
-                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + obj.referalAmount;
+                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + entry.referalAmount;
                             go.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                             go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Spin Wheel";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                            if (obj.created != default)
+                            if (entry.created != default)
                             {
-                                go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                                go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                             }
                             else
                             {
@@ -226,16 +226,16 @@ namespace Ludo
                             Destroy(go);
                         }
                     }
-                    else if(obj.referalAmountBy == "Signup")
+                    else if(entry.referalAmountBy == "Signup")
                     {
-                        go.transform.Find("Amount").GetComponent<Text>().text = "+" + obj.referalAmount;
+                        go.transform.Find("Amount").GetComponent<Text>().text = "+" + entry.referalAmount;
                         go.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                         go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                         go.transform.Find("Header_small").GetComponent<Text>().text = "Welcome bonus";
                         go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                        if (obj.created != default)
+                        if (entry.created != default)
                         {
-                            go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                            go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                         }
                         else
                         {
@@ -245,14 +245,14 @@ namespace Ludo
                     }
                     else
                     {
-                        go.transform.Find("Amount").GetComponent<Text>().text = "+" + obj.referalAmount;
+                        go.transform.Find("Amount").GetComponent<Text>().text = "+" + entry.referalAmount;
                         go.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                         go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                         go.transform.Find("Header_small").GetComponent<Text>().text = "Refer and earn";
                         go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                        if (obj.created != default)
+                        if (entry.created != default)
                         {
-                            go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                            go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                         }
                         else
                         {
@@ -261,18 +261,18 @@ namespace Ludo
                         }
                     }
                 }
-                else if( obj.paymentType != null)
+                else if( entry.paymentType != null)
                 {
-                    if(obj.type != "Withdraw")
+                    if(entry.type != "Withdraw")
                     {
-                        if(obj.status != "Pending" && obj.status != "Failed")
+                        if(entry.status != "Pending" && entry.status != "Failed")
                         {
-                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + obj.amount;
+                            go.transform.Find("Amount").GetComponent<Text>().text = "+" + entry.amount;
                             go.transform.Find("Amount").GetComponent<Text>().color = Color.green;
                             go.transform.Find("Header_").GetComponent<Text>().text = "Received from ";
                             go.transform.Find("Header_small").GetComponent<Text>().text = "Added by online payment";
                             go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("win");
-                            go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                            go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                         }   
                         else
                         {
@@ -281,22 +281,22 @@ namespace Ludo
                     }
                     else
                     {
-                        go.transform.Find("Amount").GetComponent<Text>().text = "-" + obj.amount;
+                        go.transform.Find("Amount").GetComponent<Text>().text = "-" + entry.amount;
                         go.transform.Find("Amount").GetComponent<Text>().color = Color.red;
                         go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                         go.transform.Find("Header_small").GetComponent<Text>().text = "Game Withdrawal";
                         go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                        go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                        go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
                     }
                 }
                 else
                 {
-                    go.transform.Find("Amount").GetComponent<Text>().text = "-" + obj.amount;
+                    go.transform.Find("Amount").GetComponent<Text>().text = "-" + entry.amount;
                     go.transform.Find("Amount").GetComponent<Text>().color = Color.red;
                     go.transform.Find("Header_").GetComponent<Text>().text = "Lost from ";
                     go.transform.Find("Header_small").GetComponent<Text>().text = "Game Withdrawal";
                     go.transform.Find("status").GetComponent<Image>().sprite = Resources.Load<Sprite>("lost");
-                    go.transform.Find("Date").GetComponent<Text>().text = (obj.created.Date == DateTime.Today) ? "Today" : obj.created.Day + " " + obj.created.Month + " " + obj.created.Year;
+                    go.transform.Find("Date").GetComponent<Text>().text = (entry.created.Date == DateTime.Today) ? "Today" : entry.created.Day + " " + entry.created.Month + " " + entry.created.Year;
 
 
 
