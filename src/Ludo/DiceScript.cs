@@ -93,7 +93,7 @@ public class DiceScript : MonoBehaviour
             if (dice.isActiveAndEnabled)
             {
                 dice.sprite = diceAnimationSprites[i];
-                yield return new WaitForSeconds(0.02f);
+                yield return new WaitForSeconds(GameConstant.DICE_ANIMATION_DELAY);
             }
         }
 
@@ -139,7 +139,7 @@ public class DiceScript : MonoBehaviour
             if (dice.isActiveAndEnabled)
             {
                 dice.sprite = diceAnimationSprites[i];
-                yield return new WaitForSeconds(0.02f);
+                yield return new WaitForSeconds(GameConstant.DICE_ANIMATION_DELAY);
             }
         }
 

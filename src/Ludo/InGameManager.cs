@@ -74,8 +74,8 @@ namespace Ludo
             for (int i = 0; i < tokenPos.playerTokenPosData.Length; i++)
             {
                 tokenPos.playerTokenPosData[i] = new PlayerTokenData();
-                tokenPos.playerTokenPosData[i].tokenPos = new TokenPosData[4];
-                for (int j = 0; j < 4; j++)
+                tokenPos.playerTokenPosData[i].tokenPos = new TokenPosData[GameConstant.TOTAL_TOKENS];
+                for (int j = 0; j < GameConstant.TOTAL_TOKENS; j++)
                 {
                     tokenPos.playerTokenPosData[i].tokenPos[j] = new TokenPosData();
                 }
@@ -453,7 +453,7 @@ namespace Ludo
 
         IEnumerator WaitAndAdjustTokens()
         {
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(GameConstant.POS_VALIDATE_DELAY);
             ManagePlayersOnSamePos();
         }
 
@@ -466,11 +466,11 @@ namespace Ludo
         {
             if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.COMPUTER || GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.LOCAL_PLAYER)
             {
-                yield return new WaitForSeconds(.5f);
+                yield return new WaitForSeconds(GameConstant.TURN_SWITCH_DELAY_OFFLINE);
             }
             else
             {
-                yield return new WaitForSeconds(0.1f);
+                yield return new WaitForSeconds(GameConstant.TURN_SWITCH_DELAY_ONLINE);
             }
 
             ResetAllPlayersTurn();
@@ -862,9 +862,9 @@ namespace Ludo
                     messagePopUp.transform.GetChild(0).GetComponent<Text>().text = desc;
                     messagePopUp.transform.localScale = Vector3.zero;
                     messagePopUp.SetActive(true);
-                    messagePopUp.transform.DOScale(popUpTransform, 0.4f);
-                    yield return new WaitForSeconds(3f);
-                    messagePopUp.transform.DOScale(Vector3.zero, 0.5f);
+                    messagePopUp.transform.DOScale(popUpTransform, GameConstant.IN_ANIMATION_TIME);
+                    yield return new WaitForSeconds(GameConstant.MESSAGE_POPUP_ACTIVE_DURATION);
+                    messagePopUp.transform.DOScale(Vector3.zero, GameConstant.OUT_ANIMATION_TIME);
                     yield return new WaitForSeconds(0.6f);
                     messagePopUp.SetActive(false);
                     messagePopUp.transform.localScale = popUpTransform;
@@ -881,9 +881,9 @@ namespace Ludo
                         messagePopUp.GetComponent<Image>().sprite = sprite;
                         messagePopUp.transform.position = playerScript.GetGiftPos();
                         messagePopUp.transform.localScale = Vector3.zero;
-                        messagePopUp.transform.DOScale(Vector3.one, 0.4f);
-                        messagePopUp.transform.DOMove(targetPos, 0.4f);
-                        yield return new WaitForSeconds(2f);
+                        messagePopUp.transform.DOScale(Vector3.one, GameConstant.IN_ANIMATION_TIME);
+                        messagePopUp.transform.DOMove(targetPos, GameConstant.IN_ANIMATION_TIME);
+                        yield return new WaitForSeconds(GameConstant.GIFT_ICON_ACTIVE_DURATION);
                         Destroy(messagePopUp);
                     }
                 }

@@ -201,9 +201,9 @@ namespace Ludo
 		    messagePopUp.transform.GetChild(0).GetComponent<Text>().text = desc;
 		    messagePopUp.transform.localScale = Vector3.zero;
 		    messagePopUp.SetActive(true);
-		    messagePopUp.transform.DOScale(size, .4f);
-		    yield return new WaitForSeconds(3);
-		    messagePopUp.transform.DOScale(Vector3.zero, .5f);
+		    messagePopUp.transform.DOScale(size, GameConstant.IN_ANIMATION_TIME);
+		    yield return new WaitForSeconds(GameConstant.MESSAGE_POPUP_ACTIVE_DURATION);
+		    messagePopUp.transform.DOScale(Vector3.zero, GameConstant.OUT_ANIMATION_TIME);
 		    yield return new WaitForSeconds(0.6f);
 		    messagePopUp.SetActive(false);
 		    messagePopUp.transform.localScale = size;
@@ -231,7 +231,7 @@ namespace Ludo
 
 	    private IEnumerator WaitAndToggleScreen(InGameScreens screenName, object[] otherParameters)
 	    {
-		    yield return new WaitForSeconds(0.2f);
+		    yield return new WaitForSeconds(GameConstant.NEXT_SCREEN_COME_DELAY);
 
 		    ShowScreen(screenName, otherParameters);
 	    }

@@ -44,14 +44,14 @@ namespace Ludo
                     }
                 }
             }
-            if (movableTokens.movableTokens[8].Count > 0)
+            if (movableTokens.movableTokens[(int)ActionStates.Move].Count > 0)
             {
-                TokenScript maxTokenScript = movableTokens.movableTokens[8][0];
-                for (int i = 1; i < movableTokens.movableTokens[8].Count; i++)
+                TokenScript maxTokenScript = movableTokens.movableTokens[(int)ActionStates.Move][0];
+                for (int i = 1; i < movableTokens.movableTokens[(int)ActionStates.Move].Count; i++)
                 {
-                    if (maxTokenScript.GetCurrentPos() < movableTokens.movableTokens[8][i].GetCurrentPos())
+                    if (maxTokenScript.GetCurrentPos() < movableTokens.movableTokens[(int)ActionStates.Move][i].GetCurrentPos())
                     {
-                        maxTokenScript = movableTokens.movableTokens[8][i];
+                        maxTokenScript = movableTokens.movableTokens[(int)ActionStates.Move][i];
                     }
                 }
 
@@ -113,11 +113,11 @@ namespace Ludo
                 }
                 else if (token.IsInHomeLane())
                 {
-                    if (token.GetCurrentPos() + diceNo <= 57) //To Check if move not go outside result
+                    if (token.GetCurrentPos() + diceNo <= TokenScript.END_POS) //To Check if move not go outside result
                     {
                         movableTokens.movableTokens[(int) ActionStates.Move].Add(token);
                        
-                        if (token.GetCurrentPos() + diceNo == 57)//goal
+                        if (token.GetCurrentPos() + diceNo == TokenScript.END_POS)//goal
                         {
                             movableTokens.movableTokens[(int) ActionStates.Goal].Add(token);
                         }
@@ -130,7 +130,7 @@ namespace Ludo
                     movableTokens.movableTokens[(int) ActionStates.Move].Add(token);
                     if (token.IsOnStopPoint(token.GetCurrentPos() + diceNo))//safe move
                     {
-                        if (57 - token.GetCurrentPos() < minimumGoalDistance) //if close to goal
+                        if (TokenScript.END_POS - token.GetCurrentPos() < minimumGoalDistance) //if close to goal
                         {
                             movableTokens.movableTokens[(int) ActionStates.SafeCounterKill].Add(token);
                         }
@@ -170,7 +170,7 @@ namespace Ludo
                                             distanceOpFromMyPlayerToken < minimumOpponentDistance)
                                         {
                                             movableTokens.movableTokens[(int) ActionStates.UnSafeMove].Add(token);
-                                            if (57 - token.GetCurrentPos() < minimumGoalDistance)
+                                            if (TokenScript.END_POS - token.GetCurrentPos() < minimumGoalDistance)
                                             {
                                                     movableTokens.movableTokens[(int) ActionStates.UnSafeCounterKillMove].Add(token);
                                             }
@@ -194,7 +194,7 @@ namespace Ludo
             {
                 int diff = toToken.GetGlobalPos() - fromToken.GetGlobalPos();
                 if (diff < 0)
-                    diff +=52;//lenth of player outer home lane
+                    diff +=GameConstant.TOTAL_GLOBAL_POS;//lenth of player outer home lane
                 return diff;
 
             }
@@ -282,7 +282,7 @@ namespace Ludo
                     if (token.IsInHomeLane())
                     {
                         winningProbabilityPoint += 5;
-                        if (token.GetCurrentPos() >= 57)
+                        if (token.GetCurrentPos() >= TokenScript.END_POS)
                         {
                             winningProbabilityPoint += 2;
                         }

@@ -85,8 +85,8 @@ namespace Ludo
             globalValue = globalValueToAssign;
             playerDetails = playerData;
 
-            tokens = new TokenScript[4];
-            for (int i = 0; i < 4; i++)
+            tokens = new TokenScript[GameConstant.TOTAL_TOKENS];
+            for (int i = 0; i < GameConstant.TOTAL_TOKENS; i++)
             {
                 tokens[i] = transform.Find("" + i).gameObject.GetComponent<TokenScript>();
                 tokens[i].Init(this, tokenSprite, i, tokenColorIndex);
@@ -202,7 +202,7 @@ namespace Ludo
             if (IsMe())
                 SoundManager.instance.PlaySound(Sounds.Turn);
             ToggleTurnGlowEffect(true);
-            turnRemainingTime = 20;
+            turnRemainingTime = GameConstant.USER_TURN_TIME;
             dice.ToggleDice(true, true);
             if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.COMPUTER)
             {
@@ -408,7 +408,7 @@ namespace Ludo
             int count = 0;
             for (int i = 0; i < tokens.Length; i++)
             {
-                if (tokens[i].GetCurrentPos() == 57)
+                if (tokens[i].GetCurrentPos() == TokenScript.END_POS)
                     count++;
             }
             if (count >= tokens.Length)
@@ -518,7 +518,7 @@ namespace Ludo
 
             for (int i = 0; i < tokens.Length; i++)
             {
-                if (57 - tokens[i].GetCurrentPos() > (int)diceNumber)
+                if (TokenScript.END_POS - tokens[i].GetCurrentPos() > (int)diceNumber)
                 {
                     return true;
                 }

@@ -538,7 +538,7 @@ namespace Ludo
         {
             if (GetSocketState() == SocketState.Connecting)
             {
-                Invoke(nameof(ReConnect), 3f);
+                Invoke(nameof(ReConnect), GameConstant.RECONNECT_DELAY);
             }
         }
         private void OnReconnect(Socket socket, Packet packet, params object[] args)
@@ -927,7 +927,7 @@ namespace Ludo
         {
             while (true)
             {
-                yield return new WaitForSeconds(2);
+                yield return new WaitForSeconds(GameConstant.NETWORK_CHECK_DELAY);
                 if (GetSocketState() != SocketState.Game_Running)
                 {
                     continue;

@@ -53,7 +53,7 @@ namespace Ludo
 
             initialPos = transform.position;
 
-            SetLayer(10);
+            SetLayer(GameConstant.TOKEN_DEFAULT_LAYER_INDEX);
             ToggleMovableToken(false);
         }
         #endregion
@@ -226,16 +226,16 @@ namespace Ludo
                     currentPos = i;
                     Vector3 positionToMove = wayPoints[i].pos;
                     
-                    transform.DOMove(positionToMove, 0.02f);
+                    transform.DOMove(positionToMove, GameConstant.TOKEN_BACKWARD_SPEED);
                     yield return new WaitForSeconds(0.03f);
                 }
             }
 
             if (isMovingTokenToHome)
             {
-                SetLayer(10);
+                SetLayer(GameConstant.TOKEN_DEFAULT_LAYER_INDEX);
                 currentPos = 0;
-                transform.DOMove(initialPos, 0.02f);
+                transform.DOMove(initialPos, GameConstant.TOKEN_BACKWARD_SPEED);
                 yield return new WaitForSeconds(0.02f);
                 ResetScale();
             }
@@ -306,9 +306,9 @@ namespace Ludo
             }
 
             int globalPos = currentPos + GetParentScript().GetGlobalValue();
-            if (globalPos > 52)
+            if (globalPos > GameConstant.TOTAL_GLOBAL_POS)
             {
-                globalPos = globalPos - 52;
+                globalPos = globalPos - GameConstant.TOTAL_GLOBAL_POS;
             }
 
             return globalPos;
@@ -406,12 +406,12 @@ namespace Ludo
 
         public void SetScale(float scale)
         {
-            transform.DOScale(scale, 0.2f).SetEase(Ease.OutBack);
+            transform.DOScale(scale, GameConstant.TOKEN_SCALE_SPEED).SetEase(Ease.OutBack);
         }
 
         public void ResetScale()
         {
-            transform.DOScale(1, 0.2f).SetEase(Ease.OutBack);
+            transform.DOScale(1, GameConstant.TOKEN_SCALE_SPEED).SetEase(Ease.OutBack);
         }
 
         bool isMovingToken, isMovingTokenToHome;
