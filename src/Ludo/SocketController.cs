@@ -128,15 +128,15 @@ namespace Ludo
             GlobalGameManager.instance.Request_show_window = false;
 
             Debug.Log("Get Pending matches emit start");
-            string packetDataAsStringq = "{\"userId\":\"" + GlobalGameManager.instance.GetPlayerPersonalDetails().userId + "\"}";
-            object jsonData = Json.Decode(packetDataAsStringq);
+            string packetDataAsString = "{\"userId\":\"" + GlobalGameManager.instance.GetPlayerPersonalDetails().userId + "\"}";
+            object jsonData = Json.Decode(packetDataAsString);
 
 
             SocketRequest socketRequest = new SocketRequest();
             socketRequest.emitEvent = "getPendingMatches";
             socketRequest.plainDataToBeSend = null;
             socketRequest.jsonDataToBeSend = jsonData;
-            socketRequest.requestDataStructure = packetDataAsStringq;
+            socketRequest.requestDataStructure = packetDataAsString;
 
             this.socketRequest.Add(socketRequest);
 
@@ -629,9 +629,6 @@ namespace Ludo
             object jsonData = Json.Decode(packetDataAsString);
 
 
-            SocketRequest request = new SocketRequest();
-
-
             socketManager.Socket.Emit("approveJoinRequest", jsonData);
         }
         public void connect_send_userid_emit ()
@@ -645,9 +642,6 @@ namespace Ludo
             Debug.Log("send SocketRequest to Join apporuble" );
             string packetDataAsString = LitJson.JsonMapper.ToJson(send_con_Data);
             object jsonData = Json.Decode(packetDataAsString);
-
-
-            SocketRequest request = new SocketRequest();
 
 
             socketManager.Socket.Emit("connnectsenduserid", jsonData);
@@ -684,9 +678,6 @@ namespace Ludo
             Debug.Log("send SocketRequest to Join apporuble" );
             string packetDataAsString = LitJson.JsonMapper.ToJson(sendjoinRequest_Data);
             object jsonData = Json.Decode(packetDataAsString);
-
-
-            SocketRequest request = new SocketRequest();
 
 
             socketManager.Socket.Emit("sendJoinRequest", jsonData);
