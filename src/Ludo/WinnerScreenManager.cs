@@ -162,76 +162,76 @@ namespace Ludo
             bool isplayerWin = false;
             for (int i = 0; i < matchData.winnersList.Count; i++)
             {
-                PlayerScript temp = InGameManager.instance.GetPlayerObject(matchData.winnersList[i]);
+                PlayerScript player = InGameManager.instance.GetPlayerObject(matchData.winnersList[i]);
                 // A player with no PlayerScript gets no row, but the crown index i still advances,
                 // so later winners keep their own rank sprites.
-                if (temp != null)
+                if (player != null)
                 {
-                    GameObject obj = SpawnElement();
-                    obj.transform.Find("Name").GetComponent<Text>().text = temp.GetPlayerData().userName;
-                    obj.transform.Find("Crwon").GetComponent<Image>().sprite = rankSprites[i];
+                    GameObject row = SpawnElement();
+                    row.transform.Find("Name").GetComponent<Text>().text = player.GetPlayerData().userName;
+                    row.transform.Find("Crwon").GetComponent<Image>().sprite = rankSprites[i];
                     // Only the first winner's row shows winnigAmount and keeps its background.
                     // Lower winners have the coin icon, the coin text and the background Image
                     // hidden.
                     if (i == 0)
                     {
-                        obj.transform.Find("Coins").GetComponent<Text>().text = GlobalGameManager.instance.GetMatchDetails().winnigAmount ?? "";
+                        row.transform.Find("Coins").GetComponent<Text>().text = GlobalGameManager.instance.GetMatchDetails().winnigAmount ?? "";
                         if (matchData.winnersList[i] == GlobalGameManager.instance.GetPlayerPersonalDetails().userId)
                         {
                             isplayerWin = true;
                             // The local player's photo comes from the shared userProfileSprite;
                             // other players' photos come from their PlayerScript.
-                            obj.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = GlobalGameManager.userProfileSprite;
+                            row.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = GlobalGameManager.userProfileSprite;
                         }
                         else
                         {
-                            obj.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = temp.GteProfileSprite();
+                            row.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = player.GteProfileSprite();
                         }
                     }
                     else
                     {
-                        obj.transform.Find("CoinIcon").gameObject.SetActive(false);
-                        obj.transform.Find("Coins").gameObject.SetActive(false);
-                        obj.GetComponent<Image>().enabled = false;
+                        row.transform.Find("CoinIcon").gameObject.SetActive(false);
+                        row.transform.Find("Coins").gameObject.SetActive(false);
+                        row.GetComponent<Image>().enabled = false;
                     }
                 }
             }
             int count = 0;
             for (int i = 0; i < matchData.playerDetails.Length; i++)
             {
-                // isNotWinner becomes true when the player is found in winnersList, so the block
+                // isInWinnersList becomes true when the player is found in winnersList, so the block
                 // below handles only players who are not listed.
-                bool isNotWinner = false;
+                bool isInWinnersList = false;
                 for (int j = 0; j < matchData.winnersList.Count; j++)
                 {
                     if (matchData.winnersList[j] == matchData.playerDetails[i].userId)
                     {
-                        isNotWinner = true;
+                        isInWinnersList = true;
                     }
                 }
-                if (!isNotWinner)
+                if (!isInWinnersList)
                 {
                     // count rises before the null check, so ranks continue after the winners even
                     // when a player object is missing. With 1 winner, the first unlisted player
                     // gets rankSprites[1] and the second gets rankSprites[2].
                     count++;
-                    PlayerScript temp = InGameManager.instance.GetPlayerObject(matchData.playerDetails[i].userId);
-                    if (temp != null)
+                    PlayerScript player = InGameManager.instance.GetPlayerObject(matchData.playerDetails[i].userId);
+                    if (player != null)
                     {
-                        GameObject obj = SpawnElement();
-                        obj.transform.Find("Name").GetComponent<Text>().text = temp.GetPlayerData().userName;
-                        obj.transform.Find("Crwon").GetComponent<Image>().sprite = rankSprites[matchData.winnersList.Count + count - 1];
-                        obj.transform.Find("Coins").GetComponent<Text>().text = "0";
+                        GameObject row = SpawnElement();
+                        row.transform.Find("Name").GetComponent<Text>().text = player.GetPlayerData().userName;
+                        row.transform.Find("Crwon").GetComponent<Image>().sprite = rankSprites[matchData.winnersList.Count + count - 1];
+                        row.transform.Find("Coins").GetComponent<Text>().text = "0";
                         if (matchData.playerDetails[i].userId == GlobalGameManager.instance.GetPlayerPersonalDetails().userId)
                         {
                             // isplayerWin is set here as well, so the result is true whenever the
                             // local player got a row in either loop.
                             isplayerWin = true;
-                            obj.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = GlobalGameManager.userProfileSprite;
+                            row.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = GlobalGameManager.userProfileSprite;
                         }
                         else
                         {
-                            obj.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = temp.GteProfileSprite();
+                            row.transform.Find("Profile/Mask/Photo").GetComponent<Image>().sprite = player.GteProfileSprite();
                         }
                     }
                 }

@@ -28,41 +28,41 @@ namespace Ludo
             SpawnHistoryData_(SocketController.instance.pendingprivatematchplayers);
         }
 
-        void SpawnHistoryData_(List<pending_private_room_data> _data)
+        void SpawnHistoryData_(List<pending_private_room_data> tables)
         {
             // Destroy only takes effect at the end of the frame, so walking the container's
             // children while destroying them skips none of them. The old rows stay in the
             // hierarchy for the rest of this frame.
-            foreach (Transform item in leadreBoardContainer)
+            foreach (Transform child in leadreBoardContainer)
             {
-                Destroy(item.gameObject);
+                Destroy(child.gameObject);
             }
-            for (int i = 0; i < _data.Count; i++)
+            for (int i = 0; i < tables.Count; i++)
             {
                 // A table gets one row per entry in players1, so a table with two listed players
                 // appears twice, and a table with an empty players1 shows nothing.
-                for (int j = 0; j < _data[i].players1.Count; j++)
+                for (int j = 0; j < tables[i].players1.Count; j++)
                 {
-                    var item = _data[i].players1[j];
-                    var obj = Instantiate(playerPrefab, leadreBoardContainer);
-                    obj.transform.Find("no").GetComponent<Text>().text = item.userName.ToString();
+                    var player = tables[i].players1[j];
+                    var row = Instantiate(playerPrefab, leadreBoardContainer);
+                    row.transform.Find("no").GetComponent<Text>().text = player.userName.ToString();
 
-                    obj.transform.Find("bootamt").GetComponent<Text>().text = _data[i].matchValue.ToString();
+                    row.transform.Find("bootamt").GetComponent<Text>().text = tables[i].matchValue.ToString();
 
                     // The shown prize is the total pot minus the admin commission percentage. With
                     // matchValue 10, matchPlayers 4 and adminCommision 10, the pot is 40 and the
                     // cut is 40*10/100 = 4, so the row shows 36.
-                    obj.transform.Find("winamt").GetComponent<Text>().text = (_data[i].matchValue * _data[i].matchPlayers - ((_data[i].matchValue * _data[i].matchPlayers) * _data[i].adminCommision) / 100).ToString();
-                    obj.transform.Find("players").GetComponent<Text>().text = _data[i].matchPlayers.ToString();
+                    row.transform.Find("winamt").GetComponent<Text>().text = (tables[i].matchValue * tables[i].matchPlayers - ((tables[i].matchValue * tables[i].matchPlayers) * tables[i].adminCommision) / 100).ToString();
+                    row.transform.Find("players").GetComponent<Text>().text = tables[i].matchPlayers.ToString();
                     // The table id is copied into a local because the lambda would otherwise
                     // capture the shared loop variable i and read its final value when clicked.
-                    // item is declared inside the loop, so each row's closure keeps its own
+                    // player is declared inside the loop, so each row's closure keeps its own
                     // player.
-                    var tblid = _data[i].tableId;
+                    var tableId = tables[i].tableId;
 
                     // The last argument, passed as reciver_socket_id, is the listed player's
                     // socketId, where the server delivers the request.
-                    obj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => send_request_btn(tblid, SocketController.instance.socket_id, GlobalGameManager.instance.GetPlayerPersonalDetails().userId, GlobalGameManager.instance.GetPlayerPersonalDetails().userName, item.socketId));
+                    row.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => send_request_btn(tableId, SocketController.instance.socket_id, GlobalGameManager.instance.GetPlayerPersonalDetails().userId, GlobalGameManager.instance.GetPlayerPersonalDetails().userName, player.socketId));
                 }
 
             }
