@@ -298,12 +298,12 @@ namespace Ludo
             int mainWayPointloopIndex = 13 * boardColorIndex;
             int wayPointIndex = 0;
 
-            int temp = mainWayPoints.childCount - 1;
+            int lastMainWayPointIndex = mainWayPoints.childCount - 1;
 
 
-            WayPoint[] tempWayPoints = new WayPoint[temp + childWayPoint[boardColorIndex].childCount];
+            WayPoint[] tempWayPoints = new WayPoint[lastMainWayPointIndex + childWayPoint[boardColorIndex].childCount];
 
-            while (wayPointIndex < temp)
+            while (wayPointIndex < lastMainWayPointIndex)
             {
                 WayPoint wayPoint = new WayPoint();
                 wayPoint.pos = mainWayPoints.GetChild(mainWayPointloopIndex).position;
@@ -314,7 +314,7 @@ namespace Ludo
                 mainWayPointloopIndex++;
 
 
-                if (mainWayPointloopIndex > temp)
+                if (mainWayPointloopIndex > lastMainWayPointIndex)
                 {
                     mainWayPointloopIndex = 0;
                 }
@@ -337,11 +337,11 @@ namespace Ludo
             int mainWayPointloopIndex = 13 * boardColorIndex;
             int wayPointIndex = 0;
 
-            int temp = mainWayPoints.childCount;
+            int mainWayPointCount = mainWayPoints.childCount;
 
-            WayPoint[] tempWayPoints = new WayPoint[temp];
+            WayPoint[] tempWayPoints = new WayPoint[mainWayPointCount];
 
-            while (wayPointIndex < temp)
+            while (wayPointIndex < mainWayPointCount)
             {
                 WayPoint wayPoint = new WayPoint();
                 wayPoint.pos = mainWayPoints.GetChild(mainWayPointloopIndex).position;
@@ -351,7 +351,7 @@ namespace Ludo
                 wayPointIndex++;
                 mainWayPointloopIndex++;
 
-                if (mainWayPointloopIndex >= temp)
+                if (mainWayPointloopIndex >= mainWayPointCount)
                 {
                     mainWayPointloopIndex = 0;
                 }
@@ -368,7 +368,7 @@ namespace Ludo
         private void AdjustBackground()
         {
             //First Adjust Ratio
-            float ratio = ((float)2f / 3f) * ((float)Screen.height / Screen.width);
+            float ratio = (2f / 3f) * ((float)Screen.height / Screen.width);
             background.transform.localScale *= ratio;
 
 
@@ -1138,10 +1138,10 @@ namespace Ludo
                 }
                 else
                 {
-                    PlayerScript playerScript2 = GetPlayerObject(data[0][i]["userId"].ToString());
-                    if (playerScript2 != null)
+                    PlayerScript leftPlayerScript = GetPlayerObject(data[0][i]["userId"].ToString());
+                    if (leftPlayerScript != null)
                     {
-                        playerScript2.OnPlayerLeft();
+                        leftPlayerScript.OnPlayerLeft();
                     }
                 }
             }

@@ -394,11 +394,11 @@ namespace Ludo
 
 	    public bool IsScreenActive(InGameScreens screenName)
 	    {
-		    int layerCount = (int) GetScreenLayer(screenName);
+		    int layerIndex = (int) GetScreenLayer(screenName);
 
-		    for (int index = 0; index < screenLayers[layerCount].childCount; index++)
+		    for (int index = 0; index < screenLayers[layerIndex].childCount; index++)
 		    {
-			    if ((InGameScreens) screenLayers[layerCount].GetChild(index).GetComponent<ScreenScript>()
+			    if ((InGameScreens) screenLayers[layerIndex].GetChild(index).GetComponent<ScreenScript>()
 				    .GetScreenType() == screenName)
 			    {
 				    return true;

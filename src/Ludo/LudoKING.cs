@@ -34,7 +34,7 @@ namespace Ludo
             {
                 if(movableTokens.movableTokens[i].Count > 0)
                 {
-                    float probability = ((float)actionParameters.actions[i,0] / (float)actionParameters.actions[i,1])*100f;
+                    float probability = ((float)actionParameters.actions[i,0] / actionParameters.actions[i,1])*100f;
 
                     int percentile = Random.Range(0, 100);
 

@@ -16,7 +16,7 @@ namespace Ludo
         MatchDetails matchDetails;
         double commission = 0.1f;
         List<RoomData> roomsList = new List<RoomData>();
-        bool myjoinmetchfrommenurequest = false;
+        bool isJoinFromMenuRequest = false;
        
         private void Awake()
         {
@@ -31,7 +31,7 @@ namespace Ludo
                 InGameUiManager.instance.ShowScreen(InGameScreens.LoadingScreen);
                 SocketController.instance.GetRoomDetails(GlobalGameManager.instance.rejoinroomtable_id);
                 GlobalGameManager.instance.join_create_match_menu = false;
-                myjoinmetchfrommenurequest = true;
+                isJoinFromMenuRequest = true;
             }
 
 
@@ -185,7 +185,7 @@ namespace Ludo
                     }
                 case "submit_room_code":
                     {
-                        string roomId = screens[1].transform.Find("RoomCode").GetComponent<InputField>().text;
+                        string roomId = screens[(int)PlayWithFriendsScreens.JoinRoom].transform.Find("RoomCode").GetComponent<InputField>().text;
                         if (roomId.Length > 0)
                         {
                             roomCode = roomId;
@@ -354,21 +354,21 @@ namespace Ludo
                                     roomData.roomName = response["result"][i]["roomTitle"].ToString();
                                     roomData.entryAmount = double.Parse(response["result"][i]["entryFee"].ToString(), CultureInfo.InvariantCulture);
                                     roomData.commission = double.Parse(response["result"][i]["commision"].ToString(), CultureInfo.InvariantCulture);
-                                    double tempWinning = roomData.entryAmount * matchDetails.numberOfPlayers;
-                                    roomData.winningAmount = tempWinning - ((tempWinning) * roomData.commission/100);
+                                    double totalEntryAmount = roomData.entryAmount * matchDetails.numberOfPlayers;
+                                    roomData.winningAmount = totalEntryAmount - ((totalEntryAmount) * roomData.commission/100);
                                     this.roomsList.Add(roomData);
                                 }
                             }
                             if (!GlobalGameManager.instance.Request_show_window)
                             {
-                                Debug.Log("create match menu from request= "+ myjoinmetchfrommenurequest);
-                                if (!myjoinmetchfrommenurequest)
+                                Debug.Log("create match menu from request= "+ isJoinFromMenuRequest);
+                                if (!isJoinFromMenuRequest)
                                 {
                                     InGameUiManager.instance.DestroyOldScreen(InGameScreens.LoadingScreen);
                                 }
                                 else
                                 {
-                                    myjoinmetchfrommenurequest = false;
+                                    isJoinFromMenuRequest = false;
                                 }
                                 Debug.Log("Show join room screen by condition = "+ GlobalGameManager.instance.Request_show_window);
                                 ShowScreen(PlayWithFriendsScreens.JoinRoom);

@@ -352,10 +352,10 @@ namespace Ludo
         {
             if (roomsList[matchDetails.numberOfPlayers - 2].Count > currentRoomIndex)
             {
-                double noOfPlayers = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount *
-                    (double) matchDetails.numberOfPlayers;
+                double totalEntryAmount = roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].entryAmount *
+                    matchDetails.numberOfPlayers;
 
-                roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].winningAmount = noOfPlayers - noOfPlayers *
+                roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].winningAmount = totalEntryAmount - totalEntryAmount *
                     (roomsList[matchDetails.numberOfPlayers - 2][currentRoomIndex].commission / 100f);
 
 
@@ -563,9 +563,9 @@ namespace Ludo
                     {
                         roomData.commission = double.Parse(data["result"][i]["commision"].ToString(), CultureInfo.InvariantCulture);
                     }
-                    double noOfPlayers = roomData.entryAmount * (double) matchDetails.numberOfPlayers;
+                    double totalEntryAmount = roomData.entryAmount * matchDetails.numberOfPlayers;
 
-                    roomData.winningAmount = noOfPlayers - noOfPlayers * (roomData.commission / 100f);
+                    roomData.winningAmount = totalEntryAmount - totalEntryAmount * (roomData.commission / 100f);
                     int playerIndex = int.Parse(data["result"][i]["players"].ToString());
                     roomsList[playerIndex - 2].Add(roomData);
                 }

@@ -374,9 +374,9 @@ namespace Ludo
         public void SetLayer(int layerIndex)
         {
             tokenSprite.sortingOrder = layerIndex;
-            var number = PlayerPrefs.GetInt("tokennumber");
+            var tokenNumber = PlayerPrefs.GetInt("tokennumber");
 
-            if(number==2){
+            if(tokenNumber==2){
                 
                 activeTokenEffectSprite.transform.GetChild(0).transform.GetComponent<SpriteRenderer>().sortingOrder = layerIndex+1;
             }else{
