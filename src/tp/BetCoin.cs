@@ -64,9 +64,9 @@ namespace tp
 
             Debug.LogError("responce boot list = " + www.downloadHandler.text);
 
-            DataManager.Instance.boolresponce_ = www.downloadHandler.text;
+            DataManager.Instance.bootsResponse = www.downloadHandler.text;
 
-            set_bets( DataManager.Instance.boolresponce_);
+            set_bets( DataManager.Instance.bootsResponse);
 
         }
 
@@ -74,7 +74,7 @@ namespace tp
         void Start()
         {
          
-            Debug.LogError("settiong bets "+DataManager.Instance.boolresponce_);
+            Debug.LogError("settiong bets "+DataManager.Instance.bootsResponse);
 
         }
 

@@ -281,10 +281,10 @@ namespace tp {
                 // JsonUtility fills RegisterData by matching field names and leaves unmatched
                 // fields at their defaults; a reply with success false only prints a message and
                 // changes nothing.
-                RegisterData _md = JsonUtility.FromJson<RegisterData>(www.downloadHandler.text);
-                if (_md.success == true)
+                RegisterData response = JsonUtility.FromJson<RegisterData>(www.downloadHandler.text);
+                if (response.success == true)
                 {
-                    registerData = _md;
+                    registerData = response;
                     userName = registerData.data.name;
                     avtarId = registerData.data.avtarId;
                     userId = registerData.data._id;
@@ -316,7 +316,7 @@ namespace tp {
             public bool isHaveCard;
         }
         internal int playerNo;
-        internal string boolresponce_;
+        internal string bootsResponse;
         public List<playerData> playerdata;
         /// <summary>
         /// Expects an object keyed by user id, where each value holds name, avtarId, roomId, seatNo
@@ -339,28 +339,28 @@ namespace tp {
                 // ToString on a JSON string keeps its surrounding quotes, so each value is trimmed
                 // of them; a key written as "abc" becomes abc, which is stored as the player's
                 // userId.
-                string k = data.keys[i].ToString().Trim('"');
-                string name = data.GetField(k).GetField("name").ToString().Trim('"');
-                string avatarId = data.GetField(k).GetField("avtarId").ToString().Trim('"');
-                string roomId = data.GetField(k).GetField("roomId").ToString().Trim('"');
+                string playerUserId = data.keys[i].ToString().Trim('"');
+                string name = data.GetField(playerUserId).GetField("name").ToString().Trim('"');
+                string avatarId = data.GetField(playerUserId).GetField("avtarId").ToString().Trim('"');
+                string roomId = data.GetField(playerUserId).GetField("roomId").ToString().Trim('"');
                 this.roomId = roomId;
                 int seatNo;
                 // int.Parse throws on a non-numeric value, which stops the loop and leaves
                 // playerdata holding only the players read so far; a seatNo sent as 3 or "3" both
                 // end up as 3.
-                seatNo = int.Parse(data.GetField(k).GetField("seatNo").ToString().Trim('"'));
+                seatNo = int.Parse(data.GetField(playerUserId).GetField("seatNo").ToString().Trim('"'));
 
                 // Indexing with i finds the entry just added because the list was cleared and
                 // exactly one entry is added per key.
                 playerdata.Add(new playerData());
                 playerdata[i].avatarId = avatarId;
                 playerdata[i].name = name;
-                playerdata[i].userId = k;
+                playerdata[i].userId = playerUserId;
                 playerdata[i].roomId = roomId;
                 playerdata[i].seatNo = seatNo;
                 // The field test counts as true when the player's entry has a cards field and
                 // false when it has none.
-                if (data.GetField(k).GetField("cards"))
+                if (data.GetField(playerUserId).GetField("cards"))
                 {
                     print("cards field");
                     playerdata[i].isHaveCard = true;
@@ -392,10 +392,10 @@ namespace tp {
         /// </summary>
         public void OnDisconnectUserAgain(string data)
         {
-            string m = data;
+            string leavingUserId = data;
             for (int i = 0; i < playerdata.Count; i++)
             {
-                if (playerdata[i].userId == m)
+                if (playerdata[i].userId == leavingUserId)
                 {
                     Debug.Log("[[[[[[[[[[[[[[[[[[[[[[[[[[[ Player Prefab Cleared");
 
@@ -405,7 +405,7 @@ namespace tp {
                     // card objects deactivated and the card-number lists cleared.
                     for (int j = 0; j < GameManage.Instance.AllUsers.Count; j++)
                     {
-                        if (GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId == m)
+                        if (GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId == leavingUserId)
                         {
                             GameManage.Instance.AllUsers[j].SetActive(false);
                             GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId = "";
@@ -453,8 +453,8 @@ namespace tp {
             // target without clearing it first.
             for (int i = 0; i < GameManage.Instance.AllUsers.Count; i++)
             {
-                GameObject x = GameManage.Instance.AllUsers[i];
-                GameManage.Instance.target.Add(x.GetComponent<PlayerDataList>().toTarget);
+                GameObject seat = GameManage.Instance.AllUsers[i];
+                GameManage.Instance.target.Add(seat.GetComponent<PlayerDataList>().toTarget);
             }
         }
 
@@ -465,14 +465,14 @@ namespace tp {
         /// </summary>
         public void OnDisconnectUser(JSONObject data)
         {
-            string m = data.GetField("data").ToString().Trim('"');
-            PlayerPrefs.SetString("DisconnectUserPending", m);
+            string leavingUserId = data.GetField("data").ToString().Trim('"');
+            PlayerPrefs.SetString("DisconnectUserPending", leavingUserId);
             Debug.Log("[[[[[[[[[[[[[[[[[[[[[[[[[[[ Player Prefab Added" + PlayerPrefs.GetString("DisconnectUserPending"));
 
 
             for (int i = 0; i < playerdata.Count; i++)
             {
-                if (playerdata[i].userId == m)
+                if (playerdata[i].userId == leavingUserId)
                 {
                     for (int j = 0; j < GameManage.Instance.AllUsers.Count; j++)
                     {
@@ -480,7 +480,7 @@ namespace tp {
                         // The seat reset here is the same as in OnDisconnectUserAgain, so a new
                         // PlayerDataList field that must be cleared on disconnect needs to be
                         // added in both handlers.
-                        if (GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId == m)
+                        if (GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId == leavingUserId)
                         {
                             GameManage.Instance.AllUsers[j].SetActive(false);
                             GameManage.Instance.AllUsers[j].GetComponent<PlayerDataList>().userId = "";
@@ -522,8 +522,8 @@ namespace tp {
             // target rather than rebuilding it.
             for (int i = 0; i < GameManage.Instance.AllUsers.Count; i++)
             {
-                GameObject x = GameManage.Instance.AllUsers[i];
-                GameManage.Instance.target.Add(x.GetComponent<PlayerDataList>().toTarget);
+                GameObject seat = GameManage.Instance.AllUsers[i];
+                GameManage.Instance.target.Add(seat.GetComponent<PlayerDataList>().toTarget);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace tp
 
         private void Awake()
         {
-            set_bets(DataManager.Instance.boolresponce_);
+            set_bets(DataManager.Instance.bootsResponse);
         }
 
         public void set_bets(string data)
