@@ -30,11 +30,11 @@ namespace tp
                 chalLimit = new List<float>();
                 for (int i = 0; i < res.result.Count; i++)
                 {
-                    BetCoin.boot_data boot_ = res.result[i];
-                    bet.Add((float)boot_.bm_amount);
-                    chalLimit.Add((float)boot_.bm_maxchal);
-                    entryFee.Add((float)(boot_.bm_amount * 10));
-                    potlimit.Add((float)boot_.bm_maxpot);
+                    BetCoin.boot_data boot = res.result[i];
+                    bet.Add(boot.bm_amount);
+                    chalLimit.Add(boot.bm_maxchal);
+                    entryFee.Add(boot.bm_amount * 10);
+                    potlimit.Add(boot.bm_maxpot);
                 }
             }
         }
