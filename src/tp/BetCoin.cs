@@ -87,24 +87,24 @@ namespace tp
 
         
 
-            int gmtype_ = 0;
+            int bootGameType = 0;
 
        
 
             if (GlobalGameManager.instance.Teenpatti_GameType == Teenpatti_Games.AK47)
             {
-                gmtype_ = 2;
+                bootGameType = 2;
             }
             else if (GlobalGameManager.instance.Teenpatti_GameType == Teenpatti_Games.Muflish)
             {
-                gmtype_ = 3;
+                bootGameType = 3;
             }
             else if (GlobalGameManager.instance.Teenpatti_GameType == Teenpatti_Games.NormalTeenpatti)
             {
-                gmtype_ = 1;
+                bootGameType = 1;
             }else if(GlobalGameManager.instance.Teenpatti_GameType == Teenpatti_Games.Joker)
             {
-                gmtype_ = 4;
+                bootGameType = 4;
             }
 
             var result = JsonConvert.DeserializeObject<responcebets>(data);
@@ -134,7 +134,7 @@ namespace tp
                 {
                    
 
-                    if (boot_details.bm_gametype == gmtype_)
+                    if (boot_details.bm_gametype == bootGameType)
                     {
 
                         GameObject boot_object = Instantiate(Header_bet, Context);
@@ -160,11 +160,11 @@ namespace tp
 
 
 
-                            int x = index;
+                            int bootIndex = index;
                             int id = boot_details.bm_id;
                         
 
-                            boot_object.transform.Find("play_now_btn").GetComponent<Button>().onClick.AddListener(() => { start_game(x, id); });
+                            boot_object.transform.Find("play_now_btn").GetComponent<Button>().onClick.AddListener(() => { start_game(bootIndex, id); });
 
                         }
                         else 
