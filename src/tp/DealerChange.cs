@@ -14,14 +14,14 @@ namespace tp
         public GameObject mainpanel;
         public GameObject setgirlPanel;
         public GameObject errorPanel;
-        int sele;
+        int selectedGirl;
         public Animator anim;
         public void SetGirlButton(int i)
         {
             if (i == 1)
                 setgirlPanel.SetActive(false);
 
-            if (@i == 2)
+            if (i == 2)
             {
 
                 if (DataManager.Instance.amount - 10 >= GameManage.Instance.EntryFee() && DataManager.Instance.amount > 1)
@@ -29,14 +29,14 @@ namespace tp
                     setgirlPanel.SetActive(false);
                     FindObjectOfType<TableScreenManager>().girlShopCanvas.SetActive(false);
                     mainpanel.SetActive(false);
-                    buttonImage.sprite = dealerGirls[sele];
-                    print(sele);
+                    buttonImage.sprite = dealerGirls[selectedGirl];
+                    print(selectedGirl);
                     DataManager.Instance.amount -= 10;
                     GameManage.Instance.AllUsers[0].GetComponent<PlayerDataList>().AmountTxt.text = DataManager.Instance.amount.ToString();
                     JSONObject jsonvals = new JSONObject();
                     jsonvals.AddField("userId", DataManager.Instance.userId);
                     jsonvals.AddField("amount", 10);
-                    jsonvals.AddField("ladies", girlnames[sele]);
+                    jsonvals.AddField("ladies", girlnames[selectedGirl]);
                     TestSocketIO.Instance.SendData("ladies", jsonvals, "");
                 }
                 else
@@ -56,10 +56,10 @@ namespace tp
         public string[] girlnames = { "Deise", "Tansy", "Tulip", "Rose", "Liea", "Marigold", "Lotus", "Lily", "Iris" };
         public void ChangeDealerOnClick(int i)
         {
-            sele = i;
+            selectedGirl = i;
 
             setgirlPanel.SetActive(true);
-            setWinGirl.sprite = dealerGirls[sele];
+            setWinGirl.sprite = dealerGirls[selectedGirl];
 
         }
     }
