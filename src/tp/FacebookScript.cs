@@ -96,9 +96,8 @@ namespace tp
         private void CreateFriend(string name, string id)
         {
 
-            GameObject listItem = Instantiate(Friend) as GameObject;
-            Transform t = ListContainer.transform;
-            listItem.transform.SetParent(t);
+            GameObject listItem = Instantiate(Friend);
+            listItem.transform.SetParent(ListContainer.transform);
             if (activeUsers.Contains(id))
             {
                 listItem.transform.Find("OnlineStatus").Find("Green").GetComponentInChildren<Image>().color = new Color(0, 1, 0, 1);
