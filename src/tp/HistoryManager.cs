@@ -142,33 +142,33 @@ namespace tp
                 print("succ==" + getData.GetField("success"));
                 if (getData.GetField("success").b)
                 {
-                    var getData2 = new JSONObject(getData.GetField("data").ToString());
-                    if (getData2.Count == 0)
+                    var entries = new JSONObject(getData.GetField("data").ToString());
+                    if (entries.Count == 0)
                     {
                         Nodatadepositetxt.SetActive(true);
                     }
                     else
                     {
                         Nodatadepositetxt.SetActive(false);
-                        for (int i = 0; i < getData2.Count; i++)
+                        for (int i = 0; i < entries.Count; i++)
                         {
-                            GameObject k = Instantiate(depositePrefab);
-                            k.transform.SetParent(depositeContent);
-                            k.transform.localScale = new Vector3(1, 1, 1);
-                            string dt = getData2[i].GetField("createdAt").ToString().Substring(0, 11).Trim('"');
-                            k.transform.GetChild(1).GetComponent<Text>().text = dt + "";
-                            k.transform.GetChild(3).GetComponent<Text>().text = getData2[i].GetField("orderId").ToString().Trim('"');
-                            k.transform.GetChild(5).GetComponent<Text>().text = getData2[i].GetField("amount").ToString().Trim('"');
-                            if (getData2[i].GetField("status").ToString().Trim('"').Contains("pending"))
+                            GameObject row = Instantiate(depositePrefab);
+                            row.transform.SetParent(depositeContent);
+                            row.transform.localScale = new Vector3(1, 1, 1);
+                            string dt = entries[i].GetField("createdAt").ToString().Substring(0, 11).Trim('"');
+                            row.transform.GetChild(1).GetComponent<Text>().text = dt + "";
+                            row.transform.GetChild(3).GetComponent<Text>().text = entries[i].GetField("orderId").ToString().Trim('"');
+                            row.transform.GetChild(5).GetComponent<Text>().text = entries[i].GetField("amount").ToString().Trim('"');
+                            if (entries[i].GetField("status").ToString().Trim('"').Contains("pending"))
                             {
-                                k.transform.GetChild(7).GetComponent<Text>().color = Color.red;
-                                k.transform.GetChild(7).GetComponent<Text>().text = getData2[i].GetField("status").ToString().Trim('"');
+                                row.transform.GetChild(7).GetComponent<Text>().color = Color.red;
+                                row.transform.GetChild(7).GetComponent<Text>().text = entries[i].GetField("status").ToString().Trim('"');
                             }
                             else
                             {
-                                k.transform.GetChild(7).GetComponent<Text>().text = getData2[i].GetField("status").ToString().Trim('"');
+                                row.transform.GetChild(7).GetComponent<Text>().text = entries[i].GetField("status").ToString().Trim('"');
                             }
-                            gamelist.Add(k);
+                            gamelist.Add(row);
                         }
                     }
                 }
@@ -206,37 +206,37 @@ namespace tp
                 print("succ==" + getData.GetField("success"));
                 if (getData.GetField("success").b)
                 {
-                    var getData2 = new JSONObject(getData.GetField("data").ToString());
-                    if (getData2.Count == 0)
+                    var entries = new JSONObject(getData.GetField("data").ToString());
+                    if (entries.Count == 0)
                     {
                         Nodatawithtxt.SetActive(true);
                     }
                     else
                     {
                         Nodatawithtxt.SetActive(false);
-                        for (int i = 0; i < getData2.Count; i++)
+                        for (int i = 0; i < entries.Count; i++)
                         {
-                            GameObject k = Instantiate(withdrawPrefab);
-                            k.transform.SetParent(withdrawcontent);
-                            k.transform.localScale = new Vector3(1, 1, 1);
-                            string dt = getData2[i].GetField("createdAt").ToString().Substring(0, 11).Trim('"');
-                            k.transform.GetChild(1).GetComponent<Text>().text = dt + "";
-                            k.transform.GetChild(5).GetComponent<Text>().text = getData2[i].GetField("amount").ToString().Trim('"');
-                            if (getData2[i].GetField("status").ToString().Trim('"').Contains("pending"))
+                            GameObject row = Instantiate(withdrawPrefab);
+                            row.transform.SetParent(withdrawcontent);
+                            row.transform.localScale = new Vector3(1, 1, 1);
+                            string dt = entries[i].GetField("createdAt").ToString().Substring(0, 11).Trim('"');
+                            row.transform.GetChild(1).GetComponent<Text>().text = dt + "";
+                            row.transform.GetChild(5).GetComponent<Text>().text = entries[i].GetField("amount").ToString().Trim('"');
+                            if (entries[i].GetField("status").ToString().Trim('"').Contains("pending"))
                             {
-                                k.transform.GetChild(7).GetComponent<Text>().color = Color.yellow;
-                                k.transform.GetChild(7).GetComponent<Text>().text = getData2[i].GetField("status").ToString().Trim('"');
+                                row.transform.GetChild(7).GetComponent<Text>().color = Color.yellow;
+                                row.transform.GetChild(7).GetComponent<Text>().text = entries[i].GetField("status").ToString().Trim('"');
                             }
-                            else if(getData2[i].GetField("status").ToString().Trim('"').Contains("cancel"))
+                            else if(entries[i].GetField("status").ToString().Trim('"').Contains("cancel"))
                             {
-                                k.transform.GetChild(7).GetComponent<Text>().color = Color.red;
-                                k.transform.GetChild(7).GetComponent<Text>().text = getData2[i].GetField("status").ToString().Trim('"');
+                                row.transform.GetChild(7).GetComponent<Text>().color = Color.red;
+                                row.transform.GetChild(7).GetComponent<Text>().text = entries[i].GetField("status").ToString().Trim('"');
                             }
                             else
                             {
-                                k.transform.GetChild(7).GetComponent<Text>().text = getData2[i].GetField("status").ToString().Trim('"');
+                                row.transform.GetChild(7).GetComponent<Text>().text = entries[i].GetField("status").ToString().Trim('"');
                             }
-                            gamelist.Add(k);
+                            gamelist.Add(row);
                         }
                     }
                 }
