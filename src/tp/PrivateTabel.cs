@@ -40,9 +40,9 @@ namespace tp
             var users = new JSONObject(liveRooms.GetField("users").ToString());
             string userId = users.keys[0].ToString().Trim(new char[] { '\"' });
             PlayerPrefs.SetString("myuid", userId);
-            var uuu = users.GetField(userId).GetField("roomId").ToString().Trim(new char[] { '\"' });
-            print(uuu);
-            DataManager.Instance.roomId = uuu;
+            var roomId = users.GetField(userId).GetField("roomId").ToString().Trim(new char[] { '\"' });
+            print(roomId);
+            DataManager.Instance.roomId = roomId;
             Debug.Log("Everything Working Fine");
 
 
@@ -53,27 +53,26 @@ namespace tp
 
         public void OnInvitePress(string id)
         {
-            JSONObject obj = new JSONObject();
-            obj.AddField("name", DataManager.Instance.userName);
-            obj.AddField("roomId", code);
-            obj.AddField("roomPrice",float.Parse(roompricetxt.text));
-            obj.AddField("facebookId", id);
-            TestSocketIO.Instance.SendData("invitePrivateTable", obj,"");
+            JSONObject invite = new JSONObject();
+            invite.AddField("name", DataManager.Instance.userName);
+            invite.AddField("roomId", code);
+            invite.AddField("roomPrice",float.Parse(roompricetxt.text));
+            invite.AddField("facebookId", id);
+            TestSocketIO.Instance.SendData("invitePrivateTable", invite,"");
         }
 
-        public void OnPrivateTableJoin(JSONObject dataaa)
+        public void OnPrivateTableJoin(JSONObject data)
         {
             HomeScreenManager.instance.loadingpanel.SetActive(false);
-            var liveRoom = new JSONObject(dataaa.GetField("users").ToString());
+            var liveRoom = new JSONObject(data.GetField("users").ToString());
             var roomCode = liveRoom.GetField("code");
-            var c = roomCode.ToString().Trim(new char[] { '\"' });
-            roomCode_txt.text = c;
-            var dotUserId = dataaa.GetField("userId");
+            roomCode_txt.text = roomCode.ToString().Trim(new char[] { '\"' });
+            var dotUserId = data.GetField("userId");
             var hostId = dotUserId.ToString().Trim(new char[] { '\"' });
             var users = new JSONObject(liveRoom.GetField("users").ToString());
             Create_Room_win.SetActive(true);
             playbtn.SetActive(hostId == DataManager.Instance.userId);
-            bool flag = false;
+            bool meSeated = false;
             for (int i = 0; i < playerName.Length; i++)
             {
                 playerSprites[i].GetComponent<Image>().sprite = null;
@@ -88,18 +87,18 @@ namespace tp
                     playbtn.SetActive(false);
                 }
                 string name = users.GetField(userId).GetField("name").ToString().Trim(new char[] { '\"' }); ;
-                var f = users.GetField(userId).GetField("avtarId").ToString().Trim(new char[] { '\"' });
-                var avtarId = Convert.ToInt32(f);
+                var avtarIdText = users.GetField(userId).GetField("avtarId").ToString().Trim(new char[] { '\"' });
+                var avtarId = Convert.ToInt32(avtarIdText);
                 var rId = users.GetField(userId).GetField("roomId").ToString().Trim(new char[] { '\"' });
                 DataManager.Instance.roomId = rId;
 
                 if (userId == DataManager.Instance.userId)
                 {
-                    flag = true;
+                    meSeated = true;
                     playerSprites[0].GetComponent<Image>().sprite = HomeScreenManager.instance.avtarSprite[avtarId - 1];
                     playerName[0].GetComponent<Text>().text = name;
                 }
-                else if (flag)
+                else if (meSeated)
                 {
                     playerSprites[i].GetComponent<Image>().sprite = HomeScreenManager.instance.avtarSprite[avtarId - 1];
                     playerName[i].GetComponent<Text>().text = name;
@@ -123,10 +122,10 @@ namespace tp
                     {
                         print("hii");
                         HomeScreenManager.instance.loadingpanel.SetActive(true);
-                        JSONObject obj = new JSONObject();
-                        obj.AddField("token", "Bearer " + DataManager.Instance.token);
-                        obj.AddField("roomPrice", float.Parse(roompricetxt.text));
-                        TestSocketIO.Instance.SendData("inviteFriend", obj,"");
+                        JSONObject createRoom = new JSONObject();
+                        createRoom.AddField("token", "Bearer " + DataManager.Instance.token);
+                        createRoom.AddField("roomPrice", float.Parse(roompricetxt.text));
+                        TestSocketIO.Instance.SendData("inviteFriend", createRoom,"");
                     }
                     else
                     {
@@ -139,10 +138,10 @@ namespace tp
 
                 case 2:
                     Create_Room_win.SetActive(false);
-                    JSONObject obj1 = new JSONObject();
-                    obj1.AddField("userId", DataManager.Instance.userId);
-                    obj1.AddField("roomId", DataManager.Instance.roomId);
-                    TestSocketIO.Instance.SendData("leaveRoom", obj1,"1234");
+                    JSONObject leave = new JSONObject();
+                    leave.AddField("userId", DataManager.Instance.userId);
+                    leave.AddField("roomId", DataManager.Instance.roomId);
+                    TestSocketIO.Instance.SendData("leaveRoom", leave,"1234");
                     break;
 
                 case 3:
@@ -155,10 +154,10 @@ namespace tp
 
                 case 5:
                     HomeScreenManager.instance.loadingpanel.SetActive(true);
-                    JSONObject obj2 = new JSONObject();
-                    obj2.AddField("token", DataManager.Instance.token );
-                    obj2.AddField("roomId",DataManager.Instance.roomId );
-                    TestSocketIO.Instance.SendData("playPrivateTable", obj2,"");
+                    JSONObject play = new JSONObject();
+                    play.AddField("token", DataManager.Instance.token );
+                    play.AddField("roomId",DataManager.Instance.roomId );
+                    TestSocketIO.Instance.SendData("playPrivateTable", play,"");
                     break;
             }
             if (i == 6)
@@ -171,10 +170,10 @@ namespace tp
                 if(roomCode_Input.text!="")
                 {
                     HomeScreenManager.instance.loadingpanel.SetActive(true);
-                    JSONObject obj1 = new JSONObject();
-                    obj1.AddField("token", "Bearer " + DataManager.Instance.token);
-                    obj1.AddField("code", roomCode_Input.text);
-                    TestSocketIO.Instance.SendData("joinFriend", obj1,"");
+                    JSONObject join = new JSONObject();
+                    join.AddField("token", "Bearer " + DataManager.Instance.token);
+                    join.AddField("code", roomCode_Input.text);
+                    TestSocketIO.Instance.SendData("joinFriend", join,"");
                 }
                 else
                 {
@@ -183,10 +182,10 @@ namespace tp
                 }
             }
         }
-        public void showErr(string v)
+        public void showErr(string message)
         {
             HomeScreenManager.instance.loadingpanel.SetActive(false);
-            errorTxt.text = v ;
+            errorTxt.text = message ;
             ErrorMsgBox.SetActive(true);
         }
         void ShareText()
