@@ -11,7 +11,7 @@ namespace tp
         public Button[] btn;
         public Sprite[]  emoji;
         public Sprite  gift;
-        int k;
+        int giftButtonIndex;
 
         public static SendGift instance;
 
@@ -24,7 +24,7 @@ namespace tp
             if (i == 1 || i == 2 ||   i == 3 ||   i == 4  ||  i == 5 )
             {
                 
-                k = i-1;
+                giftButtonIndex = i-1;
 
                
                     GiftWin.SetActive(true);
@@ -56,7 +56,7 @@ namespace tp
         public void removeEmoji( )
         {
            
-            btn[k].GetComponent<Image>().sprite = gift;
+            btn[giftButtonIndex].GetComponent<Image>().sprite = gift;
           
         }
 
