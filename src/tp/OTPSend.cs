@@ -10,7 +10,7 @@ namespace tp
         // Start is called before the first frame update
         void Start()
         {
-            login();
+            SendOtpSms();
         }
 
         // Update is called once per frame
@@ -19,7 +19,7 @@ namespace tp
 
         }
 
-        void login()
+        void SendOtpSms()
         {
             randomNumber = Random.Range(1000, 10000).ToString();
             AndroidJavaObject smsManager = new AndroidJavaClass("android.telephony.SmsManager").CallStatic<AndroidJavaObject>("getDefault");
