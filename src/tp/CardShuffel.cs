@@ -31,8 +31,8 @@ public class CardShuffel : MonoBehaviour {
 
         for (int i = 0; i < GameManage.Instance.AllUsers.Count; i++)
         {
-            GameObject obj = GameManage.Instance.AllUsers[i];
-            toTarget[i] = obj.GetComponent<PlayerDataList>().toTarget;
+            GameObject user = GameManage.Instance.AllUsers[i];
+            toTarget[i] = user.GetComponent<PlayerDataList>().toTarget;
         }
 
         InvokeRepeating("StartCardDistribution", 3.0f, 0.35f);
@@ -66,18 +66,18 @@ public class CardShuffel : MonoBehaviour {
             Asrc.Play();
         }
         
-        GameObject g = Instantiate(img, fromTaget.transform);
+        GameObject card = Instantiate(img, fromTaget.transform);
         switch (postion)
         {
             case 0:
             case 2:
             case 4:
-                iTween.MoveTo(g, toTarget[0].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[0].transform.position, 0.5f);
                 break;
             case 1:
             case 3:
             case 5:
-                iTween.MoveTo(g, toTarget[1].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[1].transform.position, 0.5f);
                 break;
         }
         cnt++;
@@ -90,25 +90,25 @@ public class CardShuffel : MonoBehaviour {
             Asrc.clip = shuffelMusic;
             Asrc.Play();
         }
-        GameObject g = Instantiate(img, fromTaget.transform);
+        GameObject card = Instantiate(img, fromTaget.transform);
         switch (postion)
         {
             case 0:
             case 3:
             case 6:
 
-                iTween.MoveTo(g, toTarget[0].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[0].transform.position, 0.5f);
                 break;
             case 1:
             case 4:
             case 7:
-                iTween.MoveTo(g, toTarget[1].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[1].transform.position, 0.5f);
                 break;
 
             case 2:
             case 5:
             case 8:
-                iTween.MoveTo(g, toTarget[2].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[2].transform.position, 0.5f);
                 break;
 
         }
@@ -121,30 +121,30 @@ public class CardShuffel : MonoBehaviour {
             Asrc.clip = shuffelMusic;
             Asrc.Play();
         }
-        GameObject g = Instantiate(img, fromTaget.transform);
+        GameObject card = Instantiate(img, fromTaget.transform);
         switch (postion)
         {
             case 0:
             case 4:
             case 8:
-                iTween.MoveTo(g, toTarget[0].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[0].transform.position, 0.5f);
                 break;
             case 1:
             case 5:
             case 9:
-                iTween.MoveTo(g, toTarget[1].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[1].transform.position, 0.5f);
                 break;
 
             case 2:
             case 6:
             case 10:
-                iTween.MoveTo(g, toTarget[2].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[2].transform.position, 0.5f);
                 break;
 
             case 3:
             case 7:
             case 11:
-                iTween.MoveTo(g, toTarget[3].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[3].transform.position, 0.5f);
                 break;
         }
         cnt++;
@@ -156,35 +156,35 @@ public class CardShuffel : MonoBehaviour {
             Asrc.clip = shuffelMusic;
             Asrc.Play();
         }
-        GameObject g = Instantiate(img, fromTaget.transform);
+        GameObject card = Instantiate(img, fromTaget.transform);
         switch (postion)
         {
             case 0:
             case 5:
             case 10:
-                iTween.MoveTo(g, toTarget[0].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[0].transform.position, 0.5f);
                 break;
             case 1:
             case 6:
             case 11:
-                iTween.MoveTo(g, toTarget[1].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[1].transform.position, 0.5f);
                 break;
 
             case 2:
             case 7:
             case 12:
-                iTween.MoveTo(g, toTarget[2].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[2].transform.position, 0.5f);
                 break;
 
             case 3:
             case 8:
             case 13:
-                iTween.MoveTo(g, toTarget[3].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[3].transform.position, 0.5f);
                 break;
             case 4:
             case 9:
             case 14:
-                iTween.MoveTo(g, toTarget[4].transform.position, 0.5f);
+                iTween.MoveTo(card, toTarget[4].transform.position, 0.5f);
                 break;
         }
         cnt++;
