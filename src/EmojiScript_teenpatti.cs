@@ -29,22 +29,22 @@ public class EmojiScript_teenpatti : MonoBehaviour
 
         for (int i = 0; i < emojiSprites.Length; i++)
         {
-            string str = emojiSprites[i].name;
+            string emojiName = emojiSprites[i].name;
             var emojiElement = Instantiate(emojiObj, normalContainer);
             emojiElement.transform.Find("Emoji").GetComponent<Image>().sprite = emojiSprites[i];
             emojiElement.GetComponent<Image>().sprite = normalBg;
             emojiElement.GetComponent<Button>().onClick.AddListener(()=> 
             {
-                OnSelectEmoji(str);
+                OnSelectEmoji(emojiName);
                 foreach (int receiverId in GetReceiverIds())
                 {
                     if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
                     {
-                        SocketController.instance.SendChatMessage(receiverId, "", "", str);
+                        SocketController.instance.SendChatMessage(receiverId, "", "", emojiName);
                     }
                     else
                     {
-                        InGameManager.instance.SendOfflineChat(receiverId, "", "", str);
+                        InGameManager.instance.SendOfflineChat(receiverId, "", "", emojiName);
                     }
                 }
             });
@@ -52,22 +52,22 @@ public class EmojiScript_teenpatti : MonoBehaviour
 
         for (int i = 0; i < 6; i++)
         {
-            string str = emojiSprites[i].name;
+            string emojiName = emojiSprites[i].name;
             var emojiElement = Instantiate(emojiObj, popularContainer);
             emojiElement.transform.Find("Emoji").GetComponent<Image>().sprite = emojiSprites[i];
             emojiElement.GetComponent<Image>().sprite = popularBg;
             emojiElement.GetComponent<Button>().onClick.AddListener(() =>
             {
-                OnSelectEmoji(str);
+                OnSelectEmoji(emojiName);
                 foreach (int receiverId in GetReceiverIds())
                 {
                     if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
                     {
-                        SocketController.instance.SendChatMessage(receiverId, "", "", str);
+                        SocketController.instance.SendChatMessage(receiverId, "", "", emojiName);
                     }
                     else
                     {
-                        InGameManager.instance.SendOfflineChat(receiverId, "", "", str);
+                        InGameManager.instance.SendOfflineChat(receiverId, "", "", emojiName);
                     }
                 }
             });
