@@ -201,33 +201,33 @@ public class Dragon_socket_controller : MonoBehaviour
                             SetSocketState(SocketState.Game_Running);
                             InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
                         }
-                        JsonData u = JsonMapper.ToObject(sevFirstResponse.data);
+                        JsonData players = JsonMapper.ToObject(sevFirstResponse.data);
 
-                        SetTableId(u[0][0]["tableId"].ToString(), 0);
-                        int cc = 0;
-                        for (int i = 0; i < u[0].Count; i++)
+                        SetTableId(players[0][0]["tableId"].ToString(), 0);
+                        int filledSeats = 0;
+                        for (int i = 0; i < players[0].Count; i++)
                         {
                             if(issetted_first_card==false)
                             {
                                 issetted_first_card = true;
                                 Dragon_gamemanager.instance.setcard_first();
                             }
-                            int e = int.Parse(u[0][i]["userId"].ToString());
-                            if (GlobalGameManager.USER_ID != e && cc<6 )
+                            int userId = int.Parse(players[0][i]["userId"].ToString());
+                            if (GlobalGameManager.USER_ID != userId && filledSeats<6 )
                             {
 
-                                Dragon_gamemanager.instance.players_opppent_profile[cc].set_player_data(u[0][i]["userName"].ToString(), u[0][i]["userId"].ToString());
-                                cc++;
+                                Dragon_gamemanager.instance.players_opppent_profile[filledSeats].set_player_data(players[0][i]["userName"].ToString(), players[0][i]["userId"].ToString());
+                                filledSeats++;
                             }
-                            else if(GlobalGameManager.USER_ID != e)
+                            else if(GlobalGameManager.USER_ID != userId)
                             {
                                 UnityEngine.Random.Range(0, 5);
                             }
                         }
 
-                        if (cc < 6)
+                        if (filledSeats < 6)
                         {
-                            for (int j = cc; j < 6; j++)
+                            for (int j = filledSeats; j < 6; j++)
                             {
                                 Dragon_gamemanager.instance.players_opppent_profile[j].gameObject.SetActive(false);
                             }
@@ -292,14 +292,14 @@ public class Dragon_socket_controller : MonoBehaviour
         string argsAsString = JsonMapper.ToJson(args);
         Debug.Log("MatchCountDown = " + argsAsString + "  Time = " + System.DateTime.Now);
 
-        int p = System.Convert.ToInt32(JsonMapper.ToObject(argsAsString)[0].ToString());
-        if (p > 0)
+        int time = System.Convert.ToInt32(JsonMapper.ToObject(argsAsString)[0].ToString());
+        if (time > 0)
         {
-            Dragon_gamemanager.instance.update_place_bet_timmer(p, true);
+            Dragon_gamemanager.instance.update_place_bet_timmer(time, true);
         }
         else
         {
-            Dragon_gamemanager.instance.update_place_bet_timmer(p, false);
+            Dragon_gamemanager.instance.update_place_bet_timmer(time, false);
         }
     }
 
@@ -367,10 +367,10 @@ public class Dragon_socket_controller : MonoBehaviour
 
         Debug.Log("on_UpdateWinners = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData j = JsonMapper.ToObject(data);
-        int id = System.Convert.ToInt32(j[0]["userId"].ToString());
+        JsonData winner = JsonMapper.ToObject(data);
+        int id = System.Convert.ToInt32(winner[0]["userId"].ToString());
         Debug.Log("userid = " + id);
-        int amount= System.Convert.ToInt32(j[0]["winAmt"].ToString());
+        int amount= System.Convert.ToInt32(winner[0]["winAmt"].ToString());
         Dragon_gamemanager.instance.onWinner_Update(id, amount);
     }
 
@@ -415,11 +415,11 @@ public class Dragon_socket_controller : MonoBehaviour
         string data = LitJson.JsonMapper.ToJson(args);
         
         Debug.Log("OnPlacebetresponcefound = " + data + "  Time = " + System.DateTime.Now);
-        JsonData j=JsonMapper.ToObject(data);
-        int id = System.Convert.ToInt32(j[0]["userId"].ToString());
+        JsonData bet=JsonMapper.ToObject(data);
+        int id = System.Convert.ToInt32(bet[0]["userId"].ToString());
         Debug.Log("userid = " + id);
-        int amount = System.Convert.ToInt32(j[0]["betAmt"].ToString());
-        int type= System.Convert.ToInt32(j[0]["type"].ToString());
+        int amount = System.Convert.ToInt32(bet[0]["betAmt"].ToString());
+        int type= System.Convert.ToInt32(bet[0]["type"].ToString());
         Dragon_gamemanager.instance.onplacebet(id, amount, type);
     }
 
@@ -433,8 +433,8 @@ public class Dragon_socket_controller : MonoBehaviour
         string data = LitJson.JsonMapper.ToJson(args);
         Debug.Log("winCardNo_Dragon = " + data + "  Time = " + System.DateTime.Now);
 
-        List<List<float>> temp=JsonConvert.DeserializeObject<List<List<float>>>(data);
-        Dragon_gamemanager.instance.set_card_value(temp[0]);
+        List<List<float>> winCards=JsonConvert.DeserializeObject<List<List<float>>>(data);
+        Dragon_gamemanager.instance.set_card_value(winCards[0]);
     }
 
     private void onleaveUser(Socket socket, Packet packet, params object[] args)
@@ -460,8 +460,8 @@ public class Dragon_socket_controller : MonoBehaviour
         Debug.Log("onupdateTrumpCard = " + data + "  Time = " + System.DateTime.Now);
         JsonMapper.ToObject(data);
 
-        List<card_data_ab> c = JsonConvert.DeserializeObject<List<card_data_ab>>(data);
-        Dragon_gamemanager.instance.settrumpcard(System.Convert.ToInt32(c[0].cardIndexNo.Split('.')[0]) - 1, System.Convert.ToInt32(c[0].cardNo.Split('.')[0]));
+        List<card_data_ab> trumpCards = JsonConvert.DeserializeObject<List<card_data_ab>>(data);
+        Dragon_gamemanager.instance.settrumpcard(System.Convert.ToInt32(trumpCards[0].cardIndexNo.Split('.')[0]) - 1, System.Convert.ToInt32(trumpCards[0].cardNo.Split('.')[0]));
     }
 
     void onResetData(Socket socket, Packet packet, params object[] args)
@@ -474,8 +474,8 @@ public class Dragon_socket_controller : MonoBehaviour
     {
         string data = LitJson.JsonMapper.ToJson(args);
         Debug.Log("Dice Data = " + data + "  Time = " + System.DateTime.Now);
-        List<float[]> t = JsonConvert.DeserializeObject<List<float[]>>(data);
-        Dragon_gamemanager.instance.oNDICE_RESULT(t[0]);
+        List<float[]> dice = JsonConvert.DeserializeObject<List<float[]>>(data);
+        Dragon_gamemanager.instance.oNDICE_RESULT(dice[0]);
     }
     void onlastWinnings(Socket socket, Packet packet, params object[] args)
     {
@@ -485,13 +485,13 @@ public class Dragon_socket_controller : MonoBehaviour
         JsonMapper.ToObject(data);
 
 
-        List<List<last_history>> c = JsonConvert.DeserializeObject<List<List<last_history>>>(data);
+        List<List<last_history>> history = JsonConvert.DeserializeObject<List<List<last_history>>>(data);
         
-        Debug.Log("data count = " + c[0].Count);
-        if (c[0].Count > 0)
+        Debug.Log("data count = " + history[0].Count);
+        if (history[0].Count > 0)
         {
 
-            Dragon_gamemanager.instance.set_history(c[0]);
+            Dragon_gamemanager.instance.set_history(history[0]);
         }
 
     }
@@ -695,57 +695,57 @@ public class Dragon_socket_controller : MonoBehaviour
                 InGameUiManager.instance.DestroyOldScreen(InGameScreens.SocketMessage);
             }
         }
-        JsonData u = JsonMapper.ToObject(newResponseObj.data);
+        JsonData players = JsonMapper.ToObject(newResponseObj.data);
 
-                        SetTableId(u[0][0]["tableId"].ToString(), 0);
+                        SetTableId(players[0][0]["tableId"].ToString(), 0);
         j = 0;
-        for (int i = 0; i < u[0].Count; i++)
+        for (int i = 0; i < players[0].Count; i++)
         {
             if (j < 6)
             {
-                int e = int.Parse(u[0][i]["userId"].ToString());
-                if (GlobalGameManager.USER_ID != e && j < 6)
+                int userId = int.Parse(players[0][i]["userId"].ToString());
+                if (GlobalGameManager.USER_ID != userId && j < 6)
                 {
-                    Dragon_gamemanager.instance.players_opppent_profile[j].set_player_data(u[0][i]["profilePic"].ToString(), u[0][i]["userName"].ToString(), u[0][i]["userId"].ToString());
+                    Dragon_gamemanager.instance.players_opppent_profile[j].set_player_data(players[0][i]["profilePic"].ToString(), players[0][i]["userName"].ToString(), players[0][i]["userId"].ToString());
                     j++;
                 }
-                else if (GlobalGameManager.USER_ID != e)
+                else if (GlobalGameManager.USER_ID != userId)
                 {
                     UnityEngine.Random.Range(0, 5);
                 }
-                else if (GlobalGameManager.USER_ID == e)
+                else if (GlobalGameManager.USER_ID == userId)
                 {
-                    PlayerPersonalDetails s = GlobalGameManager.instance.GetPlayerPersonalDetails();
-                    s.mainWallet = u[0][i]["mainWallet"].ToString();
-                    s.winWallet = u[0][i]["winWallet"].ToString();
-                    float.TryParse(s.winWallet, out float winWalletAmount);
+                    PlayerPersonalDetails details = GlobalGameManager.instance.GetPlayerPersonalDetails();
+                    details.mainWallet = players[0][i]["mainWallet"].ToString();
+                    details.winWallet = players[0][i]["winWallet"].ToString();
+                    float.TryParse(details.winWallet, out float winWalletAmount);
 
-                    s.gamePoints[0] = (float.Parse(s.mainWallet) + winWalletAmount).ToString();
-                    GlobalGameManager.instance.SetPlayerPersonalDetails(s);
+                    details.gamePoints[0] = (float.Parse(details.mainWallet) + winWalletAmount).ToString();
+                    GlobalGameManager.instance.SetPlayerPersonalDetails(details);
 
-                    Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(s.gamePoints[0]));
+                    Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(details.gamePoints[0]));
                 }
             }
-            int k = int.Parse(u[0][i]["userId"].ToString());
-            if (GlobalGameManager.USER_ID == k)
+            int playerId = int.Parse(players[0][i]["userId"].ToString());
+            if (GlobalGameManager.USER_ID == playerId)
             {
-                PlayerPersonalDetails s = GlobalGameManager.instance.GetPlayerPersonalDetails();
-                s.mainWallet = u[0][i]["mainWallet"].ToString();
-                s.winWallet = u[0][i]["winWallet"].ToString();
-                float.TryParse(s.winWallet, out float winWalletAmount);
+                PlayerPersonalDetails details = GlobalGameManager.instance.GetPlayerPersonalDetails();
+                details.mainWallet = players[0][i]["mainWallet"].ToString();
+                details.winWallet = players[0][i]["winWallet"].ToString();
+                float.TryParse(details.winWallet, out float winWalletAmount);
 
-                s.gamePoints[0] = (float.Parse(s.mainWallet) + winWalletAmount).ToString();
-                GlobalGameManager.instance.SetPlayerPersonalDetails(s);
+                details.gamePoints[0] = (float.Parse(details.mainWallet) + winWalletAmount).ToString();
+                GlobalGameManager.instance.SetPlayerPersonalDetails(details);
 
-                Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(s.gamePoints[0]));
+                Dragon_gamemanager.instance.onupdate_wallet_amount(float.Parse(details.gamePoints[0]));
             }
         }
 
         if (j < 6)
         {
-            for (int jj = j; jj < 6; jj++)
+            for (int seat = j; seat < 6; seat++)
             {
-                Dragon_gamemanager.instance.players_opppent_profile[jj].gameObject.SetActive(false);
+                Dragon_gamemanager.instance.players_opppent_profile[seat].gameObject.SetActive(false);
             }
         }
     }
@@ -881,12 +881,12 @@ public class Dragon_socket_controller : MonoBehaviour
                 if (!isJoiner)
                 {
                     RoomCodeRequestData  data = new RoomCodeRequestData();
-                    RoomData d = GlobalGameManager.instance.GetRoomDetails();
+                    RoomData roomData = GlobalGameManager.instance.GetRoomDetails();
                     data.userId = "" + GlobalGameManager.USER_ID;
-                    data.players = d.playersCount;
-                    data.roomId = d.roomId;
-                    data.value = d.values;
-                    data.pointvalue = d.values;
+                    data.players = roomData.playersCount;
+                    data.roomId = roomData.roomId;
+                    data.value = roomData.values;
+                    data.pointvalue = roomData.values;
 
                     if (GlobalGameManager.instance.GetRoomDetails().gameType == GameType.POINT)
                     {
@@ -907,8 +907,8 @@ public class Dragon_socket_controller : MonoBehaviour
 
                     }
 
-                    data.valueSubType = d.gameOrPoint.ToString();
-                    data.gameOrpoint = d.gameOrPoint;
+                    data.valueSubType = roomData.gameOrPoint.ToString();
+                    data.gameOrpoint = roomData.gameOrPoint;
                     data.coins = GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
                     data.ispractice = "0";
                     data.adminCommission = "10";
