@@ -97,7 +97,7 @@ public class Dragon_socket_controller : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(3.0f);
+            yield return new WaitForSeconds(GameConstants.INTERNET_CHECK_INTERVAL);
 
             if (GetSocketState() == SocketState.Game_Running)
             {

@@ -1112,7 +1112,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(3);
+            yield return new WaitForSeconds(GameConstants.INTERNET_CHECK_INTERVAL);
             if (GetSocketState() == SocketState.Game_Running)
             {
                 if (!WebServices.instance.IsInternetAvailable())

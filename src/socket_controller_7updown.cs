@@ -1324,7 +1324,7 @@ public class socket_controller_7updown : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(3);
+            yield return new WaitForSeconds(GameConstants.INTERNET_CHECK_INTERVAL);
 
             if (GetSocketState() == SocketState.Game_Running)
             {
