@@ -168,9 +168,9 @@ public class socket_controller_7updown : MonoBehaviour
                         int j = 0;
                         for (int i = 0; i < data[0].Count; i++)
                         {
-                            int s = int.Parse(data[0][i]["userId"].ToString());
+                            int userId = int.Parse(data[0][i]["userId"].ToString());
 
-                            if (GlobalGameManager.USER_ID != s)
+                            if (GlobalGameManager.USER_ID != userId)
                             {
                                 if (j < 6)
                                 {
@@ -399,11 +399,11 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("OnPlacebetresponcefound = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data_ = JsonMapper.ToObject(data);
-        int userId = Convert.ToInt32(data_[0]["userId"].ToString());
+        JsonData bet = JsonMapper.ToObject(data);
+        int userId = Convert.ToInt32(bet[0]["userId"].ToString());
         Debug.Log("userid = " + userId);
-        int bet_amount = Convert.ToInt32(data_[0]["betAmt"].ToString());
-        int type = Convert.ToInt32(data_[0]["type"].ToString());
+        int bet_amount = Convert.ToInt32(bet[0]["betAmt"].ToString());
+        int type = Convert.ToInt32(bet[0]["type"].ToString());
 
         gamemanager_7updown.instance.onplacebet(userId, bet_amount, type);
     }
@@ -414,16 +414,16 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("onandar_card_recive = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data2_ = JsonMapper.ToObject(data);
+        JsonMapper.ToObject(data);
 
-        List<List<card_data_ab>> list_player_info_1 = JsonConvert.DeserializeObject<List<List<card_data_ab>>>(data);
+        List<List<card_data_ab>> cards = JsonConvert.DeserializeObject<List<List<card_data_ab>>>(data);
 
-        if (list_player_info_1[0].Count > 0)
+        if (cards[0].Count > 0)
         {
-            Debug.Log("andar card count = " + (Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0])));
+            Debug.Log("andar card count = " + (Convert.ToInt32(cards[0][cards[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0])));
 
-            Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0]);
-            Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardNo.Split(new char[] { '.' })[0]);
+            Convert.ToInt32(cards[0][cards[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0]);
+            Convert.ToInt32(cards[0][cards[0].Count - 1].cardNo.Split(new char[] { '.' })[0]);
 
         }
 
@@ -436,14 +436,14 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("onbahar_card_recive = " + data + "  Time = " + System.DateTime.Now);
 
-        List<List<card_data_ab>> list_player_info_1 = JsonConvert.DeserializeObject<List<List<card_data_ab>>>(data);
+        List<List<card_data_ab>> cards = JsonConvert.DeserializeObject<List<List<card_data_ab>>>(data);
 
-        if (list_player_info_1[0].Count > 0)
+        if (cards[0].Count > 0)
         {
-            Debug.Log("bahar card count = "+ (Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0])));
+            Debug.Log("bahar card count = "+ (Convert.ToInt32(cards[0][cards[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0])));
             
-            Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0]);
-            Convert.ToInt32(list_player_info_1[0][list_player_info_1[0].Count - 1].cardNo.Split(new char[] { '.' })[0]);
+            Convert.ToInt32(cards[0][cards[0].Count - 1].cardIndexNo.Split(new char[] { '.' })[0]);
+            Convert.ToInt32(cards[0][cards[0].Count - 1].cardNo.Split(new char[] { '.' })[0]);
         }
     }
 
@@ -453,7 +453,7 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("onleaveUser = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data2_ = JsonMapper.ToObject(data);
+        JsonMapper.ToObject(data);
        
     }
     private void onupdateWinning(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -462,8 +462,8 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.LogError("onupdateWinning = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data2_ = JsonMapper.ToObject(data);
-        gamemanager_7updown.instance.onWinner_Update(Convert.ToInt32(data2_[0]["userId"].ToString()), Convert.ToInt32(data2_[0]["winAmt"].ToString()));
+        JsonData winner = JsonMapper.ToObject(data);
+        gamemanager_7updown.instance.onWinner_Update(Convert.ToInt32(winner[0]["userId"].ToString()), Convert.ToInt32(winner[0]["winAmt"].ToString()));
      
        
     }
@@ -474,11 +474,11 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("onupdateTrumpCard = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data2_ = JsonMapper.ToObject(data);
+        JsonMapper.ToObject(data);
 
-        List<card_data_ab> list_player_info_1 = JsonConvert.DeserializeObject<List<card_data_ab>>(data);
+        List<card_data_ab> trumpCards = JsonConvert.DeserializeObject<List<card_data_ab>>(data);
 
-        gamemanager_7updown.instance.settrumpcard((Convert.ToInt32(list_player_info_1[0].cardIndexNo.Split(new char[] { '.' })[0])) - 1, Convert.ToInt32(list_player_info_1[0].cardNo.Split(new char[] { '.' })[0]));
+        gamemanager_7updown.instance.settrumpcard((Convert.ToInt32(trumpCards[0].cardIndexNo.Split(new char[] { '.' })[0])) - 1, Convert.ToInt32(trumpCards[0].cardNo.Split(new char[] { '.' })[0]));
     }
     private void onResetData(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
     {
@@ -494,10 +494,9 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("Dice Data = " + data + "  Time = " + System.DateTime.Now);
 
-        List<float[]> list_player_info_1 = JsonConvert.DeserializeObject<List<float[]>>(data);
+        List<float[]> dice = JsonConvert.DeserializeObject<List<float[]>>(data);
 
-        float[] array = list_player_info_1[0];
-        gamemanager_7updown.instance.oNDICE_RESULT(array);
+        gamemanager_7updown.instance.oNDICE_RESULT(dice[0]);
     }
     private void onlastWinnings(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
     {
@@ -505,11 +504,11 @@ public class socket_controller_7updown : MonoBehaviour
 
         Debug.Log("onlastWinnings = " + data + "  Time = " + System.DateTime.Now);
 
-        JsonData data_ = JsonMapper.ToObject(data);
+        JsonMapper.ToObject(data);
 
-        List<List<last_history>> list_player_info_1 = JsonConvert.DeserializeObject<List<List<last_history>>>(data);
-        Debug.Log("data count = " + (list_player_info_1[0].Count));
-        gamemanager_7updown.instance.set_history(list_player_info_1[0]);
+        List<List<last_history>> history = JsonConvert.DeserializeObject<List<List<last_history>>>(data);
+        Debug.Log("data count = " + (history[0].Count));
+        gamemanager_7updown.instance.set_history(history[0]);
     }
 
     private void onlastTrumpCards(BestHTTP.SocketIO.Socket socket, Packet packet, params object[] args)
@@ -709,32 +708,32 @@ public class socket_controller_7updown : MonoBehaviour
             }
         }
 
-        JsonData data2 = JsonMapper.ToObject(response.data);
+        JsonData players = JsonMapper.ToObject(response.data);
 
 
-        SetTableId(data2[0][0]["tableId"].ToString(), 0);
+        SetTableId(players[0][0]["tableId"].ToString(), 0);
         j = 0;
 
-        for (int i = 0; i < data2[0].Count; i++)
+        for (int i = 0; i < players[0].Count; i++)
         {
-            int s = int.Parse(data2[0][i]["userId"].ToString());
+            int userId = int.Parse(players[0][i]["userId"].ToString());
 
             if (j<6)
             {
-                if (GlobalGameManager.USER_ID != s)
+                if (GlobalGameManager.USER_ID != userId)
                 {
                     if (j < 6)
                     {
-                        gamemanager_7updown.instance.players_opppent_profile[j].set_player_data(data2[0][i]["profilePic"].ToString(), data2[0][i]["userName"].ToString(), data2[0][i]["userId"].ToString());
+                        gamemanager_7updown.instance.players_opppent_profile[j].set_player_data(players[0][i]["profilePic"].ToString(), players[0][i]["userName"].ToString(), players[0][i]["userId"].ToString());
                         j++;
                     }
                 }
-                else if (GlobalGameManager.USER_ID == s)
+                else if (GlobalGameManager.USER_ID == userId)
                 {
                     PlayerPersonalDetails playerPersonalDetails = GlobalGameManager.instance.GetPlayerPersonalDetails();
 
-                    playerPersonalDetails.mainWallet = data2[0][i]["mainWallet"].ToString();
-                    playerPersonalDetails.winWallet = data2[0][i]["winWallet"].ToString();
+                    playerPersonalDetails.mainWallet = players[0][i]["mainWallet"].ToString();
+                    playerPersonalDetails.winWallet = players[0][i]["winWallet"].ToString();
                     float.TryParse(playerPersonalDetails.winWallet, out float winWalletAmount);
                     playerPersonalDetails.gamePoints[0] = (float.Parse(playerPersonalDetails.mainWallet) + winWalletAmount).ToString();
                     GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
@@ -744,14 +743,14 @@ public class socket_controller_7updown : MonoBehaviour
                 }
             }
           
-            int player_id = int.Parse(data2[0][i]["userId"].ToString());
+            int player_id = int.Parse(players[0][i]["userId"].ToString());
 
             if (GlobalGameManager.USER_ID == player_id)
             {
                 PlayerPersonalDetails playerPersonalDetails = GlobalGameManager.instance.GetPlayerPersonalDetails();
 
-                playerPersonalDetails.mainWallet = data2[0][i]["mainWallet"].ToString();
-                playerPersonalDetails.winWallet = data2[0][i]["winWallet"].ToString();
+                playerPersonalDetails.mainWallet = players[0][i]["mainWallet"].ToString();
+                playerPersonalDetails.winWallet = players[0][i]["winWallet"].ToString();
                 float.TryParse(playerPersonalDetails.winWallet, out float winWalletAmount);
                 playerPersonalDetails.gamePoints[0] = (float.Parse(playerPersonalDetails.mainWallet) + winWalletAmount).ToString();
                 GlobalGameManager.instance.SetPlayerPersonalDetails(playerPersonalDetails);
