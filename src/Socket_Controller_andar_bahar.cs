@@ -441,34 +441,34 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
                 }
                 else if (GlobalGameManager.USER_ID != userId)
                 {
-                    var m_PlayerCountryIndex = UnityEngine.Random.Range(0, 5);
+                    UnityEngine.Random.Range(0, 5);
                 }
                 else if (GlobalGameManager.USER_ID == userId)
                 {
-                    PlayerPersonalDetails d = GlobalGameManager.instance.GetPlayerPersonalDetails();
-                    d.mainWallet = data[0][i]["mainWallet"].ToString();
-                    d.winWallet = data[0][i]["winWallet"].ToString();
+                    PlayerPersonalDetails details = GlobalGameManager.instance.GetPlayerPersonalDetails();
+                    details.mainWallet = data[0][i]["mainWallet"].ToString();
+                    details.winWallet = data[0][i]["winWallet"].ToString();
                     float winWalletAmount;
-                    float.TryParse(d.winWallet, out winWalletAmount);
-                    d.gamePoints[0] = (float.Parse(d.mainWallet) + winWalletAmount).ToString();
-                    GlobalGameManager.instance.SetPlayerPersonalDetails(d);
-                    gamemanager_andebhr.instance.onupdate_wallet_amount(float.Parse(d.gamePoints[0]));
+                    float.TryParse(details.winWallet, out winWalletAmount);
+                    details.gamePoints[0] = (float.Parse(details.mainWallet) + winWalletAmount).ToString();
+                    GlobalGameManager.instance.SetPlayerPersonalDetails(details);
+                    gamemanager_andebhr.instance.onupdate_wallet_amount(float.Parse(details.gamePoints[0]));
 
                 }
 
 
             }
-            int USER_ID = int.Parse(data[0][i]["userId"].ToString());
-            if (GlobalGameManager.USER_ID == USER_ID)
+            int playerId = int.Parse(data[0][i]["userId"].ToString());
+            if (GlobalGameManager.USER_ID == playerId)
             {
-                PlayerPersonalDetails d = GlobalGameManager.instance.GetPlayerPersonalDetails();
-                d.mainWallet = data[0][i]["mainWallet"].ToString();
-                d.winWallet = data[0][i]["winWallet"].ToString();
+                PlayerPersonalDetails details = GlobalGameManager.instance.GetPlayerPersonalDetails();
+                details.mainWallet = data[0][i]["mainWallet"].ToString();
+                details.winWallet = data[0][i]["winWallet"].ToString();
                 float winWalletAmount;
-                float.TryParse(d.winWallet, out winWalletAmount);
-                d.gamePoints[0] = (float.Parse(d.mainWallet) + winWalletAmount).ToString();
-                GlobalGameManager.instance.SetPlayerPersonalDetails(d);
-                gamemanager_andebhr.instance.onupdate_wallet_amount(float.Parse(d.gamePoints[0]));
+                float.TryParse(details.winWallet, out winWalletAmount);
+                details.gamePoints[0] = (float.Parse(details.mainWallet) + winWalletAmount).ToString();
+                GlobalGameManager.instance.SetPlayerPersonalDetails(details);
+                gamemanager_andebhr.instance.onupdate_wallet_amount(float.Parse(details.gamePoints[0]));
 
             }
 
@@ -633,13 +633,13 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
             if (!isJoiner)
             {
                 RoomCodeRequestData _data = new RoomCodeRequestData();
-                RoomData d = GlobalGameManager.instance.GetRoomDetails();
+                RoomData roomData = GlobalGameManager.instance.GetRoomDetails();
                 _data.userId = "" + GlobalGameManager.USER_ID;
-                _data.players = d.playersCount;
-                _data.roomId = d.roomId;
-                _data.value = d.values;
+                _data.players = roomData.playersCount;
+                _data.roomId = roomData.roomId;
+                _data.value = roomData.values;
 
-                _data.pointvalue = d.values;
+                _data.pointvalue = roomData.values;
                 if (GlobalGameManager.instance.GetRoomDetails().gameType == GameType.POINT)
                 {
                     _data.valueType = "Point";
@@ -655,8 +655,8 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
                     _data.valueType = "Bestof";
                     _data.gameType = "Bestof";
                 }
-                _data.valueSubType = d.gameOrPoint.ToString();
-                _data.gameOrpoint = d.gameOrPoint;
+                _data.valueSubType = roomData.gameOrPoint.ToString();
+                _data.gameOrpoint = roomData.gameOrPoint;
                 _data.coins = "" + GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0];
                 _data.ispractice = "0";
                 _data.adminCommission = "10";
@@ -738,11 +738,11 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         
         string serverResponse = JsonMapper.ToJson(args);
         JsonData data = JsonMapper.ToObject(serverResponse);
-        int USER_ID = Convert.ToInt32(data[0]["userId"].ToString());
-        Debug.Log("userid = " + USER_ID);
+        int userId = Convert.ToInt32(data[0]["userId"].ToString());
+        Debug.Log("userid = " + userId);
         int betamt = Convert.ToInt32(data[0]["betAmt"].ToString());
         int _type = Convert.ToInt32(data[0]["type"].ToString());
-        gamemanager_andebhr.instance.onplacebet(USER_ID, betamt, _type);
+        gamemanager_andebhr.instance.onplacebet(userId, betamt, _type);
         
     }
 
@@ -1195,15 +1195,15 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
                     int j = 0;
                     for (int i = 0; i < data[0].Count; i++)
                     {
-                        int USERID = int.Parse(data[0][i]["userId"].ToString());
-                        if (GlobalGameManager.USER_ID != USERID && j < 6)
+                        int userId = int.Parse(data[0][i]["userId"].ToString());
+                        if (GlobalGameManager.USER_ID != userId && j < 6)
                         {
                             gamemanager_andebhr.instance.players_opppent_profile[j].set_player_data(data[0][i]["profilePic"].ToString(), data[0][i]["userName"].ToString(), data[0][i]["userId"].ToString());
                             j++;
                         }
-                        else if (GlobalGameManager.USER_ID != USERID)
+                        else if (GlobalGameManager.USER_ID != userId)
                         {
-                            var m_PlayerCountryIndex = UnityEngine.Random.Range(0, 5);
+                            UnityEngine.Random.Range(0, 5);
                         }
 
                     }
@@ -1219,14 +1219,14 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
                     lastServerResponse = _socketResponse.data;
                     break;
                 case SocketEvetns_andrbhr.place_bet_timer:
-                    int c= System.Convert.ToInt32(JsonMapper.ToObject(_socketResponse.data)[0].ToString());
-                    if (c > 0)
+                    int time= System.Convert.ToInt32(JsonMapper.ToObject(_socketResponse.data)[0].ToString());
+                    if (time > 0)
                     {
-                        gamemanager_andebhr.instance.update_place_bet_timmer(c, true);
+                        gamemanager_andebhr.instance.update_place_bet_timmer(time, true);
                     }
                     else
                     {
-                        gamemanager_andebhr.instance.update_place_bet_timmer(c, false);
+                        gamemanager_andebhr.instance.update_place_bet_timmer(time, false);
                     }
                     lastServerResponse = _socketResponse.data;
                     break;
