@@ -302,13 +302,12 @@ public class gamemanager_andebhr : MonoBehaviour
             Destroy(ele.gameObject);
         }
 
-        // One pool per chip value: _1 holds 10, _2 holds 50, _3 holds 100, _4 holds 1000 and _5
-        // holds 5000.
-        List<GameObject> _1 = new List<GameObject>();
-        List<GameObject> _2 = new List<GameObject>();
-        List<GameObject> _3 = new List<GameObject>();
-        List<GameObject> _4 = new List<GameObject>();
-        List<GameObject> _5 = new List<GameObject>();
+        // One pool per chip value, named by the value it holds.
+        List<GameObject> coins_10 = new List<GameObject>();
+        List<GameObject> coins_50 = new List<GameObject>();
+        List<GameObject> coins_100 = new List<GameObject>();
+        List<GameObject> coins_1000 = new List<GameObject>();
+        List<GameObject> coins_5000 = new List<GameObject>();
 
         foreach (var item in type_bets_transform)
         {
@@ -319,13 +318,13 @@ public class gamemanager_andebhr : MonoBehaviour
                     // The amount is read back from the chip name: "andrbaharcoin@100_b" splits on
                     // '@' to "100_b" and then on '_' to "100". Amounts other than the five values
                     // go into no pool, but the sweep below still removes them.
-                    int abc = Convert.ToInt32(ele2.name.Split('@')[1].Split('_')[0]);
-                    Debug.Log("bet_amount data add = " + abc);
-                    if (abc == 10) { _1.Add(ele2.gameObject); }
-                    else if (abc == 50) { _2.Add(ele2.gameObject); }
-                    else if (abc == 100) { _3.Add(ele2.gameObject); }
-                    else if (abc == 1000) { _4.Add(ele2.gameObject);  }
-                    else if (abc == 5000) { _5.Add(ele2.gameObject); }
+                    int coin_amount = Convert.ToInt32(ele2.name.Split('@')[1].Split('_')[0]);
+                    Debug.Log("bet_amount data add = " + coin_amount);
+                    if (coin_amount == 10) { coins_10.Add(ele2.gameObject); }
+                    else if (coin_amount == 50) { coins_50.Add(ele2.gameObject); }
+                    else if (coin_amount == 100) { coins_100.Add(ele2.gameObject); }
+                    else if (coin_amount == 1000) { coins_1000.Add(ele2.gameObject);  }
+                    else if (coin_amount == 5000) { coins_5000.Add(ele2.gameObject); }
                 }
             }
         }
@@ -340,79 +339,79 @@ public class gamemanager_andebhr : MonoBehaviour
         if (reset_bet_amount >= 5000)
         {
             int no_of_coin = reset_bet_amount / 5000;
-            if (no_of_coin < _5.Count)
+            if (no_of_coin < coins_5000.Count)
             {
                 reset_bet_amount = reset_bet_amount - (no_of_coin * 5000);
-                gms.AddRange(_5.GetRange(0, no_of_coin));
+                gms.AddRange(coins_5000.GetRange(0, no_of_coin));
             }
             else
             {
-                reset_bet_amount = reset_bet_amount - (_5.Count * 5000);
-                gms.AddRange(_5.GetRange(0, _5.Count));
+                reset_bet_amount = reset_bet_amount - (coins_5000.Count * 5000);
+                gms.AddRange(coins_5000.GetRange(0, coins_5000.Count));
             }
         }
         if (reset_bet_amount >= 1000)
         {
             int no_of_coin = reset_bet_amount / 1000;
-            if (no_of_coin < _4.Count)
+            if (no_of_coin < coins_1000.Count)
             {
                 reset_bet_amount = reset_bet_amount - (no_of_coin * 1000);
-                gms.AddRange(_4.GetRange(0, no_of_coin));
+                gms.AddRange(coins_1000.GetRange(0, no_of_coin));
             }
             else
             {
-                reset_bet_amount = reset_bet_amount - (_4.Count * 1000);
-                gms.AddRange(_4.GetRange(0, _4.Count));
+                reset_bet_amount = reset_bet_amount - (coins_1000.Count * 1000);
+                gms.AddRange(coins_1000.GetRange(0, coins_1000.Count));
             }
         }
         if (reset_bet_amount >= 100)
         {
             int no_of_coin = reset_bet_amount / 100;
-            if (no_of_coin < _3.Count)
+            if (no_of_coin < coins_100.Count)
             {
                 reset_bet_amount = reset_bet_amount - (no_of_coin * 100);
-                gms.AddRange(_3.GetRange(0, no_of_coin));
+                gms.AddRange(coins_100.GetRange(0, no_of_coin));
             }
             else
             {
-                reset_bet_amount = reset_bet_amount - (_3.Count * 100);
-                gms.AddRange(_3.GetRange(0, _3.Count));
+                reset_bet_amount = reset_bet_amount - (coins_100.Count * 100);
+                gms.AddRange(coins_100.GetRange(0, coins_100.Count));
             }
         }
         if (reset_bet_amount >= 50)
         {
             int no_of_coin = reset_bet_amount / 50;
-            if (no_of_coin < _2.Count)
+            if (no_of_coin < coins_50.Count)
             {
                 reset_bet_amount = reset_bet_amount - (no_of_coin * 50);
-                gms.AddRange(_2.GetRange(0, no_of_coin));
+                gms.AddRange(coins_50.GetRange(0, no_of_coin));
             }
             else
             {
-                reset_bet_amount = reset_bet_amount - (_2.Count * 50);
-                gms.AddRange(_2.GetRange(0, _2.Count));
+                reset_bet_amount = reset_bet_amount - (coins_50.Count * 50);
+                gms.AddRange(coins_50.GetRange(0, coins_50.Count));
             }
         }
         if (reset_bet_amount >= 10)
         {
             int no_of_coin = reset_bet_amount / 10;
-            if (no_of_coin < _1.Count)
+            if (no_of_coin < coins_10.Count)
             {
                 reset_bet_amount = reset_bet_amount - (no_of_coin * 10);
-                gms.AddRange(_1.GetRange(0, no_of_coin));
-                _1.RemoveRange(0, no_of_coin);
+                gms.AddRange(coins_10.GetRange(0, no_of_coin));
+                coins_10.RemoveRange(0, no_of_coin);
             }
             else
             {
-                reset_bet_amount = reset_bet_amount - (_1.Count * 10);
-                gms.AddRange(_1.GetRange(0, _1.Count));
-                _1.RemoveAll(x => true);
+                reset_bet_amount = reset_bet_amount - (coins_10.Count * 10);
+                gms.AddRange(coins_10.GetRange(0, coins_10.Count));
+                coins_10.RemoveAll(x => true);
             }
         }
         // A remainder of 1 to 9 that is still owed costs one extra 10 chip, if one is left.
-        if ((reset_bet_amount < 10) && _1.Count > 0 && reset_bet_amount != 0)
+        if ((reset_bet_amount < 10) && coins_10.Count > 0 && reset_bet_amount != 0)
         {
-            gms.Add(_1[0]);
+            gms.Add(coins_10[0]);
         }
         Debug.Log("Gms COunt = " + gms.Count);
         foreach (var item in gms)
@@ -461,7 +460,7 @@ public class gamemanager_andebhr : MonoBehaviour
     public void click_place_bet(int type)
     {
         
-        if (Convert.ToInt32(selected_bet_amount) >  float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
+        if (selected_bet_amount >  float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
         {
             message_pnl.SetActive(true);
             message_txt.text = "insufficient balance.";
