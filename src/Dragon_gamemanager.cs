@@ -230,31 +230,31 @@ public class Dragon_gamemanager : MonoBehaviour
             {
                 if (_t.name.Contains("andrbaharcoin"))
                 {
-                    int num = int.Parse(_t.name.Split('@')[1].Split('_')[0]);
-                    if (num == 10)
+                    int coin_amount = int.Parse(_t.name.Split('@')[1].Split('_')[0]);
+                    if (coin_amount == 10)
                     {
                         _temp_list_10.Add(_t.gameObject);
                     }
-                    else if (num == 50)
+                    else if (coin_amount == 50)
                     {
                         _temp_list_50.Add(_t.gameObject);
                     }
-                    else if (num == 100)
+                    else if (coin_amount == 100)
                     {
                         _temp_list_100.Add(_t.gameObject);
                     }
-                    else if (num == 1000)
+                    else if (coin_amount == 1000)
                     {
                         _temp_list_1000.Add(_t.gameObject);
                     }
-                    else if (num == 5000)
+                    else if (coin_amount == 5000)
                     {
                         _temp_list_5000.Add(_t.gameObject);
                     }
                 }
             }
         }
-        int temp_winn = (int)winning_amount;
+        int temp_winn = winning_amount;
         winning_amount = 0;
         if (temp_winn >= 5000)
         {
@@ -360,8 +360,8 @@ public class Dragon_gamemanager : MonoBehaviour
                 {
                     if (Random.Range(0, 3) == 1)
                     {
-                        var num = Random.Range(0, 5);
-                        _t.transform.DOMove(players_opppent_profile[num].transform.position, 1);
+                        var seat = Random.Range(0, 5);
+                        _t.transform.DOMove(players_opppent_profile[seat].transform.position, 1);
                         Destroy(_t.gameObject, 1f);
                     }
                    
@@ -389,7 +389,7 @@ public class Dragon_gamemanager : MonoBehaviour
 
     public void click_place_bet(int type)
     {
-        if (System.Convert.ToInt32(selected_bet_amount) > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
+        if (selected_bet_amount > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
         {
             message_pnl.SetActive(true);
             message_txt.text = "insufficient balance.";
@@ -539,12 +539,12 @@ public class Dragon_gamemanager : MonoBehaviour
         StartCoroutine(set_Win_card(System.Convert.ToInt32(list[1]) - 1, Tiger_side_card_transform));
     }
 
-    public IEnumerator set_Win_card(int cardsindex, Transform obj)
+    public IEnumerator set_Win_card(int cardsindex, Transform side)
     {
         SoundManager.instance.PlayCardMoveSound();
-        if (obj.transform.childCount > 0)
+        if (side.transform.childCount > 0)
         {
-            var _gm = obj.GetChild(0);
+            var _gm = side.GetChild(0);
             _gm.GetComponent<Image>().sprite = Back_Card_sprite;
             _gm.transform.DORotate(new Vector3(0, 0, 0), 0.50f, RotateMode.Fast);
             yield return new WaitForSeconds(0.25f);
