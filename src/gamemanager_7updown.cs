@@ -175,9 +175,9 @@ public class gamemanager_7updown : MonoBehaviour
                 {
                     if (UnityEngine.Random.Range(0, 3) == 1)
                     {
-                        int s = UnityEngine.Random.Range(0, 5);
+                        int seat = UnityEngine.Random.Range(0, 5);
 
-                        amt.DOMove(players_opppent_profile[s].transform.position, 1f);
+                        amt.DOMove(players_opppent_profile[seat].transform.position, 1f);
 
                         Destroy(amt.gameObject, 1f);
                     }
@@ -200,7 +200,7 @@ public class gamemanager_7updown : MonoBehaviour
     }
     public void click_place_bet(int type)
     {
-        if( System.Convert.ToInt32( selected_bet_amount) > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
+        if( selected_bet_amount > float.Parse(GlobalGameManager.instance.GetPlayerPersonalDetails().gamePoints[0]))
         {
             message_pnl.SetActive(true);
             message_txt.text = "insufficient balance.";
@@ -226,8 +226,8 @@ public class gamemanager_7updown : MonoBehaviour
                 g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
-                int h = UnityEngine.Random.Range(3, 43);
-                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type-1].GetChild(h).position, 1f, false);
+                int spot = UnityEngine.Random.Range(3, 43);
+                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type-1].GetChild(spot).position, 1f, false);
 
             }else if(players_opppent_profile.Exists(k => int.Parse(k.userid) == userid))
             {
@@ -235,8 +235,8 @@ public class gamemanager_7updown : MonoBehaviour
                 g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
-                int h = UnityEngine.Random.Range(3, 43);
-                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type - 1].GetChild(h).position, 1f, false);
+                int spot = UnityEngine.Random.Range(3, 43);
+                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type - 1].GetChild(spot).position, 1f, false);
             }
             else
             {
@@ -244,8 +244,8 @@ public class gamemanager_7updown : MonoBehaviour
                 g.name = "7updowncoin@" + betamount;
                 g.GetComponent<Image>().sprite = getcoinsprite(betamount);
                 g.transform.parent = type_bets_transform[type - 1];
-                int h = UnityEngine.Random.Range(3, 43);
-                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type - 1].GetChild(h).position, 1f, false);
+                int spot = UnityEngine.Random.Range(3, 43);
+                DG.Tweening.ShortcutExtensions.DOMove(g.transform, type_bets_transform[type - 1].GetChild(spot).position, 1f, false);
             }
         }
     }
