@@ -831,7 +831,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
         {
             cardData.point = 2;
         }
-        CardDropData dodleData = new CardDropData
+        CardDropData cardDropData = new CardDropData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId,
@@ -840,7 +840,7 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
             userCards = cardData.cards,
             cardGroup = cardData.cardGroup
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(cardDropData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -951,13 +951,13 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
 
     public void SendTournamentJoinRequest()
     {
-        TournamentJoinRequest dodleData = new TournamentJoinRequest();
+        TournamentJoinRequest tournamentJoinData = new TournamentJoinRequest();
         RoomData roomDetails = GlobalGameManager.instance.GetRoomDetails();
-        dodleData.userId = "" + GlobalGameManager.USER_ID;
-        dodleData.tournamentId = roomDetails.roomId;
-        dodleData.currentRound = "" + roomDetails.currentRound;
-        dodleData.waitingTime = roomDetails.tournamentRemainingTime ?? "";
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        tournamentJoinData.userId = "" + GlobalGameManager.USER_ID;
+        tournamentJoinData.tournamentId = roomDetails.roomId;
+        tournamentJoinData.currentRound = "" + roomDetails.currentRound;
+        tournamentJoinData.waitingTime = roomDetails.tournamentRemainingTime ?? "";
+        string jsonDataToBeSend = JsonMapper.ToJson(tournamentJoinData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -970,9 +970,9 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     }
     public void SendGameJoinRequest()
     {
-        JoiningRequestData dodleData = new JoiningRequestData();
-        dodleData.userId = "" + GlobalGameManager.USER_ID;
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        JoiningRequestData joinRoomData = new JoiningRequestData();
+        joinRoomData.userId = "" + GlobalGameManager.USER_ID;
+        string jsonDataToBeSend = JsonMapper.ToJson(joinRoomData);
         Debug.Log("Sending Joining request");
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
@@ -999,13 +999,13 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     }
     public void SendRejoinRequest(int point)
     {
-        RejoinData dodleData = new RejoinData
+        RejoinData rejoinData = new RejoinData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId,
             points = "" + point
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(rejoinData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -1019,12 +1019,12 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
 
     public void SendSplitRequest()
     {
-        ReconnectData dodleData = new ReconnectData
+        ReconnectData splitData = new ReconnectData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(splitData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -1037,12 +1037,12 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     }
     public void SendReMatchRequest()
     {
-        ReconnectData dodleData = new ReconnectData
+        ReconnectData rematchData = new ReconnectData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(rematchData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -1055,12 +1055,12 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     }
     public void SendShowCardRequest()
     {
-        ReconnectData dodleData = new ReconnectData
+        ReconnectData showCardData = new ReconnectData
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(showCardData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
@@ -1073,12 +1073,12 @@ public class Socket_Controller_andar_bahar : MonoBehaviour
     }
     public void RequestForLastRoundResult()
     {
-        GetRoundResults dodleData = new GetRoundResults
+        GetRoundResults roundResultsData = new GetRoundResults
         {
             userId = "" + GlobalGameManager.USER_ID,
             tableId = tableId
         };
-        string jsonDataToBeSend = JsonMapper.ToJson(dodleData);
+        string jsonDataToBeSend = JsonMapper.ToJson(roundResultsData);
         object convertedObject = Json.Decode(jsonDataToBeSend);
         SocketRequest _socketRequest = new SocketRequest
         {
