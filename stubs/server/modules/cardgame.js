@@ -32,7 +32,9 @@
 //
 // Durations, in game seconds (one game second = 1000 / GAMES_SERVER_SPEED ms; every count below is sent as is,
 // only the pace changes):
-//   waiting for players 15 (waitingCountdown 15..0) | seats -> toss 1 | toss animation 10 | deal animation 6
+//   waiting for players 15 (waitingCountdown 15..0) | seats -> toss 1 | toss animation 10 | deal animation 12 (the client deals
+//   13 cards a seat 0.05 s apart, then turns up the open card and the joker: about 7 s at six seats; a turn that
+//   comes sooner lands in that animation)
 //   turn 45 (cardDropTimeCount 45..0; the client's timer bar assumes 45) | bot: draw after 1-3, discard 1-2 later
 //   show by the shower 30 (showCardTime 30..0; the client submits by itself at 5) | everyone's cards 30
 //   results 10 (nextRoundTime / gameOverTime 10..0) | next deal 2 after that | rematch 3 after game over
@@ -49,7 +51,7 @@
 const SPEED = (() => { const v = Number(process.env.GAMES_SERVER_SPEED); return v > 0 ? v : 1; })();
 const SEC = 1000 / SPEED;
 const TIME = {
-  WAIT: 15, TOSS_AFTER_SEATS: 1, TOSS: 10, DEAL: 6, TURN: 45, BOT_DRAW: [1, 3], BOT_DISCARD: [1, 2],
+  WAIT: 15, TOSS_AFTER_SEATS: 1, TOSS: 10, DEAL: 12, TURN: 45, BOT_DRAW: [1, 3], BOT_DISCARD: [1, 2],
   DECLARE: 30, SHOW: 30, RESULT: 10, NEXT_DEAL: 2, REMATCH: 3, ABANDON: 60,
 };
 const MAX_POINTS = 80, WRONG_SHOW_POINTS = 80, LEFT_POINTS = 80, FIRST_DROP = 20, MIDDLE_DROP = 40;
